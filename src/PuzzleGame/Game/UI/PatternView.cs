@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace PuzzleGame.Game.UI
+{
+    public class PatternView : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class StartedGameSettingsView : MonoBehaviour
+{
+    public UITexture pictureTexture;
+    public GameObject overlay;
+    public RotationSlider rotationSlider;
+    public UIToggle[] toggle;
+    public UILabel labelBestTime;
+    public GameObject btnClose;
+    public GameObject btnSettings;
+    public GameObject btnStartGame;
+
+    private void Start()
+    {
+        PuzzleGame.Game.UI.StartedGameSettingsViewController.Instance = true;
+    }
+
+
+    private void OnDestroy()
+    {
+        PuzzleGame.Game.UI.StartedGameSettingsViewController.Instance = false;
+        pictureTexture.mainTexture = null;
+        pictureTexture.material = null;
+        Destroy(pictureTexture);
+
+    }
+}

@@ -1,0 +1,18 @@
+using System.Collections;
+using System.Collections.Generic;
+using PuzzleGame.Game;
+using UnityEngine;
+
+
+public class ToolbarTweenPosition : MonoBehaviour {
+	public UIWidget widget;
+	public TweenPosition twp;
+	public float pos;
+	// Use this for initialization
+	IEnumerator Start () {
+		yield return null;
+		twp.from = widget.transform.localPosition; ;
+		twp.to = widget.transform.localPosition + new Vector3(pos, 0, 0);
+
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class UIDragScrollViewDoubledBase : UIDragScrollView {
+    protected static UIScrollView.Movement currentDragMovement;
+
+    protected override void OnPress(bool pressed) {
+        base.OnPress(pressed);
+        if (!pressed) {
+            currentDragMovement = UIScrollView.Movement.Unrestricted;
+        }
+    }
+}
