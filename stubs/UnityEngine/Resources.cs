@@ -1,0 +1,68 @@
+// Stand-in for UnityEngine.Resources and TextAsset: assets read from the Resources folder beside the
+// game's output (Resources/<path>.<ext>); a missing asset is null. Loaded assets are kept, as
+// Unity keeps them, so a second load gives the same object.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		readonly byte[] data;
+		public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
+		internal TextAsset(byte[] bytes) { data = bytes; }
+		public string text { get { return Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
+		public byte[] bytes { get { return data; } }
+		public override string ToString() { return text; }
+	}
+
+	public static class Resources
+	{
+		static readonly string[] TextExtensions = { ".txt", ".json", ".xml", ".bytes", ".csv", ".html", ".htm" };
+		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+
+		public static string Folder { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
+
+		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+		public static Object Load(string path, Type type)
+		{
+			string key = path + "|" + type.Name;
+			Object asset;
+			if (loaded.TryGetValue(key, out asset) && asset)
+				return asset;
+			asset = null;
+			var dir = Path.GetDirectoryName(Path.Combine(Folder, path));
+			var stem = Path.GetFileName(path);
+			if (Directory.Exists(dir))
+			{
+				foreach (var file in Directory.GetFiles(dir, stem + ".*").OrderBy(f => f))
+				{
+					asset = Read(file, type);
+					if (asset != null)
+						break;
+				}
+			}
+			if (asset != null)
+			{
+				asset.name = stem;
+				loaded[key] = asset;
+			}
+			return asset;
+		}
+
+		static Object Read(string file, Type type)
+		{
+			string ext = Path.GetExtension(file).ToLowerInvariant();
+			if (TextExtensions.Contains(ext) && type.IsAssignableFrom(typeof(TextAsset)))
+				return new TextAsset(File.ReadAllBytes(file));
+			return null;
+		}
+
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
+	}
+}

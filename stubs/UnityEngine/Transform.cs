@@ -1,0 +1,171 @@
+// Stand-in for UnityEngine.Transform: position, rotation and scale relative to the parent, the
+// parent and child links in sibling order, and the conversions between local and world space.
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum Space { World = 0, Self = 1 }
+
+	public class Transform : Component, IEnumerable
+	{
+		readonly List<Transform> children = new List<Transform>();
+		Transform parentTransform;
+
+		public Vector3 localPosition = Vector3.zero;
+		public Quaternion localRotation = Quaternion.identity;
+		public Vector3 localScale = Vector3.one;
+
+		internal List<Transform> Children { get { return children; } }
+
+		public Transform parent
+		{
+			get { return parentTransform; }
+			set { SetParent(value, true); }
+		}
+
+		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
+		public int childCount { get { return children.Count; } }
+		public Transform GetChild(int index) { return children[index]; }
+		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
+
+		public void SetParent(Transform p) { SetParent(p, true); }
+		public void SetParent(Transform p, bool worldPositionStays)
+		{
+			if (p == parentTransform)
+				return;
+			Vector3 pos = position, scale = lossyScale;
+			Quaternion rot = rotation;
+			bool wasActive = gameObject.activeInHierarchy;
+			bool inScene = !root.gameObject.isAsset;
+			if (parentTransform != null)
+				parentTransform.children.Remove(this);
+			else
+				PlayerLoop.RemoveRoot(gameObject);
+			parentTransform = p;
+			if (p != null)
+				p.children.Add(this);
+			else
+			{
+				gameObject.isAsset = !inScene;
+				if (inScene)
+					PlayerLoop.AddRoot(gameObject);
+			}
+			if (worldPositionStays)
+			{
+				position = pos;
+				rotation = rot;
+				Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+				localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+			}
+			PlayerLoop.HierarchyActivityChanged(gameObject, wasActive);
+		}
+
+		internal void RemoveChild(Transform child)
+		{
+			children.Remove(child);
+			child.parentTransform = null;
+		}
+
+		static float Div(float a, float b) { return b == 0 ? a : a / b; }
+
+		public int GetSiblingIndex() { return parentTransform == null ? PlayerLoop.RootIndex(gameObject) : parentTransform.children.IndexOf(this); }
+		public void SetSiblingIndex(int index)
+		{
+			if (parentTransform == null)
+				return;
+			var list = parentTransform.children;
+			list.Remove(this);
+			list.Insert(Mathf.Clamp(index, 0, list.Count), this);
+		}
+		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+		public void SetAsFirstSibling() { SetSiblingIndex(0); }
+
+		// Finds a child by name, or by a path of names separated by '/'.
+		public Transform Find(string path)
+		{
+			Transform t = this;
+			foreach (var part in path.Split('/'))
+			{
+				t = t.children.FirstOrDefault(c => c.name == part);
+				if (t == null)
+					return null;
+			}
+			return t;
+		}
+		public Transform FindChild(string path) { return Find(path); }
+
+		internal string PathFromRoot() { return parentTransform == null ? name : parentTransform.PathFromRoot() + "/" + name; }
+
+		public bool IsChildOf(Transform p)
+		{
+			for (var t = this; t != null; t = t.parentTransform)
+				if (t == p)
+					return true;
+			return false;
+		}
+
+		public Vector3 TransformPoint(Vector3 p)
+		{
+			var inParent = localPosition + localRotation * Vector3.Scale(localScale, p);
+			return parentTransform == null ? inParent : parentTransform.TransformPoint(inParent);
+		}
+		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
+
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			var inParent = parentTransform == null ? p : parentTransform.InverseTransformPoint(p);
+			var v = Quaternion.Inverse(localRotation) * (inParent - localPosition);
+			return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
+		}
+
+		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+
+		public Vector3 position
+		{
+			get { return parentTransform == null ? localPosition : parentTransform.TransformPoint(localPosition); }
+			set { localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
+		}
+
+		public Quaternion rotation
+		{
+			get { return parentTransform == null ? localRotation : parentTransform.rotation * localRotation; }
+			set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
+		}
+
+		public Vector3 lossyScale
+		{
+			get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); }
+		}
+
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+
+		public Vector3 up { get { return rotation * Vector3.up; } }
+		public Vector3 right { get { return rotation * Vector3.right; } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
+
+		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
+		public void Rotate(Vector3 eulers, Space relativeTo)
+		{
+			var q = Quaternion.Euler(eulers);
+			if (relativeTo == Space.Self)
+				localRotation = localRotation * q;
+			else
+				rotation = q * rotation;
+		}
+		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
+		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
+		public void Rotate(Vector3 axis, float angle, Space relativeTo)
+		{
+			var q = Quaternion.AngleAxis(angle, axis);
+			if (relativeTo == Space.Self)
+				localRotation = localRotation * q;
+			else
+				rotation = q * rotation;
+		}
+
+		public void Translate(Vector3 v) { position = position + rotation * v; }
+	}
+}
