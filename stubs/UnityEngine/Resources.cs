@@ -58,6 +58,8 @@ namespace UnityEngine
 		static Object Read(string file, Type type)
 		{
 			string ext = Path.GetExtension(file).ToLowerInvariant();
+			if (ext == ".prefab" && type.IsAssignableFrom(typeof(GameObject)))
+				return PrefabFormat.LoadPrefab(file);
 			if (TextExtensions.Contains(ext) && type.IsAssignableFrom(typeof(TextAsset)))
 				return new TextAsset(File.ReadAllBytes(file));
 			return null;
