@@ -189,7 +189,16 @@ namespace UnityEngine
 					list.Add(Convert(item, type.GetGenericArguments()[0], root));
 				return list;
 			}
-			return JsonSerializer.Deserialize(v.GetRawText(), type, new JsonSerializerOptions { IncludeFields = true });
+			// A plain serializable object: its fields from the JSON object's members.
+			var obj = Activator.CreateInstance(type, true);
+			foreach (var m in v.EnumerateObject())
+			{
+				var f = type.GetField(m.Name, Members);
+				if (f == null)
+					throw new InvalidDataException(type.Name + " has no field named " + m.Name);
+				f.SetValue(obj, Convert(m.Value, f.FieldType, root));
+			}
+			return obj;
 		}
 
 		static Object Reference(string path, Type type, GameObject root)
