@@ -17,6 +17,7 @@ namespace UnityEngine
 		Transform ownTransform;
 
 		public int layer;
+		public bool isStatic;
 		public string tag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
