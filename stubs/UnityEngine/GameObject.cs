@@ -68,8 +68,7 @@ namespace UnityEngine
 				foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
 					if (t != null && GetComponent(t) == null)
 						AddComponent(t);
-			var c = (Component)Activator.CreateInstance(type, true);
-			AttachComponent(c);
+			var c = AddComponentInactive(type);
 			if (activeInHierarchy)
 				PlayerLoop.Activate(c);
 			return c;
@@ -78,6 +77,15 @@ namespace UnityEngine
 		internal Component AddComponentInactive(Type type)
 		{
 			var c = (Component)Activator.CreateInstance(type, true);
+			if (c is Transform)
+			{
+				// A RectTransform takes the place of the object's Transform, as in Unity.
+				ownTransform.MoveTo((Transform)c);
+				components[components.IndexOf(ownTransform)] = c;
+				c.owner = this;
+				ownTransform = (Transform)c;
+				return c;
+			}
 			AttachComponent(c);
 			return c;
 		}

@@ -62,6 +62,22 @@ namespace UnityEngine
 			PlayerLoop.HierarchyActivityChanged(gameObject, wasActive);
 		}
 
+		internal void MoveTo(Transform other)
+		{
+			other.localPosition = localPosition;
+			other.localRotation = localRotation;
+			other.localScale = localScale;
+			other.parentTransform = parentTransform;
+			if (parentTransform != null)
+				parentTransform.children[parentTransform.children.IndexOf(this)] = other;
+			foreach (var child in children)
+			{
+				child.parentTransform = other;
+				other.children.Add(child);
+			}
+			children.Clear();
+		}
+
 		internal void RemoveChild(Transform child)
 		{
 			children.Remove(child);
