@@ -1,0 +1,15 @@
+/*
+ * Stand-in for the power-up kit's PowerUpManager: keeps the power-ups the player has picked up,
+ * in the order added.
+ */
+using System.Collections.Generic;
+
+public class PowerUpManager
+{
+	readonly List<CustomizablePowerUp> powerUps = new List<CustomizablePowerUp>();
+
+	public void Add (CustomizablePowerUp powerUp)
+	{
+		powerUps.Add(powerUp);
+	}
+}
