@@ -1,4 +1,3 @@
-using ApplicationManagers;
 using PuzzleGame.Game.Piece;
 using UnityEngine;
 
