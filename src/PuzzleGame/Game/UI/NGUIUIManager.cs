@@ -1,4 +1,3 @@
-using Engine.ResourceManager;
 using Engine.UI;
 using UnityEngine;
 using SmartLocalization;
