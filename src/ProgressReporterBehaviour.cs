@@ -5,12 +5,12 @@
 using UnityEngine;
 
 
+public enum Mode {CUT_N_PLACE = 1, PLACE};
+
 public class ProgressReporterBehaviour : MonoBehaviour
 {
 	private float _cuttingWeight;
 	private float _placingWeight;
-	
-	public enum Mode {CUT_N_PLACE = 1, PLACE};
 	
 	public UI2DSprite reporter;
 				
