@@ -86,7 +86,7 @@ public class BackgroundManager : MonoBehaviour, IHaveTexture
 
         if (!File.Exists(localpath))
         {
-            Analytics.MonoSingleton<Downloader.MonoDownloader>.Instance.StartDownload(externalPath, localpath, new Action<DownloaderTask>((t) =>
+            Analytics.MonoSingleton<DLC.Downloader.MonoDownloader>.Instance.StartDownload(externalPath, localpath, new Action<DownloaderTask>((t) =>
             {
                 if (OnDownloaded != null)
                     OnDownloaded(BackgroundManager.sharedInstance, args);
