@@ -59,14 +59,10 @@ namespace PuzzleGame.Game.UI
 
         /// <summary>
         /// Stores the picked picture and a smaller copy as its cover, adds it to the pack and, while
-        /// the view that asked is still there, shows the pack again. An empty path means the player
-        /// cancelled.
+        /// the view that asked is still there, shows the pack again.
         /// </summary>
         private void OnImagePicked(string path, GameObject view)
         {
-            if (string.IsNullOrEmpty(path))
-                return;
-
             int index = length;
             PictureFile file = new PictureFile(MyImagesAlias, index, index);
 
