@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Resources and TextAsset: assets read from the Resources folder beside the
 // game's output (Resources/<path>.<ext>); a missing asset is null. Loaded assets are kept, as
 // Unity keeps them, so a second load gives the same object.
+// Images (.png, .jpg) load as Texture2D, audio files (.wav, .ogg, .mp3) as AudioClip.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -62,6 +63,13 @@ namespace UnityEngine
 				return PrefabFormat.LoadPrefab(file);
 			if (TextExtensions.Contains(ext) && type.IsAssignableFrom(typeof(TextAsset)))
 				return new TextAsset(File.ReadAllBytes(file));
+			if ((ext == ".png" || ext == ".jpg") && type.IsAssignableFrom(typeof(Texture2D)))
+			{
+				var texture = new Texture2D(2, 2);
+				return texture.LoadImage(File.ReadAllBytes(file)) ? texture : null;
+			}
+			if ((ext == ".wav" || ext == ".ogg" || ext == ".mp3") && type.IsAssignableFrom(typeof(AudioClip)))
+				return AudioClip.Read(File.ReadAllBytes(file), Path.GetFileNameWithoutExtension(file));
 			return null;
 		}
 
