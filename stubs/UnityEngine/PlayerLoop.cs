@@ -321,7 +321,7 @@ namespace UnityEngine
 		}
 		#endregion
 
-		/// <summary>Runs one frame: Start, Update, coroutines, Invoke, LateUpdate, end of frame, destroys, scene loads.</summary>
+		/// <summary>Runs one frame: Start, physics triggers, Update, coroutines, Invoke, LateUpdate, end of frame, destroys, scene loads.</summary>
 		public static void Frame()
 		{
 			foreach (var b in ActiveBehaviours())
@@ -330,6 +330,7 @@ namespace UnityEngine
 					b.started = true;
 					Send(b, "Start");
 				}
+			Physics.Step();
 			foreach (var b in ActiveBehaviours())
 				if (b.started && b.isActiveAndEnabled)
 					Send(b, "Update");
