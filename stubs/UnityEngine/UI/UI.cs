@@ -1,0 +1,18 @@
+// Stand-in for UnityEngine.UI (Unity's own UI, beside NGUI): Button with its click event, and
+// SpriteState. Nothing is drawn.
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+	public class Button : MonoBehaviour
+	{
+		public class ButtonClickedEvent : UnityEvent { }
+
+		public ButtonClickedEvent onClick = new ButtonClickedEvent();
+	}
+
+	public struct SpriteState
+	{
+		public Sprite pressedSprite;
+	}
+}
