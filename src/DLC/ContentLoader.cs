@@ -16,10 +16,8 @@ namespace DLC {
     using System.Xml.Serialization;
     using System.Linq;
 
-    using NetworkCommand.Protocol;
     using DLC.Downloader;
     using DLC.Marshalling;
-    using Store.DLC;
 
     public class ContentLoader  {
         /// <summary>

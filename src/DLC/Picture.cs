@@ -7,7 +7,6 @@
  */
 using System.Xml;
 using System.Xml.Serialization;
-using Story;
 using UnityEngine;
 
 namespace DLC
