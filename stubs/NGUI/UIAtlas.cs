@@ -38,8 +38,6 @@ public class UIAtlas : MonoBehaviour
 		set { mSprites = value; }
 	}
 
-	public Texture texture { get { return material != null ? material.mainTexture : null; } }
-
 	public UISpriteData GetSprite(string name)
 	{
 		if (string.IsNullOrEmpty(name))

@@ -50,7 +50,7 @@ public class UIGrid : MonoBehaviour
 	}
 
 	/// <summary>The children to lay out, in sibling order or sorted as asked.</summary>
-	public List<Transform> GetChildList()
+	List<Transform> GetChildList()
 	{
 		var list = new List<Transform>();
 		foreach (Transform t in transform)
@@ -126,7 +126,7 @@ public class UITable : MonoBehaviour
 		enabled = false;
 	}
 
-	public List<Transform> GetChildList()
+	List<Transform> GetChildList()
 	{
 		var list = new List<Transform>();
 		foreach (Transform t in transform)

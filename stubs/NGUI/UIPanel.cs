@@ -1,6 +1,6 @@
 // Stand-in for NGUI's UIPanel and UIDrawCall. A panel holds the widgets below it: their depth
 // among panels, an alpha that multiplies theirs, and the clipping region that hides what lies
-// outside it (baseClipRegion: centre x, y and size in virtual pixels, moved by clipOffset). Without
+// outside it (mClipRange: centre x, y and size in virtual pixels, moved by clipOffset). Without
 // clipping a panel spans the whole screen. Nothing is drawn, so no draw calls are made.
 using UnityEngine;
 
@@ -33,12 +33,6 @@ public class UIPanel : UIRect
 		set { mDepth = value; }
 	}
 
-	public UIDrawCall.Clipping clipping
-	{
-		get { return mClipping; }
-		set { mClipping = value; }
-	}
-
 	public bool hasClipping { get { return mClipping == UIDrawCall.Clipping.SoftClip || mClipping == UIDrawCall.Clipping.TextureMask; } }
 
 	/// <summary>The texture whose alpha masks the panel when it clips by a texture mask.</summary>
@@ -46,12 +40,6 @@ public class UIPanel : UIRect
 	{
 		get { return mClipTexture; }
 		set { mClipTexture = value; }
-	}
-
-	public Vector4 baseClipRegion
-	{
-		get { return mClipRange; }
-		set { mClipRange = value; }
 	}
 
 	public Vector2 clipOffset

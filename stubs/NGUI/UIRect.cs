@@ -21,13 +21,6 @@ public abstract class UIRect : MonoBehaviour
 			this.relative = relative;
 			this.absolute = Mathf.FloorToInt(absolute + 0.5f);
 		}
-
-		public void Set(Transform target, float relative, float absolute)
-		{
-			this.target = target;
-			rect = target != null ? target.GetComponent<UIRect>() : null;
-			Set(relative, absolute);
-		}
 	}
 
 	public AnchorPoint leftAnchor = new AnchorPoint();
@@ -65,9 +58,6 @@ public abstract class UIRect : MonoBehaviour
 	{
 		get { return Anchored(leftAnchor) || Anchored(rightAnchor) || Anchored(bottomAnchor) || Anchored(topAnchor); }
 	}
-
-	public bool isAnchoredHorizontally { get { return Anchored(leftAnchor) || Anchored(rightAnchor); } }
-	public bool isAnchoredVertically { get { return Anchored(bottomAnchor) || Anchored(topAnchor); } }
 
 	/// <summary>Looks up the rect on each anchor's target again.</summary>
 	public void ResetAnchors()
