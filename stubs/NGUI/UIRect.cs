@@ -29,7 +29,7 @@ public abstract class UIRect : MonoBehaviour
 	public AnchorPoint topAnchor = new AnchorPoint(1f);
 
 	bool anchorsCached;
-	int updateFrame = -1;
+	bool updatingAnchors;
 
 	public GameObject cachedGameObject { get { return gameObject; } }
 	public Transform cachedTransform { get { return transform; } }
@@ -74,24 +74,24 @@ public abstract class UIRect : MonoBehaviour
 		UpdateAnchors();
 	}
 
-	/// <summary>Applies the anchors now, after the targets have applied theirs this frame.</summary>
+	/// <summary>Applies the anchors now, after the targets have applied theirs.</summary>
 	public void UpdateAnchors()
 	{
 		if (!anchorsCached)
 			ResetAnchors();
-		updateFrame = Time.frameCount;
-		if (!isAnchored)
+		if (!isAnchored || updatingAnchors)
 			return;
+		updatingAnchors = true;
 		foreach (var a in new[] { leftAnchor, rightAnchor, bottomAnchor, topAnchor })
-			if (Anchored(a) && a.rect != null && a.rect != this && a.rect.updateFrame != Time.frameCount)
+			if (Anchored(a) && a.rect != null)
 				a.rect.UpdateAnchors();
 		OnAnchor();
+		updatingAnchors = false;
 	}
 
 	public void Update()
 	{
-		if (updateFrame != Time.frameCount)
-			UpdateAnchors();
+		UpdateAnchors();
 	}
 
 	protected abstract void OnAnchor();
