@@ -109,8 +109,17 @@ public class UIWidget : UIRect
 	/// <summary>The sliced border in pixels: left, bottom, right, top; a plain widget has none.</summary>
 	public virtual Vector4 border { get { return Vector4.zero; } }
 
-	public virtual Material material { get { return null; } set { } }
-	public virtual Texture mainTexture { get { return material != null ? material.mainTexture : null; } set { } }
+	public virtual Material material
+	{
+		get { return null; }
+		set { throw new System.NotImplementedException(GetType() + " has no material setter"); }
+	}
+
+	public virtual Texture mainTexture
+	{
+		get { return material != null ? material.mainTexture : null; }
+		set { throw new System.NotImplementedException(GetType() + " has no mainTexture setter"); }
+	}
 
 	/// <summary>The panel that holds the widget: the nearest one above it.</summary>
 	public UIPanel panel
