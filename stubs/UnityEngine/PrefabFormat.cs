@@ -205,7 +205,7 @@ namespace UnityEngine
 		{
 			if (path.StartsWith("@"))
 			{
-				var asset = Resources.Load(path.Substring(1), typeof(Object));
+				var asset = Resources.Load(path.Substring(1), typeof(Component).IsAssignableFrom(type) ? typeof(GameObject) : type);
 				if (asset is GameObject && typeof(Component).IsAssignableFrom(type))
 					return ((GameObject)asset).GetComponent(type);
 				return asset;

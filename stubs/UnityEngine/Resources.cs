@@ -63,10 +63,12 @@ namespace UnityEngine
 				return PrefabFormat.LoadPrefab(file);
 			if (TextExtensions.Contains(ext) && type.IsAssignableFrom(typeof(TextAsset)))
 				return new TextAsset(File.ReadAllBytes(file));
-			if ((ext == ".png" || ext == ".jpg") && type.IsAssignableFrom(typeof(Texture2D)))
+			if ((ext == ".png" || ext == ".jpg") && (type.IsAssignableFrom(typeof(Texture2D)) || type == typeof(Sprite)))
 			{
 				var texture = new Texture2D(2, 2);
-				return texture.LoadImage(File.ReadAllBytes(file)) ? texture : null;
+				if (!texture.LoadImage(File.ReadAllBytes(file)))
+					return null;
+				return type == typeof(Sprite) ? new Sprite { texture = texture } : (Object)texture;
 			}
 			if ((ext == ".wav" || ext == ".ogg" || ext == ".mp3") && type.IsAssignableFrom(typeof(AudioClip)))
 				return AudioClip.Read(File.ReadAllBytes(file), Path.GetFileNameWithoutExtension(file));

@@ -172,5 +172,8 @@ namespace UnityEngine
 		}
 	}
 
-	public class Sprite : Object { }
+	public class Sprite : Object
+	{
+		public Texture2D texture { get; internal set; }
+	}
 }
