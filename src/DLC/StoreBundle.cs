@@ -14,7 +14,7 @@ namespace DLC
 		public string TradingItemID = string.Empty;
 
 		
-		[XmlElement ("Items")]
+		[XmlArray ("Items")]
 		[XmlArrayItem ("Item")]
 		public string[] ItemsID;
 		

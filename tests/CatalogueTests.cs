@@ -1,0 +1,72 @@
+using System.Linq;
+using DLC;
+using DLC.Marshalling;
+using Xunit;
+
+[Collection("Game")]
+public class CatalogueTests
+{
+	[Fact]
+	public void ParseFillsEveryPartOfTheContent()
+	{
+		var content = ContentStoreParser.Parse(TestSetup.Data("catalogue.json"), new Content());
+
+		Assert.Equal(new[] { "Nature", "Castles" }, content.PictureSets.Keys);
+		Assert.Equal(3, content.PictureSets["Nature"].Pictures.Length);
+		Assert.Equal("Forests and lakes", content.PictureSets["Nature"].Description);
+		Assert.Equal(new[] { "packs" }, content.StoreSections.Keys);
+		Assert.Equal(100, content.TradingItems["item_castles"].Cost);
+		Assert.Equal(new[] { "bundle_all" }, content.StoreBundles.Keys);
+		Assert.Equal(new[] { "banner_castles" }, content.StoreBanners.Keys);
+		Assert.Equal(new[] { "offer_week" }, content.StoreOffers.Keys);
+		Assert.Equal(new[] { "new" }, content.StoreCoverRibbons.Keys);
+		Assert.Equal(new[] { "wood" }, content.GameBackgrounds.Keys);
+		Assert.Equal(new[] { "calm" }, content.SoundTracks.Keys);
+		Assert.Equal(new[] { "tips" }, content.StringSetsStorage.Keys);
+		Assert.Equal(new[] { "house" }, content.Networks.Keys);
+	}
+
+	[Fact]
+	public void SecondParseDropsWhatTheCatalogueNoLongerLists()
+	{
+		var content = ContentStoreParser.Parse(TestSetup.Data("catalogue.json"), new Content());
+		string smaller = TestSetup.Data("catalogue.json")
+			.Replace("{ \"ribbon_id\": \"new\", \"version\": 1 }", "")
+			.Replace("\"package_id\": \"Castles\"", "\"package_id\": \"RetroCars\"");
+
+		ContentStoreParser.Parse(smaller, content);
+
+		Assert.Equal(new[] { "Nature", "RetroCars" }, content.PictureSets.Keys.OrderBy(k => k == "RetroCars"));
+		Assert.Empty(content.StoreCoverRibbons);
+		Assert.Equal(new[] { "calm" }, content.SoundTracks.Keys);
+	}
+
+	[Fact]
+	public void TextWithoutTheCompletionMarkerLeavesTheContentAsItWas()
+	{
+		var content = ContentStoreParser.Parse(TestSetup.Data("catalogue.json"), new Content());
+		string truncated = TestSetup.Data("catalogue.json").Replace("\"json_loaded_compleatly\": true,", "").Replace("Nature", "Lakes");
+
+		var result = ContentStoreParser.Parse(truncated, content);
+
+		Assert.Same(content, result);
+		Assert.Equal(new[] { "Nature", "Castles" }, content.PictureSets.Keys);
+	}
+
+	[Fact]
+	public void SavedContentLoadsBackWithTheSamePictureSets()
+	{
+		Content.Instance = ContentStoreParser.Parse(TestSetup.Data("catalogue.json"), new Content());
+		ContentLoader.Save();
+		Content.Instance = null;
+
+		ContentLoader.Load();
+
+		var sets = Content.Instance.PictureSets;
+		Assert.Equal(new[] { "Nature", "Castles" }, sets.Keys);
+		Assert.Equal("Forests and lakes", sets["Nature"].Description);
+		Assert.Equal(2, sets["Nature"].Version);
+		Assert.Equal(new[] { 0, 1, 2 }, sets["Nature"].Pictures.Select(p => p.IndexInPictureSet));
+		Assert.Equal("item_castles", Content.Instance.TradingItems["item_castles"].ItemID);
+	}
+}

@@ -1,0 +1,20 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+
+// Every test run keeps the game's saves, prefs and downloads in a folder of its own.
+static class TestSetup
+{
+	[ModuleInitializer]
+	internal static void Init()
+	{
+		var dir = Path.Combine(Path.GetTempPath(), "puzzle-tests-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		Environment.SetEnvironmentVariable("PUZZLE_DATA_DIR", dir);
+	}
+
+	internal static string Data(string name)
+	{
+		return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", name));
+	}
+}
