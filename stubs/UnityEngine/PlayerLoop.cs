@@ -321,7 +321,7 @@ namespace UnityEngine
 		}
 		#endregion
 
-		/// <summary>Runs one frame: Start, physics triggers, Update, coroutines, Invoke, LateUpdate, end of frame, destroys, scene loads.</summary>
+		/// <summary>Runs one frame: Start, physics triggers, Update, coroutines, Invoke, LateUpdate, OnGUI, end of frame, destroys, scene loads.</summary>
 		public static void Frame()
 		{
 			foreach (var b in ActiveBehaviours())
@@ -339,6 +339,10 @@ namespace UnityEngine
 			foreach (var b in ActiveBehaviours())
 				if (b.started && b.isActiveAndEnabled)
 					Send(b, "LateUpdate");
+			GUI.BeginFrame();
+			foreach (var b in ActiveBehaviours())
+				if (b.started && b.isActiveAndEnabled)
+					Send(b, "OnGUI");
 			RunCoroutines(true);
 			foreach (var d in pendingDestroys.ToList())
 				if (Time.time >= d.Value)

@@ -1,0 +1,282 @@
+// The host: plays Unity's part for the game. It builds each scene's root objects from
+// Scenes/<name>.scene, runs the frames in virtual time and plays the device from standard input,
+// one command a line (see README.md). Output goes to standard output.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+static class Program
+{
+	static int Main(string[] args)
+	{
+		var scenes = Path.Combine(AppContext.BaseDirectory, "Scenes");
+		var order = new List<string> { "loading", "start", "toGame", "toMenu" };
+		order.AddRange(Directory.GetFiles(scenes, "*.scene").Select(Path.GetFileNameWithoutExtension).Where(n => !order.Contains(n)).OrderBy(n => n));
+		SceneManager.BuildScenes = order;
+		SceneManager.Builder = name => PrefabFormat.LoadScene(Path.Combine(scenes, name + ".scene"));
+
+		string first = args.Length > 0 ? args[0] : order[0];
+		if (!order.Contains(first))
+		{
+			Console.Error.WriteLine("no scene named " + first + "; scenes: " + string.Join(", ", order));
+			return 2;
+		}
+		SceneManager.LoadScene(first);
+		SceneManager.LoadPending();
+		PlayerLoop.Run(Device.SettleTime);
+
+		string line;
+		while (!PlayerLoop.QuitRequested && (line = Console.ReadLine()) != null)
+		{
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#"))
+				continue;
+			Console.WriteLine("> " + line);
+			try
+			{
+				Device.Run(line);
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine("error: " + e.Message);
+			}
+		}
+		if (!PlayerLoop.QuitRequested)
+			Application.Quit();
+		return 0;
+	}
+}
+
+// The device: touches, keys, the app's life cycle and the screen print.
+static class Device
+{
+	public static void Run(string line)
+	{
+		var parts = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		var args = parts.Skip(1).ToArray();
+		switch (parts[0])
+		{
+			case "tap":
+				Tap(string.Join(" ", args));
+				break;
+			case "drag":
+				Drag(string.Join(" ", args.Take(args.Length - 2)), Number(args[args.Length - 2]), Number(args[args.Length - 1]));
+				break;
+			case "slide":
+				Slide(string.Join(" ", args.Take(args.Length - 1)), Number(args[args.Length - 1]));
+				break;
+			case "key":
+				Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), args[0], true));
+				PlayerLoop.Run(SettleTime);
+				break;
+			case "wait":
+				PlayerLoop.Run(Number(args[0]));
+				break;
+			case "pause":
+			case "resume":
+				PlayerLoop.Broadcast("OnApplicationPause", parts[0] == "pause");
+				PlayerLoop.Run(SettleTime);
+				break;
+			case "focus":
+			case "unfocus":
+				PlayerLoop.Broadcast("OnApplicationFocus", parts[0] == "focus");
+				PlayerLoop.Run(SettleTime);
+				break;
+			case "screen":
+				PrintScreen();
+				break;
+			case "quit":
+				Application.Quit();
+				break;
+			default:
+				Console.WriteLine("unknown command: " + parts[0] + " (tap, drag, slide, key, wait, pause, resume, focus, unfocus, screen, quit)");
+				break;
+		}
+	}
+
+	// Game time run after each device command, so that what it started can show.
+	public const float SettleTime = 1f;
+
+	static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+	// The first object in the hierarchy whose name, path, or end of path is the one given.
+	static GameObject Find(string name)
+	{
+		var all = PlayerLoop.AllGameObjects().ToList();
+		var match = all.Where(go => Matches(go, name));
+		return match.FirstOrDefault(go => go.activeInHierarchy) ?? match.FirstOrDefault();
+	}
+
+	static bool Matches(GameObject go, string name)
+	{
+		string path = PathOf(go);
+		return go.name == name || path == name || path.EndsWith("/" + name);
+	}
+
+	static string PathOf(GameObject go)
+	{
+		return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
+	}
+
+	// The object, if a finger can touch it: active, with an enabled collider.
+	static GameObject Touchable(string name)
+	{
+		var go = Find(name);
+		if (go == null)
+		{
+			Console.WriteLine("no object " + name);
+			return null;
+		}
+		var collider = go.GetComponent<Collider>();
+		if (!go.activeInHierarchy || collider == null || !collider.enabled)
+		{
+			Console.WriteLine("not tappable: " + name);
+			return null;
+		}
+		return go;
+	}
+
+	static Camera ScreenCamera
+	{
+		get
+		{
+			var ui = UnityEngine.Object.FindObjectOfType<UICamera>();
+			return ui != null ? ui.GetComponent<Camera>() : Camera.main;
+		}
+	}
+
+	static Vector2 ScreenPoint(Vector3 world)
+	{
+		var cam = ScreenCamera;
+		var p = cam != null ? cam.WorldToScreenPoint(world) : world;
+		return new Vector2(p.x, p.y);
+	}
+
+	static Vector2 CenterOf(GameObject go)
+	{
+		return ScreenPoint(go.GetComponent<Collider>().bounds.center);
+	}
+
+	static void Touch(GameObject go, Vector2 at)
+	{
+		if (!UICamera.Press(go, at))
+			Console.WriteLine("no UICamera takes touches");
+	}
+
+	static void Tap(string name)
+	{
+		var go = Touchable(name);
+		if (go == null)
+			return;
+		Touch(go, CenterOf(go));
+		PlayerLoop.Frame();
+		UICamera.Release();
+		PlayerLoop.Run(SettleTime);
+	}
+
+	static void Drag(string name, float x, float y)
+	{
+		var go = Touchable(name);
+		if (go == null)
+			return;
+		Vector2 from = CenterOf(go), to = new Vector2(x, y);
+		Touch(go, from);
+		PlayerLoop.Frame();
+		const int steps = 10;
+		for (int i = 1; i <= steps; i++)
+		{
+			UICamera.Move(Vector2.Lerp(from, to, i / (float)steps));
+			PlayerLoop.Frame();
+		}
+		UICamera.Release();
+		PlayerLoop.Run(SettleTime);
+	}
+
+	// Presses the slider's track at the point of the value, as a finger would, and lifts.
+	static void Slide(string name, float value)
+	{
+		var found = Find(name);
+		var slider = found == null ? null : found.GetComponentInChildren<UISlider>(true);
+		if (slider == null)
+		{
+			Console.WriteLine("no slider " + name);
+			return;
+		}
+		var track = slider.GetComponent<Collider>() != null ? slider.gameObject
+			: slider.GetComponentsInChildren<Collider>(true).Select(c => c.gameObject).FirstOrDefault();
+		if (track == null || Touchable(PathOf(track)) == null)
+			return;
+		var b = track.GetComponent<Collider>().bounds;
+		float t = slider.isInverted ? 1f - value : value;
+		var world = slider.isHorizontal
+			? new Vector3(Mathf.Lerp(b.min.x, b.max.x, t), b.center.y, 0f)
+			: new Vector3(b.center.x, Mathf.Lerp(b.min.y, b.max.y, t), 0f);
+		Touch(track, ScreenPoint(world));
+		PlayerLoop.Frame();
+		UICamera.Release();
+		PlayerLoop.Run(SettleTime);
+	}
+
+	// One line per active object with a widget, collider or event listener.
+	static void PrintScreen()
+	{
+		Console.WriteLine("--- screen " + Screen.width + "x" + Screen.height + ", scene " + SceneManager.GetActiveScene().name + " ---");
+		foreach (var go in PlayerLoop.AllGameObjects())
+		{
+			if (!go.activeInHierarchy)
+				continue;
+			var widget = go.GetComponent<UIWidget>();
+			var collider = go.GetComponent<Collider>();
+			if (widget == null && collider == null && go.GetComponent<UIEventListener>() == null)
+				continue;
+			var line = PathOf(go);
+			var rect = RectOf(widget, collider);
+			if (rect.HasValue)
+				line += string.Format(CultureInfo.InvariantCulture, " [{0:0},{1:0} {2:0}x{3:0}]", rect.Value.x, rect.Value.y, rect.Value.width, rect.Value.height);
+			var label = widget as UILabel;
+			if (label != null)
+				line += " \"" + label.text + "\"";
+			var sprite = widget as UISprite;
+			if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
+				line += " sprite=" + sprite.spriteName;
+			var texture = widget as UITexture;
+			if (texture != null && texture.mainTexture != null)
+				line += " texture=" + texture.mainTexture.width + "x" + texture.mainTexture.height;
+			var toggle = go.GetComponent<UIToggle>();
+			if (toggle != null)
+				line += " toggle=" + (toggle.value ? "on" : "off");
+			var bar = go.GetComponent<UIProgressBar>();
+			if (bar != null)
+				line += " value=" + bar.value.ToString("0.##", CultureInfo.InvariantCulture);
+			if (collider != null && !collider.enabled)
+				line += " (collider off)";
+			Console.WriteLine(line);
+		}
+		foreach (var text in GUI.Texts)
+			Console.WriteLine("GUI \"" + text + "\"");
+	}
+
+	static Rect? RectOf(UIWidget widget, Collider collider)
+	{
+		Vector3 min, max;
+		if (widget != null)
+		{
+			var c = widget.worldCorners;
+			min = c[0];
+			max = c[2];
+		}
+		else if (collider != null)
+		{
+			min = collider.bounds.min;
+			max = collider.bounds.max;
+		}
+		else
+			return null;
+		Vector2 a = ScreenPoint(min), b = ScreenPoint(max);
+		return new Rect(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y), Mathf.Abs(b.x - a.x), Mathf.Abs(b.y - a.y));
+	}
+}
