@@ -13,6 +13,8 @@ static class Program
 {
 	static int Main(string[] args)
 	{
+		// Unity loads the game's scripts before the first scene: their components are named there.
+		System.Reflection.Assembly.Load("PuzzleGame");
 		var scenes = Path.Combine(AppContext.BaseDirectory, "Scenes");
 		var order = new List<string> { "loading", "start", "toGame", "toMenu" };
 		order.AddRange(Directory.GetFiles(scenes, "*.scene").Select(Path.GetFileNameWithoutExtension).Where(n => !order.Contains(n)).OrderBy(n => n));
