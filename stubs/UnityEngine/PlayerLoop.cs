@@ -238,7 +238,8 @@ namespace UnityEngine
 					continue;
 				}
 				var y = top.Current;
-				if (y is IEnumerator)
+				// A custom yield instruction (WWW) is asked keepWaiting in the frame's pass, as Unity does.
+				if (y is IEnumerator && !(y is CustomYieldInstruction))
 				{
 					c.stack.Push((IEnumerator)y);
 					continue;
@@ -265,6 +266,8 @@ namespace UnityEngine
 				return ((Coroutine)w).finished;
 			if (w is AsyncOperation)
 				return ((AsyncOperation)w).isDone;
+			if (w is CustomYieldInstruction)
+				return !((CustomYieldInstruction)w).keepWaiting;
 			return true;
 		}
 
