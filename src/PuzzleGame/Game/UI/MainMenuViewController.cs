@@ -1,6 +1,7 @@
 using Engine.UI;
 using DLC;
 using System;
+using System.Linq;
 using PuzzleGame.Game.Timer;
 using UnityEngine;
 
@@ -18,7 +19,7 @@ namespace PuzzleGame.Game.UI
             this.m_uiRoot = uiRoot;
             this.viewObject = NGUITools.AddChild(m_uiRoot.gameObject, PrefabsManager.LoadPrefab(PrefabsManager.PREFABS_FEATURES.MAIN_MENU_VIEW));
             this.mainMenuView = viewObject.GetComponent<MainMenuView>();
-			this.mainMenuView.packageBuilder.SelectedPackage = Content.DefaultOpenedPackage.Alias;
+			this.mainMenuView.packageBuilder.SelectedPackage = (Content.DefaultOpenedPackage ?? Content.Regular.Values.First()).Alias;
 			MyImagesGallery.CreateMyImagesPackage();
         }
 
