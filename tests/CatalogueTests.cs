@@ -3,7 +3,6 @@ using DLC;
 using DLC.Marshalling;
 using Xunit;
 
-[Collection("Game")]
 public class CatalogueTests
 {
 	[Fact]

@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
+using Xunit;
+
+// The game's state is static, as in Unity: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Every test run keeps the game's saves, prefs and downloads in a folder of its own.
 static class TestSetup
