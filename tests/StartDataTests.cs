@@ -4,7 +4,6 @@ using SmartLocalization;
 using UnityEngine;
 using Xunit;
 
-[Collection("Game")]
 public class StartDataTests
 {
 	[Fact]
