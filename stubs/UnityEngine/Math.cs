@@ -277,19 +277,38 @@ namespace UnityEngine
 		public static bool Approximately(float a, float b) { return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), 1e-6f); }
 	}
 
+	// A xorshift generator, as Unity's; reading seed gives the generator's current state, which
+	// every draw moves on.
 	public static class Random
 	{
-		static System.Random generator = new System.Random();
-		static int currentSeed;
+		static uint x, y, z, w;
+
+		static Random() { seed = Environment.TickCount; }
 
 		public static int seed
 		{
-			get { return currentSeed; }
-			set { currentSeed = value; generator = new System.Random(value); }
+			get { return (int)x; }
+			set
+			{
+				x = (uint)value;
+				y = x * 1812433253u + 1;
+				z = y * 1812433253u + 1;
+				w = z * 1812433253u + 1;
+			}
 		}
-		public static float value { get { return (float)generator.NextDouble(); } }
+
+		static uint Next()
+		{
+			uint t = x ^ (x << 11);
+			x = y;
+			y = z;
+			z = w;
+			return w = w ^ (w >> 19) ^ t ^ (t >> 8);
+		}
+
+		public static float value { get { return (Next() & 0x7FFFFF) / (float)0x7FFFFF; } }
 		// The int form excludes max, the float form includes it.
-		public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }
-		public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }
+		public static int Range(int min, int max) { return max <= min ? min : min + (int)(Next() % (uint)(max - min)); }
+		public static float Range(float min, float max) { return min + value * (max - min); }
 	}
 }
