@@ -194,8 +194,12 @@ namespace UnityEngine
 			if (activeInHierarchy)
 				foreach (var c in Live.ToList())
 					PlayerLoop.Deactivate(c);
-			foreach (var c in Live.ToList())
+			var live = Live.ToList();
+			foreach (var c in live)
 				PlayerLoop.SendDestroy(c);
+			// As in Unity, the object's components are gone with it and compare == null.
+			foreach (var c in live)
+				c.destroyed = true;
 			if (transform.parent != null)
 				transform.parent.RemoveChild(transform);
 			PlayerLoop.RemoveRoot(this);
