@@ -13,6 +13,8 @@ static class Program
 {
 	static int Main(string[] args)
 	{
+		// Unity loads the game's scripts before the first scene: their components are named there.
+		System.Reflection.Assembly.Load("PuzzleGame");
 		var scenes = Path.Combine(AppContext.BaseDirectory, "Scenes");
 		var order = new List<string> { "loading", "start", "toGame", "toMenu" };
 		order.AddRange(Directory.GetFiles(scenes, "*.scene").Select(Path.GetFileNameWithoutExtension).Where(n => !order.Contains(n)).OrderBy(n => n));
@@ -230,6 +232,8 @@ static class Device
 			if (!go.activeInHierarchy)
 				continue;
 			var widget = go.GetComponent<UIWidget>();
+			if (widget != null && !widget.enabled)
+				widget = null; // a disabled widget is not drawn
 			var collider = go.GetComponent<Collider>();
 			if (widget == null && collider == null && go.GetComponent<UIEventListener>() == null)
 				continue;
@@ -243,7 +247,7 @@ static class Device
 			var sprite = widget as UISprite;
 			if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
 				line += " sprite=" + sprite.spriteName;
-			var texture = widget as UITexture;
+			var texture = widget is UITexture || widget is UI2DSprite ? (UIBasicSprite)widget : null;
 			if (texture != null && texture.mainTexture != null)
 				line += " texture=" + texture.mainTexture.width + "x" + texture.mainTexture.height;
 			var toggle = go.GetComponent<UIToggle>();

@@ -2,7 +2,8 @@
 // objects (OnPress, OnClick, OnDragStart, OnDrag, OnDragEnd, OnDrop, sent with SendMessage). There
 // is no device here: the host program plays the finger through Press, Move and Release. Events
 // flow only while an enabled UICamera is active; the object under a screen point is the one whose
-// enabled collider's world bounds hold it, front-most by widget depth.
+// enabled collider's world bounds hold it, front-most by widget depth. Unity's own OnMouseDown,
+// OnMouseDrag and OnMouseUp go to the pressed collider's object with the same finger.
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -148,6 +149,7 @@ public class UICamera : MonoBehaviour
 		Input.Press(KeyCode.Mouse0);
 		hoveredObject = target;
 		Notify(target, "OnPress", true);
+		Notify(target, "OnMouseDown", null);
 		End();
 		return true;
 	}
@@ -171,6 +173,7 @@ public class UICamera : MonoBehaviour
 		}
 		if (touch.dragStarted && touch.delta != Vector2.zero)
 			Notify(touch.dragged, "OnDrag", touch.delta);
+		Notify(touch.pressed, "OnMouseDrag", null);
 		End();
 	}
 
@@ -186,6 +189,7 @@ public class UICamera : MonoBehaviour
 		if (touch.dragStarted)
 			Notify(touch.dragged, "OnDragEnd", null);
 		Notify(touch.pressed, "OnPress", false);
+		Notify(touch.pressed, "OnMouseUp", null);
 		if (!touch.dragStarted)
 			Notify(touch.pressed, "OnClick", null);
 		else if (touch.current != null)

@@ -1,6 +1,6 @@
 /*
  * Stand-in for the power-up kit's PowerUpManager: keeps the power-ups the player has picked up,
- * in the order added.
+ * in the order added, and prints each.
  */
 using System.Collections.Generic;
 
@@ -11,5 +11,6 @@ public class PowerUpManager
 	public void Add (CustomizablePowerUp powerUp)
 	{
 		powerUps.Add(powerUp);
+		UnityEngine.Debug.Log("PowerUpManager: picked up " + powerUp.name);
 	}
 }

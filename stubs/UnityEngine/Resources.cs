@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Resources and TextAsset: assets read from the Resources folder beside the
 // game's output (Resources/<path>.<ext>); a missing asset is null. Loaded assets are kept, as
 // Unity keeps them, so a second load gives the same object.
-// Images (.png, .jpg) load as Texture2D, audio files (.wav, .ogg, .mp3) as AudioClip.
+// Images (.png, .jpg) load as Texture2D, audio files (.wav, .ogg, .mp3) as AudioClip; a material
+// (.mat) or animation clip (.anim) loads as a blank one.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -70,6 +71,10 @@ namespace UnityEngine
 					return null;
 				return type == typeof(Sprite) ? new Sprite { texture = texture } : (Object)texture;
 			}
+			if (ext == ".mat" && type.IsAssignableFrom(typeof(Material)))
+				return new Material((Shader)null);
+			if (ext == ".anim" && type.IsAssignableFrom(typeof(AnimationClip)))
+				return new AnimationClip();
 			if ((ext == ".wav" || ext == ".ogg" || ext == ".mp3") && type.IsAssignableFrom(typeof(AudioClip)))
 				return AudioClip.Read(File.ReadAllBytes(file), Path.GetFileNameWithoutExtension(file));
 			return null;

@@ -9,6 +9,9 @@ namespace UnityEngine.UI
 		public class ButtonClickedEvent : UnityEvent { }
 
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
+
+		// The host's tap reaches the button as a pointer's click does in Unity.
+		void OnClick() { onClick.Invoke(); }
 	}
 
 	public struct SpriteState
