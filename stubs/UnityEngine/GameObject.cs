@@ -195,7 +195,10 @@ namespace UnityEngine
 				foreach (var c in Live.ToList())
 					PlayerLoop.Deactivate(c);
 			foreach (var c in Live.ToList())
+			{
 				PlayerLoop.SendDestroy(c);
+				c.destroyed = true; // its components go with it, as in Unity
+			}
 			if (transform.parent != null)
 				transform.parent.RemoveChild(transform);
 			PlayerLoop.RemoveRoot(this);
