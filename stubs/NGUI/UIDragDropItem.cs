@@ -1,7 +1,8 @@
 // Stand-in for NGUI's UIDragDropItem: an object that the finger picks up and drags once the touch
 // passes the drag threshold (along the allowed direction), moving with the finger, and that is
 // dropped when the finger lifts. While it is dragged its collider and drag-scroll view are off.
-// On release it goes back under the parent it had, whose grid then lays its children out again.
+// On release it goes under the drop container below the finger (UIDragDropContainer), or back under
+// the parent it had; that parent's grid then lays its children out again.
 using System.Collections;
 using UnityEngine;
 
@@ -123,7 +124,9 @@ public class UIDragDropItem : MonoBehaviour
 			mCollider.enabled = true;
 		if (mDragScrollView != null)
 			mDragScrollView.enabled = true;
-		mTrans.parent = mParent;
+		var container = surface != null ? surface.GetComponentInParent<UIDragDropContainer>() : null;
+		mTrans.parent = container == null ? mParent : container.reparentTarget != null ? container.reparentTarget : container.transform;
+		mParent = mTrans.parent;
 		var grid = mParent != null ? mParent.GetComponent<UIGrid>() : null;
 		if (grid != null)
 			StartCoroutine(RepositionNextFrame(grid));
@@ -136,4 +139,11 @@ public class UIDragDropItem : MonoBehaviour
 		if (grid != null)
 			grid.Reposition();
 	}
+}
+
+/// <summary>Stand-in for NGUI's UIDragDropContainer: an item dropped on it or on what lies below it
+/// goes under its reparentTarget (or under it).</summary>
+public class UIDragDropContainer : MonoBehaviour
+{
+	public Transform reparentTarget;
 }

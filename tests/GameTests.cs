@@ -1,0 +1,129 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// Playing a puzzle through the host, as a person does: the 4 x 3 mode of the first picture.
+public class GameTests
+{
+	static string RectOf(string screen, string path)
+	{
+		var m = Regex.Match(screen, "^" + Regex.Escape(path) + @" \[(\S+ \S+)\]", RegexOptions.Multiline);
+		return m.Success ? m.Groups[1].Value : null;
+	}
+
+	static string Cell(int id, int size = 232)
+	{
+		var c = GameSession.Cell(id);
+		return (c.x - 116) + "," + (c.y - 116) + " " + size + "x" + size;
+	}
+
+	[Fact]
+	public void ANewGameCutsThePictureIntoTheScrollerAndAPieceGoesToItsCell()
+	{
+		using (var game = new GameSession(Host.NewDataDir()))
+		{
+			var screen = game.StartFirstPicture();
+			var pieces = GameSession.Pieces(screen);
+			Assert.Equal(Enumerable.Range(0, 12), pieces.Keys.OrderBy(k => k));
+			Assert.All(pieces.Values, p => Assert.Contains("/Scroller/Grid/", p.path));
+			Assert.All(pieces.Values, p => Assert.Equal((72, 72), (p.w, p.h)));
+			Assert.DoesNotContain("ProgressView", screen);
+			Assert.Equal("26,12 928x696", RectOf(screen, "UI Root/Game/FieldHolder/FieldBorder"));
+
+			screen = game.Place(6);
+			Assert.Equal(Cell(6), RectOf(screen, "UI Root/Game/FieldHolder/Field/ContainerField/piece_6"));
+		}
+	}
+
+	[Fact]
+	public void APieceSnapsToTheNearestCellJoinsItsNeighbourAndGoesBackToTheScroller()
+	{
+		using (var game = new GameSession(Host.NewDataDir()))
+		{
+			game.StartFirstPicture();
+			var screen = game.Place(0, -40, -30);
+			Assert.Equal(Cell(0), RectOf(screen, "UI Root/Game/FieldHolder/Field/ContainerField/piece_0"));
+			game.Place(1);
+			var to = GameSession.Cell(6);
+			screen = game.Send("drag piece_1 " + to.x + " " + to.y + ";screen");
+			Assert.Equal(Cell(5), RectOf(screen, "UI Root/Game/FieldHolder/Field/ContainerField/piece_0"));
+
+			game.Place(11);
+			screen = game.Send("drag piece_11 1076 300;screen");
+			Assert.Contains("/Scroller/Grid/", GameSession.Pieces(screen)[11].path);
+		}
+	}
+
+	[Fact]
+	public void ATapTurnsAPieceOnTheFieldWhenRotationIsOn()
+	{
+		using (var game = new GameSession(Host.NewDataDir()))
+		{
+			game.StartFirstPicture(rotation: true);
+			var sprite = "UI Root/Game/FieldHolder/Field/ContainerField/piece_1/sprite_1";
+			var before = RectOf(game.Place(1), sprite).Split(' ')[1].Split('x').Select(int.Parse).ToArray();
+			var after = RectOf(game.Send("tap piece_1;wait 1;screen"), sprite).Split(' ')[1].Split('x').Select(int.Parse).ToArray();
+			Assert.NotEqual(before[0] > before[1], after[0] > after[1]);
+		}
+	}
+
+	// Continue is offered to subscribers only (PackagesBuilder marks started pictures for them), and
+	// the billing stand-in answers unpaid: the save itself is checked.
+	[Fact]
+	public void AMoveAndAPauseSaveThePiecesAndTheTime()
+	{
+		var data = Host.NewDataDir();
+		using (var game = new GameSession(data))
+		{
+			game.StartFirstPicture();
+			game.Place(5);
+			game.Send("wait 3;pause");
+		}
+		var save = File.ReadAllText(Path.Combine(data, "Saves", "Butterflies_0_0.save_v2"));
+		Assert.Matches(@"<Piece id=""5"" container=""0"">\s*<Position>\s*<x>1</x>\s*<y>1</y>", save);
+		Assert.Matches(@"<Piece id=""4"" container=""1"">", save);
+		Assert.DoesNotMatch(@"spentInGameTime=""[0-3]""", save);
+	}
+
+	[Fact]
+	public void RestartAsksAndThenDealsANewGame()
+	{
+		using (var game = new GameSession(Host.NewDataDir()))
+		{
+			game.StartFirstPicture();
+			game.Place(2);
+			var screen = game.Send("tap Restart;screen");
+			Assert.Contains("RestartView(Clone)/Panel/Yes", screen);
+			screen = game.Send("tap Yes;wait 5;screen");
+			Assert.DoesNotContain("RestartView", screen);
+			Assert.DoesNotContain("TutorialView", screen);
+			Assert.All(GameSession.Pieces(screen).Values, p => Assert.Contains("/Scroller/Grid/", p.path));
+		}
+	}
+
+	[Fact]
+	public void TheLastJoinFinishesThePuzzleAndKeepsTheBestTime()
+	{
+		var data = Host.NewDataDir();
+		using (var game = new GameSession(data))
+		{
+			game.StartFirstPicture();
+			string screen = null;
+			foreach (var id in new[] { 0, 1, 2, 3, 7, 6, 5, 4, 8, 9, 10, 11 })
+				screen = game.Place(id);
+			Assert.Contains("GoNextView(Clone)/Panel/Go", screen);
+			var share = game.Send("tap Share");
+			Assert.Contains("MobileKit: share", share);
+			Assert.True(File.Exists(Path.Combine(data, "Screenshot.jpg")));
+			screen = game.Send("tap Go;screen");
+			var time = Regex.Match(screen, "Panel/Time .*\"(.*)\"").Groups[1].Value;
+			Assert.Contains("Panel/BestTime [652,480 312x48] \"Best time: " + time + "\"", screen);
+			Assert.Contains("Panel/Pieces [316,408 312x48] \"12\"", screen);
+			Assert.Contains("Panel/Rotation [652,408 312x48] \"Off\"", screen);
+			screen = game.Send("tap CongratulationView(Clone)/Panel/Home;wait 3;tap PageItem(Clone);screen");
+			Assert.Contains("scene toMenu", screen);
+			Assert.Contains("BestTime [690,520 300x40] \"[b]" + time + "\"", screen);
+		}
+	}
+}
