@@ -232,6 +232,8 @@ static class Device
 			if (!go.activeInHierarchy)
 				continue;
 			var widget = go.GetComponent<UIWidget>();
+			if (widget != null && !widget.enabled)
+				widget = null; // a disabled widget is not drawn
 			var collider = go.GetComponent<Collider>();
 			if (widget == null && collider == null && go.GetComponent<UIEventListener>() == null)
 				continue;
@@ -245,7 +247,7 @@ static class Device
 			var sprite = widget as UISprite;
 			if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
 				line += " sprite=" + sprite.spriteName;
-			var texture = widget as UITexture;
+			var texture = widget is UITexture || widget is UI2DSprite ? (UIBasicSprite)widget : null;
 			if (texture != null && texture.mainTexture != null)
 				line += " texture=" + texture.mainTexture.width + "x" + texture.mainTexture.height;
 			var toggle = go.GetComponent<UIToggle>();

@@ -194,12 +194,11 @@ namespace UnityEngine
 			if (activeInHierarchy)
 				foreach (var c in Live.ToList())
 					PlayerLoop.Deactivate(c);
-			var live = Live.ToList();
-			foreach (var c in live)
+			foreach (var c in Live.ToList())
+			{
 				PlayerLoop.SendDestroy(c);
-			// As in Unity, the object's components are gone with it and compare == null.
-			foreach (var c in live)
-				c.destroyed = true;
+				c.destroyed = true; // its components go with it, as in Unity
+			}
 			if (transform.parent != null)
 				transform.parent.RemoveChild(transform);
 			PlayerLoop.RemoveRoot(this);
