@@ -34,6 +34,7 @@ namespace PuzzleGame.Game.UI
             settingsView.lableSticking.text = LanguageManager.Instance.GetTextValue("key" + (SettingsManager.GetBoolean("is_sticking_enabled") ? "On" : "Off"));
 
             currentCultureInfo = LanguageManager.Instance.CurrentlyLoadedCulture;
+            currentLang = System.Array.IndexOf(langList, currentCultureInfo.languageCode);
             settingsView.lableLang.text = currentCultureInfo.nativeName.ToUpper();
         }
         #region Base controller realization
