@@ -15,6 +15,7 @@ static class TestSetup
 		var dir = Path.Combine(Path.GetTempPath(), "puzzle-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		Environment.SetEnvironmentVariable("PUZZLE_DATA_DIR", dir);
+		Environment.SetEnvironmentVariable("PUZZLE_CONTENT_SERVER", "http://127.0.0.1:" + ContentServer.Port + "/");
 	}
 
 	internal static string Data(string name)

@@ -200,6 +200,9 @@ namespace UnityEngine
 				transform.parent.RemoveChild(transform);
 			PlayerLoop.RemoveRoot(this);
 			base.DestroyNow();
+			// As in Unity, the components of a destroyed object compare equal to null too.
+			foreach (var c in Live.ToList())
+				c.destroyed = true;
 		}
 	}
 
