@@ -1,0 +1,135 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using DLC;
+using DLC.Downloader;
+using SimpleJSON;
+using UnityEngine;
+using Xunit;
+
+// The rules that the content jobs rest on.
+public class ContentRuleTests
+{
+	[Fact]
+	public void DownloaderTaskSavesOnSuccessAndCallsBackAFailureOnlyAfterItsSixthAttempt()
+	{
+		string dir = Host.NewDataDir(), from = Path.Combine(dir, "a.txt"), to = Path.Combine(dir, "b.txt");
+		File.WriteAllText(from, "x");
+		int calls = 0;
+		var ok = new DownloaderTask("file://" + from, to);
+		ok.taskFinished += t => { };
+		ok.taskFinishedSucsess += t => calls++;
+		ok.Start();
+		ok.Update();
+		Assert.True(ok.IsSuccesfull && calls == 1 && File.ReadAllText(to) == "x");
+
+		var bad = new DownloaderTask("file://" + Path.Combine(dir, "none.txt"), Path.Combine(dir, "c.txt"));
+		bad.taskFinished += t => { };
+		bad.taskFinishedSucsess += t => calls++;
+		for (int i = 0; i < 5; i++)
+		{
+			bad.Start();
+			bad.Update();
+		}
+		Assert.True(bad.Failed && calls == 1);
+		bad.Start();
+		bad.Update();
+		Assert.True(calls == 2 && bad.CurrentAttempt == 6 && !bad.IsSuccesfull && !File.Exists(bad.To));
+	}
+
+	[Fact]
+	public void MonoDownloaderRunsThreeTasksAtOnceAndForgetsThemWhenDone()
+	{
+		string dir = Host.NewDataDir();
+		var downloader = new GameObject("Downloader").AddComponent<MonoDownloader>();
+		for (int i = 0; i < 5; i++)
+		{
+			File.WriteAllText(Path.Combine(dir, i + ".txt"), "x");
+			downloader.StartDownload("file://" + Path.Combine(dir, i + ".txt"), Path.Combine(dir, "got", i + ".txt"), null);
+		}
+		string first = "file://" + Path.Combine(dir, "0.txt");
+		Assert.Same(downloader.StartDownload(first, Path.Combine(dir, "other.txt"), null), downloader.StartDownload(first, Path.Combine(dir, "got", "0.txt"), null));
+
+		PlayerLoop.Frame();
+		Assert.True(downloader.ActiveSlots == 3 && downloader.TotalTasks == 5 && downloader.HasTask(first));
+		PlayerLoop.Run(0.2f);
+		Assert.False(downloader.HasTask(first));
+		Assert.Equal(5, Directory.GetFiles(Path.Combine(dir, "got")).Length);
+		UnityEngine.Object.DestroyImmediate(downloader.gameObject);
+	}
+
+	[Fact]
+	public void LocalTextureRequestReadsALocalCopyAndDownloadsAndKeepsTheRest()
+	{
+		string stored = FileUtils.CombinePath(Location.Local, "Stored", "a.jpg");
+		Directory.CreateDirectory(Path.GetDirectoryName(stored));
+		File.WriteAllText(stored, "x");
+
+		Assert.Equal("http://elsewhere/b.jpg", new LocalTextureRequest("http://elsewhere/b.jpg", null).PrefixedPath);
+		Assert.Equal("file://" + stored, new LocalTextureRequest(stored, null).PrefixedPath);
+		Assert.Equal("file://" + stored, new LocalTextureRequest("Stored/a.jpg", null).PrefixedPath);
+		var remote = new LocalTextureRequest("Remote/c.jpg", null);
+		Assert.Equal(URLManager.AddPrefix("Remote/c.jpg"), remote.PrefixedPath);
+		remote.saveImageToLocal(new byte[] { 1 });
+		Assert.Equal("file://" + FileUtils.CombinePath(Location.Local, "Remote/c.jpg"), new LocalTextureRequest("Remote/c.jpg", null).PrefixedPath);
+	}
+
+	[Fact]
+	public void UnZipSkipsEntriesOutsideItsFolderAndReportsOnTheMainThread()
+	{
+		string dir = Host.NewDataDir(), zip = Path.Combine(dir, "pack.zip"), outside = Path.Combine(dir, "outside.txt");
+		using (var archive = ZipFile.Open(zip, ZipArchiveMode.Create))
+			foreach (string name in new[] { "pack/a.txt", "../outside.txt" })
+				using (var writer = new StreamWriter(archive.CreateEntry(name).Open()))
+					writer.Write("x");
+		string reported = null;
+		int thread = 0;
+		UnZip.unZipFile(zip, Path.Combine(dir, "out"), "pack", (done, alias) => { reported = done + " " + alias; thread = Environment.CurrentManagedThreadId; });
+		for (int i = 0; i < 200 && reported == null; i++, System.Threading.Thread.Sleep(10))
+			PlayerLoop.Frame();
+
+		Assert.Equal("True pack", reported);
+		Assert.Equal(Environment.CurrentManagedThreadId, thread);
+		Assert.True(File.Exists(Path.Combine(dir, "out", "pack", "a.txt")) && !File.Exists(outside));
+	}
+
+	[Fact]
+	public void DateFrameIsActiveFromItsStartDayToItsEndDay()
+	{
+		Assert.True(new DateFrame().IsActive);
+		Assert.True(new DateFrame(JSON.Parse("{}")["timeframe"]).IsActive);
+		Assert.True(new DateFrame(DateTime.Now.Date, DateTime.Now.Date).IsActive);
+		Assert.False(DateFrame.Expired.IsActive);
+		Assert.False(new DateFrame(DateTime.Now.Date.AddDays(1), DateTime.MaxValue).IsActive);
+		var past = new DateFrame(JSON.Parse("{\"start_date\": \"2000/01/01\", \"end_date\": \"2000/12/31\"}"));
+		Assert.True(!past.IsActive && past.StartDateString == "2000/01/01" && past.EndDateString == "2000/12/31");
+	}
+
+	[Fact]
+	public void PictureSetStatusFollowsItsFilesAndDatesAndPaidPicturesAreNotFree()
+	{
+		Content.Instance = new Content();
+		var set = new PictureSet(JSON.Parse("{\"package_id\": \"Rules\", \"name\": \"Rules\", \"availability\": true, \"size\": 2, \"version\": 1, \"item_id\": \"item\", \"images\": [{\"index\": 0, \"free\": true}]}"));
+		Assert.True(set.IsPaid && set.Pictures[0].IsFree && !set.Pictures[1].IsFree && set.ShouldBeDisplayed);
+		set.UpdateStatus();
+		Assert.Equal(PictureSetStatus.NOT_DOWNLOADED, set.Status);
+
+		Directory.CreateDirectory(Path.GetDirectoryName(set.ArchivePath));
+		File.WriteAllText(set.ArchivePath, "zip");
+		set.UpdateStatus();
+		Assert.True(set.Status == PictureSetStatus.NOT_UNPACKED && !set.isAvailable);
+
+		foreach (string file in set.Pictures.SelectMany(p => new[] { p.CoverPath, p.TexturePath }))
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(file));
+			File.WriteAllText(file, "jpg");
+		}
+		set.UpdateStatus();
+		Assert.True(set.Status == PictureSetStatus.AVAILABLE && set.isAvailable);
+
+		set.DateFrame = DateFrame.Expired;
+		set.UpdateStatus();
+		Assert.True(set.Status == PictureSetStatus.OBSOLETE && !set.isAvailable && !set.ShouldBeDisplayed);
+	}
+}
