@@ -189,7 +189,7 @@ public class ContentTests
 		ContentLoader.Init();
 		Content.Instance = ContentStoreParser.Parse(File.ReadAllText(Server("content.json")), new Content());
 		string scene = Path.Combine(Host.NewDataDir(), "music.scene");
-		File.WriteAllText(scene, "{ \"name\": \"MusicPlayer\", \"components\": { \"AudioSource\": {}, \"MusicPlayer\": { \"pieceMergeSounds\": [\"@Sounds/piece_put\"] } } }");
+		File.WriteAllText(scene, "{ \"name\": \"MusicPlayer\", \"components\": { \"AudioSource\": {}, \"MusicPlayer\": { \"pieceMergeSounds\": [\"@Sounds/piece_merge\"] } } }");
 		try
 		{
 			using (new ContentServer())
