@@ -1,10 +1,28 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
+using Xunit.Sdk;
 
-// The game's state is static, as in Unity: tests run one at a time.
+// The game's state is static, as in Unity: tests run one at a time, each in an empty world.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: EmptyWorld]
+
+[AttributeUsage(AttributeTargets.Assembly | AttributeTargets.Class | AttributeTargets.Method)]
+sealed class EmptyWorld : BeforeAfterTestAttribute
+{
+	public override void Before(MethodInfo methodUnderTest)
+	{
+		SceneManager.LoadPending();
+		foreach (var go in PlayerLoop.Roots)
+			UnityEngine.Object.DestroyImmediate(go);
+		// A new process starts in the menu state.
+		typeof(GameManager).GetField("currentState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, GameManager.GameManagerState.MENU);
+	}
+}
 
 // Every test run keeps the game's saves, prefs and downloads in a folder of its own.
 static class TestSetup
