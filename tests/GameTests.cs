@@ -29,10 +29,10 @@ public class GameTests
 			Assert.All(pieces.Values, p => Assert.Contains("/Scroller/Grid/", p.path));
 			Assert.All(pieces.Values, p => Assert.Equal((72, 72), (p.w, p.h)));
 			Assert.DoesNotContain("ProgressView", screen);
-			Assert.Equal("26,12 928x696", RectOf(screen, "UI Root/Game/FieldHolder/FieldBorder"));
+			Assert.Equal("26,12 928x696", RectOf(screen, "UI Root/GameView(Clone)/Game/FieldHolder/FieldBorder"));
 
 			screen = game.Place(6);
-			Assert.Equal(Cell(6), RectOf(screen, "UI Root/Game/FieldHolder/Field/ContainerField/piece_6"));
+			Assert.Equal(Cell(6), RectOf(screen, "UI Root/GameView(Clone)/Game/FieldHolder/Field/ContainerField/piece_6"));
 		}
 	}
 
@@ -43,11 +43,11 @@ public class GameTests
 		{
 			game.StartFirstPicture();
 			var screen = game.Place(0, -40, -30);
-			Assert.Equal(Cell(0), RectOf(screen, "UI Root/Game/FieldHolder/Field/ContainerField/piece_0"));
+			Assert.Equal(Cell(0), RectOf(screen, "UI Root/GameView(Clone)/Game/FieldHolder/Field/ContainerField/piece_0"));
 			game.Place(1);
 			var to = GameSession.Cell(6);
 			screen = game.Send("drag piece_1 " + to.x + " " + to.y + ";screen");
-			Assert.Equal(Cell(5), RectOf(screen, "UI Root/Game/FieldHolder/Field/ContainerField/piece_0"));
+			Assert.Equal(Cell(5), RectOf(screen, "UI Root/GameView(Clone)/Game/FieldHolder/Field/ContainerField/piece_0"));
 
 			game.Place(11);
 			screen = game.Send("drag piece_11 1076 300;screen");
@@ -61,7 +61,7 @@ public class GameTests
 		using (var game = new GameSession(Host.NewDataDir()))
 		{
 			game.StartFirstPicture(rotation: true);
-			var sprite = "UI Root/Game/FieldHolder/Field/ContainerField/piece_1/sprite_1";
+			var sprite = "UI Root/GameView(Clone)/Game/FieldHolder/Field/ContainerField/piece_1/sprite_1";
 			var before = RectOf(game.Place(1), sprite).Split(' ')[1].Split('x').Select(int.Parse).ToArray();
 			var after = RectOf(game.Send("tap piece_1;wait 1;screen"), sprite).Split(' ')[1].Split('x').Select(int.Parse).ToArray();
 			Assert.NotEqual(before[0] > before[1], after[0] > after[1]);
@@ -98,6 +98,7 @@ public class GameTests
 			screen = game.Send("tap Yes;wait 5;screen");
 			Assert.DoesNotContain("RestartView", screen);
 			Assert.DoesNotContain("TutorialView", screen);
+			Assert.Equal(12, Regex.Matches(screen, @"/piece_\d+ \[").Count);
 			Assert.All(GameSession.Pieces(screen).Values, p => Assert.Contains("/Scroller/Grid/", p.path));
 		}
 	}
