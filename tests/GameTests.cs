@@ -68,8 +68,8 @@ public class GameTests
 		}
 	}
 
-	// Continue is offered to subscribers only (PackagesBuilder marks started pictures for them), and
-	// the billing stand-in answers unpaid: the save itself is checked.
+	// Continue is offered to subscribers only (PackagesBuilder marks started pictures for them): see
+	// ContinueTests; here the save itself is checked.
 	[Fact]
 	public void AMoveAndAPauseSaveThePiecesAndTheTime()
 	{

@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
+using PuzzleGame.Game.Timer;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.Purchasing.Security;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Continue is offered to subscribers only: here, in this process, the test gives the store's monthly
+// subscription a receipt signed with a key of its own, and the store's validator that key.
+public class ContinueTests
+{
+	const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+
+	[Fact]
+	public void ContinuingPutsBackEachPiecesPlaceAndRotationAndTheTime()
+	{
+		Environment.SetEnvironmentVariable("PUZZLE_OFFLINE", "1");
+		try
+		{
+			SceneManager.BuildScenes = new List<string> { "loading", "start", "toGame", "toMenu" };
+			SceneManager.Builder = name => PrefabFormat.LoadScene(Path.Combine(AppContext.BaseDirectory, "Scenes", name + ".scene"));
+			SceneManager.LoadScene("loading");
+			PlayerLoop.Run(5f);
+			SetSubscriptionPaid();
+
+			Tap("PageItem(Clone)");
+			GameObject.Find("UI Root/StartedGameSettingsView(Clone)").GetComponentInChildren<UISlider>().value = 1f;
+			Tap("StartedGameSettingsView(Clone)/Panel/Start");
+			PlayerLoop.Run(5f);
+			if (GameObject.Find("UI Root/TutorialView(Clone)") != null)
+				Tap("TutorialView(Clone)/Overlay");
+			foreach (var piece in Pieces().Where(p => p.GetComponent<Collider>().enabled).Take(2))
+				DragToItsCell(piece);
+			Tap(Pieces().First(p => p.transform.parent.name == "ContainerField").name);
+			PlayerLoop.Run(3f);
+			var played = State();
+			int time = GameTimer.currentTime;
+
+			Tap("GameView(Clone)/Game/ToolBarHolder/Toolbar/Home");
+			Tap("QuitView(Clone)/Panel/Yes");
+			PlayerLoop.Run(3f);
+			Tap("Package Started");
+			Tap("PageItem(Clone)");
+			Assert.Equal("Continue", GameObject.Find("UI Root/StartedGameSettingsView(Clone)/Panel/Start").GetComponentInChildren<UILabel>().text);
+			Tap("StartedGameSettingsView(Clone)/Panel/Start");
+			PlayerLoop.Run(5f);
+
+			Assert.Equal(played.Where(p => p.Value.Item1 != "Grid"), State().Where(p => p.Value.Item1 != "Grid"));
+			Assert.Equal(played.Select(p => p.Value.Item3), State().Select(p => p.Value.Item3));
+			Assert.InRange(GameTimer.currentTime, time, time + 6);
+		}
+		finally
+		{
+			Store.subscription_month.IsPurchasedActive = false;
+			Environment.SetEnvironmentVariable("PUZZLE_OFFLINE", null);
+			foreach (var root in PlayerLoop.Roots.ToList())
+				UnityEngine.Object.DestroyImmediate(root);
+		}
+	}
+
+	static void SetSubscriptionPaid()
+	{
+		using (var key = RSA.Create(2048))
+		{
+			string json = JsonSerializer.Serialize(new { orderId = "1", packageName = Application.bundleIdentifier,
+				productId = Store.subscription_month.productID, purchaseTime = 0L, purchaseState = 0 });
+			string signature = Convert.ToBase64String(key.SignData(Encoding.UTF8.GetBytes(json), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1));
+			string receipt = JsonSerializer.Serialize(new { Store = "GooglePlay", TransactionID = "1",
+				Payload = JsonSerializer.Serialize(new { json, signature }) });
+			var store = OpenIABStore.Instance;
+			typeof(OpenIABStore).GetField("validator", Private).SetValue(store,
+				new CrossPlatformValidator(key.ExportSubjectPublicKeyInfo(), null, Application.bundleIdentifier));
+			var controller = (IStoreController)typeof(OpenIABStore).GetField("m_Controller", Private).GetValue(store);
+			typeof(Product).GetProperty("receipt").SetValue(controller.products.WithID(Store.subscription_month.productID), receipt);
+		}
+	}
+
+	static List<GameObject> Pieces()
+	{
+		return PlayerLoop.AllGameObjects().Where(go => go.activeInHierarchy && go.name.StartsWith("piece_")).ToList();
+	}
+
+	// Each piece's container, place and turn.
+	static SortedDictionary<string, (string, Vector3, int)> State()
+	{
+		return new SortedDictionary<string, (string, Vector3, int)>(Pieces().ToDictionary(p => p.name,
+			p => (p.transform.parent.name, p.transform.position, p.GetComponent<PuzzleGame.Game.Piece.PieceRotation>().CurrentRotationInDegrees)));
+	}
+
+	static Vector2 ScreenPoint(Vector3 world)
+	{
+		var p = UnityEngine.Object.FindObjectOfType<UICamera>().GetComponent<Camera>().WorldToScreenPoint(world);
+		return new Vector2(p.x, p.y);
+	}
+
+	static void DragToItsCell(GameObject piece)
+	{
+		Vector2 from = ScreenPoint(piece.GetComponent<Collider>().bounds.center);
+		Vector2 to = ScreenPoint(PuzzleGrid.coordinatesToPosition(PuzzleGrid.indexToCoordinates(int.Parse(piece.name.Substring(6)))));
+		UICamera.Press(piece, from);
+		for (int i = 0; i <= 10; i++)
+		{
+			PlayerLoop.Frame();
+			UICamera.Move(Vector2.Lerp(from, to, i / 10f));
+		}
+		UICamera.Release();
+		PlayerLoop.Run(1f);
+	}
+
+	static void Tap(string path)
+	{
+		var go = PlayerLoop.AllGameObjects().First(o => o.activeInHierarchy && (o.name == path || PathOf(o).EndsWith("/" + path)));
+		UICamera.Press(go, ScreenPoint(go.GetComponent<Collider>().bounds.center));
+		PlayerLoop.Frame();
+		UICamera.Release();
+		PlayerLoop.Run(1f);
+	}
+
+	static string PathOf(GameObject go)
+	{
+		return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
+	}
+}
