@@ -12,6 +12,8 @@ public class GameTests
 		return m.Success ? m.Groups[1].Value : null;
 	}
 
+	const string Field = "UI Root/GameView(Clone)/Game/FieldHolder/Field/ContainerField/";
+
 	static string Cell(int id, int size = 232)
 	{
 		var c = GameSession.Cell(id);
@@ -32,7 +34,7 @@ public class GameTests
 			Assert.Equal("26,12 928x696", RectOf(screen, "UI Root/GameView(Clone)/Game/FieldHolder/FieldBorder"));
 
 			screen = game.Place(6);
-			Assert.Equal(Cell(6), RectOf(screen, "UI Root/GameView(Clone)/Game/FieldHolder/Field/ContainerField/piece_6"));
+			Assert.Equal(Cell(6), RectOf(screen, Field + "piece_6"));
 		}
 	}
 
@@ -43,15 +45,51 @@ public class GameTests
 		{
 			game.StartFirstPicture();
 			var screen = game.Place(0, -40, -30);
-			Assert.Equal(Cell(0), RectOf(screen, "UI Root/GameView(Clone)/Game/FieldHolder/Field/ContainerField/piece_0"));
+			Assert.Equal(Cell(0), RectOf(screen, Field + "piece_0"));
 			game.Place(1);
 			var to = GameSession.Cell(6);
 			screen = game.Send("drag piece_1 " + to.x + " " + to.y + ";screen");
-			Assert.Equal(Cell(5), RectOf(screen, "UI Root/GameView(Clone)/Game/FieldHolder/Field/ContainerField/piece_0"));
+			Assert.Equal(Cell(5), RectOf(screen, Field + "piece_0"));
 
 			game.Place(11);
 			screen = game.Send("drag piece_11 1076 300;screen");
 			Assert.Contains("/Scroller/Grid/", GameSession.Pieces(screen)[11].path);
+		}
+	}
+
+	// A piece joins a neighbour that lies where it belongs beside it, wherever the two are on the field.
+	[Fact]
+	public void APieceJoinsOnlyANeighbourOnItsOwnSide()
+	{
+		using (var game = new GameSession(Host.NewDataDir()))
+		{
+			game.StartFirstPicture();
+			game.Place(1, 232, 232);
+			game.Place(0, 232, 232);
+			game.Place(2, 0, 464);
+			var to = GameSession.Cell(4);
+			var screen = game.Send("drag piece_0 " + to.x + " " + to.y + ";screen");
+			Assert.Equal(Cell(5), RectOf(screen, Field + "piece_1"));
+			Assert.Equal(Cell(10), RectOf(screen, Field + "piece_2"));
+		}
+	}
+
+	// With sticking on, a group in its place locks once it holds a corner and more than nine pieces.
+	[Fact]
+	public void AGroupInPlaceWithACornerLocksPastNinePieces()
+	{
+		using (var game = new GameSession(Host.NewDataDir()))
+		{
+			game.StartFirstPicture();
+			foreach (var id in new[] { 0, 1, 2, 4, 5, 6, 8, 9, 10 })
+				game.Place(id);
+			var to = GameSession.Cell(1);
+			var screen = game.Send("drag piece_0 " + to.x + " " + to.y + ";screen");
+			Assert.Equal(Cell(11), RectOf(screen, Field + "piece_10"));
+			game.Send("drag piece_1 " + to.x + " " + to.y);
+			game.Place(3);
+			screen = game.Send("drag piece_0 " + to.x + " " + to.y + ";screen");
+			Assert.Equal(Cell(0), RectOf(screen, Field + "piece_0"));
 		}
 	}
 
@@ -61,7 +99,7 @@ public class GameTests
 		using (var game = new GameSession(Host.NewDataDir()))
 		{
 			game.StartFirstPicture(rotation: true);
-			var sprite = "UI Root/GameView(Clone)/Game/FieldHolder/Field/ContainerField/piece_1/sprite_1";
+			var sprite = Field + "piece_1/sprite_1";
 			var before = RectOf(game.Place(1), sprite).Split(' ')[1].Split('x').Select(int.Parse).ToArray();
 			var after = RectOf(game.Send("tap piece_1;wait 1;screen"), sprite).Split(' ')[1].Split('x').Select(int.Parse).ToArray();
 			Assert.NotEqual(before[0] > before[1], after[0] > after[1]);
