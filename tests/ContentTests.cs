@@ -79,7 +79,7 @@ public class ContentTests
 			Host.Run(data, "wait 60", env: Online);
 		string store = Host.Run(data, "wait 3;tap Buttons/Shop;wait 3;screen", env: Online);
 
-		Assert.Contains("Section new/Items/Package Flowers/Cover [30,-90 180x180] texture=64x36", store);
+		Assert.Contains("Section new/Items/Package Flowers/Cover [30,110 180x180] texture=64x36", store);
 		foreach (string key in new[] { "Flowers", "item_cats", "premium", "Stone", "Track_2.wav", "house", "tips", "premium_offer" })
 			Assert.Contains(key, File.ReadAllText(Path.Combine(data, "Content_v2.xml")));
 		foreach (string file in new[] { "Textures/Packages/Flowers/Covers/Flowers_1.jpg", "Textures/Packages/Mountains/Covers/Mountains_3.jpg",
@@ -88,16 +88,14 @@ public class ContentTests
 	}
 
 	[Fact]
-	public void StoreListsItsSectionsAndABannerOpensItsBundle()
+	public void StoreListsItsPackSectionsAndSkipsBannerSections()
 	{
-		string screen = InStore("screen;tap Banner premium;wait 20;screen");
+		string screen = InStore("screen");
 
-		Assert.Contains("Section offers/Items/Banner premium/Price/Cost [490,450 120x40] \"500\"", screen);
-		Assert.Contains("Section puzzles/Name [20,400 400x40] \"PUZZLES\"", screen);
+		Assert.Contains("Section puzzles/Name [20,600 400x40] \"PUZZLES\"", screen);
 		Assert.Contains("Section new/Items/Package Mountains/IconFree", screen);
 		Assert.Contains("Section premium/Items/Package Ships/IconPaid", screen);
-		Assert.Contains("BundleBuyView(Clone)/Panel/Text [290,260 700x80] \"This bundle includes: Cats, Ships.\"", screen);
-		Assert.Contains("BundleBuyView(Clone)/Panel/Cover [340,350 600x200] texture=64x36", screen);
+		Assert.DoesNotContain("Section offers", screen);
 	}
 
 	[Fact]

@@ -327,6 +327,7 @@ namespace UnityEngine
 		/// <summary>Runs one frame: Start, physics triggers, Update, coroutines, Invoke, LateUpdate, OnGUI, end of frame, destroys, scene loads.</summary>
 		public static void Frame()
 		{
+			WWW.Settle();
 			foreach (var b in ActiveBehaviours())
 				if (!b.started && b.isActiveAndEnabled)
 				{

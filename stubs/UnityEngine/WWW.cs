@@ -1,6 +1,8 @@
 // Stand-in for UnityEngine.WWW: fetches a URL. http:// and https:// go through HttpClient in the
 // background; file:// (or a plain path) is read from disk at once. A coroutine that yields the
-// request waits until it is done.
+// request waits until it is done. Game time runs faster than real time here, so each frame first
+// gives the running downloads up to a second of real time in all (Settle), and a download from a
+// server that answers finishes within a frame or two of game time.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -13,10 +15,14 @@ namespace UnityEngine
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		static readonly HttpClient client = new HttpClient();
+		static readonly System.Collections.Generic.List<WWW> running = new System.Collections.Generic.List<WWW>();
+		const int SettleBudget = 1000;
 
 		readonly string url;
 		readonly CancellationTokenSource cancel = new CancellationTokenSource();
 		volatile bool done;
+		readonly ManualResetEventSlim finished = new ManualResetEventSlim();
+		int settled;
 		byte[] data = new byte[0];
 		string failure;
 		long received, total = -1;
@@ -25,7 +31,11 @@ namespace UnityEngine
 		{
 			this.url = url;
 			if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
+			{
+				lock (running)
+					running.Add(this);
 				Task.Run(Download);
+			}
 			else
 				ReadFile();
 		}
@@ -75,6 +85,25 @@ namespace UnityEngine
 				failure = e.Message;
 			}
 			done = true;
+			finished.Set();
+			lock (running)
+				running.Remove(this);
+		}
+
+		/// <summary>Waits for each running download, up to its share of real time; the PlayerLoop calls it each frame.</summary>
+		internal static void Settle()
+		{
+			WWW[] now;
+			lock (running)
+				now = running.ToArray();
+			foreach (var w in now)
+			{
+				if (w.settled >= SettleBudget)
+					continue;
+				var clock = System.Diagnostics.Stopwatch.StartNew();
+				w.finished.Wait(SettleBudget - w.settled);
+				w.settled += (int)clock.ElapsedMilliseconds + 1;
+			}
 		}
 
 		public override bool keepWaiting { get { return !done; } }

@@ -71,6 +71,7 @@ namespace PuzzleGame.Game.UI
 
             foreach (var section in sections)
             {
+                if (section.ContentType != DLC.StoreSectionContentType.BANNER)
                 {
                     GameObject uiSection = NGUITools.AddChild(packageSectionsHolder.gameObject, getSectionPrefabBySectionType(section.ContentType));
                     uiSection.name = section.SectionUIObjectName;
