@@ -163,7 +163,9 @@ public class ContentTests
 				Wait(2f);
 			}
 			Assert.True(Content.Backgrounds["Stone"].isBackgroundAvailable && Content.Backgrounds["Stone"].isCoverAvailable);
-			var view = NGUITools.AddChild(NGUIUIManager.GetUIRoot().gameObject, Resources.Load("Prefabs/UI/BackgroundView") as GameObject);
+			var chooser = (Resources.Load("Prefabs/UI/GameView") as GameObject).transform.Find("Backgrounds").gameObject;
+			var view = NGUITools.AddChild(NGUIUIManager.GetUIRoot().gameObject, chooser);
+			view.SetActive(true);
 			Wait(1f);
 			var stone = view.GetComponentsInChildren<BackgroundElement>().Single(e => e.Name == "Stone");
 			Assert.NotNull(stone.GetComponent<UITexture>().mainTexture);
