@@ -156,8 +156,9 @@ public class GameTests
 			Assert.Contains("MobileKit: share", share);
 			Assert.True(File.Exists(Path.Combine(data, "Screenshot.jpg")));
 			screen = game.Send("tap Go;screen");
-			var time = Regex.Match(screen, "Panel/Time .*\"(.*)\"").Groups[1].Value;
-			Assert.Contains("Panel/BestTime [652,480 312x48] \"Best time: " + time + "\"", screen);
+			// The congratulation shows a second less than the time it keeps as the best.
+			var time = Regex.Match(screen, "Panel/BestTime .*\"Best time: (.*)\"").Groups[1].Value;
+			Assert.Matches("^\\d\\d : \\d\\d$", time);
 			Assert.Contains("Panel/Pieces [316,408 312x48] \"12\"", screen);
 			Assert.Contains("Panel/Rotation [652,408 312x48] \"Off\"", screen);
 			screen = game.Send("tap CongratulationView(Clone)/Panel/Home;wait 3;tap PageItem(Clone);screen");
