@@ -7,21 +7,8 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public class UIGrid : MonoBehaviour
+public abstract class UIWidgetContainer : MonoBehaviour
 {
-	public delegate void OnReposition();
-
-	public enum Arrangement { Horizontal, Vertical }
-	public enum Sorting { None, Alphabetic, Horizontal, Vertical }
-
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public Sorting sorting = Sorting.None;
-	public int maxPerLine = 0;
-	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-	public bool hideInactive = false;
-	public OnReposition onReposition;
-
 	bool mReposition;
 
 	public bool repositionNow
@@ -45,9 +32,30 @@ public class UIGrid : MonoBehaviour
 	void Update()
 	{
 		if (mReposition)
+		{
+			mReposition = false;
 			Reposition();
+		}
 		enabled = false;
 	}
+
+	public abstract void Reposition();
+}
+
+public class UIGrid : UIWidgetContainer
+{
+	public delegate void OnReposition();
+
+	public enum Arrangement { Horizontal, Vertical }
+	public enum Sorting { None, Alphabetic, Horizontal, Vertical }
+
+	public Arrangement arrangement = Arrangement.Horizontal;
+	public Sorting sorting = Sorting.None;
+	public int maxPerLine = 0;
+	public float cellWidth = 200f;
+	public float cellHeight = 200f;
+	public bool hideInactive = false;
+	public OnReposition onReposition;
 
 	/// <summary>The children to lay out, in sibling order or sorted as asked.</summary>
 	List<Transform> GetChildList()
@@ -65,9 +73,8 @@ public class UIGrid : MonoBehaviour
 		return list;
 	}
 
-	public void Reposition()
+	public override void Reposition()
 	{
-		mReposition = false;
 		int x = 0, y = 0;
 		foreach (var t in GetChildList())
 		{
@@ -86,7 +93,7 @@ public class UIGrid : MonoBehaviour
 	}
 }
 
-public class UITable : MonoBehaviour
+public class UITable : UIWidgetContainer
 {
 	public delegate void OnReposition();
 
@@ -99,33 +106,6 @@ public class UITable : MonoBehaviour
 	public Vector2 padding = Vector2.zero;
 	public OnReposition onReposition;
 
-	bool mReposition;
-
-	public bool repositionNow
-	{
-		set
-		{
-			if (value)
-			{
-				mReposition = true;
-				enabled = true;
-			}
-		}
-	}
-
-	void Start()
-	{
-		Reposition();
-		enabled = false;
-	}
-
-	void Update()
-	{
-		if (mReposition)
-			Reposition();
-		enabled = false;
-	}
-
 	List<Transform> GetChildList()
 	{
 		var list = new List<Transform>();
@@ -137,9 +117,8 @@ public class UITable : MonoBehaviour
 		return list;
 	}
 
-	public void Reposition()
+	public override void Reposition()
 	{
-		mReposition = false;
 		var list = GetChildList();
 		int cols = columns > 0 ? columns : list.Count;
 		var bounds = list.Select(t => NGUIMath.CalculateRelativeWidgetBounds(t, t, !hideInactive)).ToList();
