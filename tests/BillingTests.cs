@@ -19,9 +19,9 @@ public class BillingTests
 {
 	const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
 
-	// Runs the game's scenes in this process, offline, up to the main menu; returns what was printed.
 	static readonly TextWriter Stdout = Console.Out;
 
+	// Runs the game's scenes in this process, offline, up to the main menu; returns what is printed.
 	static StringWriter StartToTheMenu()
 	{
 		var output = new StringWriter();
@@ -34,6 +34,7 @@ public class BillingTests
 		return output;
 	}
 
+	// Unpaid again, no objects left, printing to the console.
 	static void End()
 	{
 		foreach (var item in new[] { Store.subscription_week, Store.subscription_month, Store.subscription_year })
