@@ -102,7 +102,7 @@ public class BillingTests
 		PlayerLoop.Run(5f);
 		var field = (Puzzle.sharedInstance.FieldHolder.rightAnchor.absolute, Puzzle.sharedInstance.BannerBG.gameObject.activeSelf);
 		Tap("UI Root/TutorialView(Clone)/Overlay");
-		Tap("UI Root/GameView(Clone)/Home");
+		Tap("UI Root/GameView(Clone)/Game/ToolBarHolder/Toolbar/Home");
 		Tap("UI Root/QuitView(Clone)/Panel/Yes");
 		PlayerLoop.Run(3f);
 		return field;
@@ -151,7 +151,8 @@ public class BillingTests
 			Assert.True(PreviewOffersDownload());
 			Assert.Equal((-170f, false), PlayAndGoHome());
 			Assert.DoesNotContain("side banner shown", output.ToString());
-			Assert.Equal(new[] { "Package Butterflies", "Package Castles", "Package Nature", "Package RetroCars", "Package Started" }, Packs());
+			// Every available pack: packs that other tests of this process downloaded are listed too.
+			Assert.Subset(new HashSet<string>(Packs()), new HashSet<string> { "Package Butterflies", "Package Castles", "Package Nature", "Package RetroCars", "Package Started" });
 		}
 		finally
 		{
