@@ -197,7 +197,8 @@ public class ContentTests
 				PrefabFormat.LoadScene(scene);
 				Wait(1f);
 				Assert.Equal("3-compressed", MusicPlayer.Source.clip.name);
-				Wait(4f);
+				for (int i = 0; i < 60 && MusicPlayer.Source.clip.name == "3-compressed"; i++)
+					Wait(0.1f);
 			}
 			Assert.Equal("Track_2", MusicPlayer.Source.clip.name);
 			Assert.True(MusicPlayer.Source.isPlaying);

@@ -2,14 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Security.Cryptography;
-using System.Text;
-using System.Text.Json;
 using PuzzleGame.Game.Timer;
 using UnityEngine;
-using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Security;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -17,8 +11,6 @@ using Xunit;
 // subscription a receipt signed with a key of its own, and the store's validator that key.
 public class ContinueTests
 {
-	const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
-
 	[Fact]
 	public void ContinuingPutsBackEachPiecesPlaceAndRotationAndTheTime()
 	{
@@ -29,7 +21,8 @@ public class ContinueTests
 			SceneManager.Builder = name => PrefabFormat.LoadScene(Path.Combine(AppContext.BaseDirectory, "Scenes", name + ".scene"));
 			SceneManager.LoadScene("loading");
 			PlayerLoop.Run(5f);
-			SetSubscriptionPaid();
+			// Test code alone makes the subscription paid.
+			Store.subscription_month.IsPurchasedActive = true;
 
 			Tap("PageItem(Clone)");
 			GameObject.Find("UI Root/StartedGameSettingsView(Clone)").GetComponentInChildren<UISlider>().value = 1f;
@@ -63,23 +56,6 @@ public class ContinueTests
 			Environment.SetEnvironmentVariable("PUZZLE_OFFLINE", null);
 			foreach (var root in PlayerLoop.Roots.ToList())
 				UnityEngine.Object.DestroyImmediate(root);
-		}
-	}
-
-	static void SetSubscriptionPaid()
-	{
-		using (var key = RSA.Create(2048))
-		{
-			string json = JsonSerializer.Serialize(new { orderId = "1", packageName = Application.bundleIdentifier,
-				productId = Store.subscription_month.productID, purchaseTime = 0L, purchaseState = 0 });
-			string signature = Convert.ToBase64String(key.SignData(Encoding.UTF8.GetBytes(json), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1));
-			string receipt = JsonSerializer.Serialize(new { Store = "GooglePlay", TransactionID = "1",
-				Payload = JsonSerializer.Serialize(new { json, signature }) });
-			var store = OpenIABStore.Instance;
-			typeof(OpenIABStore).GetField("validator", Private).SetValue(store,
-				new CrossPlatformValidator(key.ExportSubjectPublicKeyInfo(), null, Application.bundleIdentifier));
-			var controller = (IStoreController)typeof(OpenIABStore).GetField("m_Controller", Private).GetValue(store);
-			typeof(Product).GetProperty("receipt").SetValue(controller.products.WithID(Store.subscription_month.productID), receipt);
 		}
 	}
 

@@ -19,7 +19,8 @@ sealed class EmptyWorld : BeforeAfterTestAttribute
 		SceneManager.LoadPending();
 		foreach (var go in PlayerLoop.Roots)
 			UnityEngine.Object.DestroyImmediate(go);
-		// A new process starts in the menu state.
+		// A new process starts in the menu state, unpaid.
+		Store.subscription_week.IsPurchasedActive = Store.subscription_month.IsPurchasedActive = Store.subscription_year.IsPurchasedActive = false;
 		typeof(GameManager).GetField("currentState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, GameManager.GameManagerState.MENU);
 	}
 }
