@@ -18,8 +18,6 @@ namespace PuzzleGame.Game.UI {
 			this.viewObject = NGUITools.AddChild(m_uiRoot.gameObject, PrefabsManager.LoadPrefab(PrefabsManager.PREFABS_FEATURES.GAME_VIEW));
 			this.gameView = viewObject.GetComponent<GameView>();
 			gameFieldHolder = Puzzle.sharedInstance.containerFilter.parent;
-			gameView.btnHint.hintImage = Puzzle.sharedInstance.hint;
-			Puzzle.sharedInstance.BorderFilterToggle = gameView.btnFilter.GetComponent<UIToggle>();
 			gameView.labelTimer.cachedGameObject.SetActive(false);
 
 			Puzzle.OnPuzzleLoaded += OnPuzzleLoaded;
