@@ -1,5 +1,5 @@
 // Stand-in for NGUI's UIGrid and UITable: they lay their children out on Reposition, which runs on
-// Start and in the next Update after repositionNow is set. A grid puts each child in a cell of
+// Start. A grid puts each child in a cell of
 // cellWidth by cellHeight, maxPerLine to a line (0: one line); a table puts each child below or
 // above the one before, columns to a row, each row as tall and each column as wide as its largest
 // child's widgets.
@@ -9,20 +9,6 @@ using UnityEngine;
 
 public abstract class UIWidgetContainer : MonoBehaviour
 {
-	bool mReposition;
-
-	public bool repositionNow
-	{
-		set
-		{
-			if (value)
-			{
-				mReposition = true;
-				enabled = true;
-			}
-		}
-	}
-
 	void Start()
 	{
 		Reposition();
@@ -31,11 +17,6 @@ public abstract class UIWidgetContainer : MonoBehaviour
 
 	void Update()
 	{
-		if (mReposition)
-		{
-			mReposition = false;
-			Reposition();
-		}
 		enabled = false;
 	}
 

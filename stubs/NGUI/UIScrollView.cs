@@ -179,9 +179,6 @@ public class UIDragScrollView : MonoBehaviour
 public class UICenterOnChild : MonoBehaviour
 {
 	UIScrollView mScrollView;
-	GameObject mCenteredObject;
-
-	public GameObject centeredObject { get { return mCenteredObject; } }
 
 	UIScrollView ScrollView
 	{
@@ -241,7 +238,6 @@ public class UICenterOnChild : MonoBehaviour
 			offset.y = 0f;
 		offset.z = 0f;
 		sv.MoveRelative(-offset);
-		mCenteredObject = target.gameObject;
 	}
 
 	static Vector3 ClipCentre(UIScrollView sv)

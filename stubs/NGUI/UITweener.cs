@@ -97,13 +97,6 @@ public abstract class UITweener : MonoBehaviour
 		Update();
 	}
 
-	public void ResetToBeginning()
-	{
-		mStarted = false;
-		mFactor = mSign < 0f ? 1f : 0f;
-		Sample(mFactor, false);
-	}
-
 	public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
 	public void SetOnFinished(EventDelegate del) { EventDelegate.Set(onFinished, del); }
 	public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }

@@ -90,12 +90,6 @@ public class UIWidget : UIRect
 		set { mDepth = value; }
 	}
 
-	public Pivot pivot
-	{
-		get { return mPivot; }
-		set { mPivot = value; }
-	}
-
 	/// <summary>The pivot as a fraction of the size: x from the left, y from the bottom.</summary>
 	public Vector2 pivotOffset { get { return NGUIMath.GetPivotOffset(mPivot); } }
 

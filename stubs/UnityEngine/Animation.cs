@@ -57,7 +57,6 @@ namespace UnityEngine
 
 	public sealed class AnimationClip : Object
 	{
-		public float length;
 	}
 
 	public sealed class Animation : Behaviour

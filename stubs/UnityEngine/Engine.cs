@@ -12,12 +12,8 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Write(message, LogType.Log); }
-		public static void Log(object message, Object context) { Write(message, LogType.Log); }
 		public static void LogWarning(object message) { Write(message, LogType.Warning); }
-		public static void LogWarning(object message, Object context) { Write(message, LogType.Warning); }
 		public static void LogError(object message) { Write(message, LogType.Error); }
-		public static void LogError(object message, Object context) { Write(message, LogType.Error); }
-		public static void LogFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Log); }
 		public static void LogException(Exception e)
 		{
 			Console.WriteLine("Exception: " + e);
@@ -39,7 +35,6 @@ namespace UnityEngine
 		public static float deltaTime { get { return PlayerLoop.FrameTime * timeScale; } }
 		public static float unscaledDeltaTime { get { return PlayerLoop.FrameTime; } }
 		public static float unscaledTime { get; private set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
 		public static float timeScale = 1f;
 		public static int frameCount { get; private set; }
 
@@ -76,7 +71,6 @@ namespace UnityEngine
 		}
 
 		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
 		public static string bundleIdentifier { get { return "com.puzzle.jigsaw"; } }
 
 		public static NetworkReachability internetReachability
@@ -89,7 +83,6 @@ namespace UnityEngine
 		}
 
 		public static int loadedLevel { get { return SceneManagement.SceneManager.GetActiveScene().buildIndex; } }
-		public static string loadedLevelName { get { return SceneManagement.SceneManager.GetActiveScene().name; } }
 
 		public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
 
@@ -154,9 +147,7 @@ namespace UnityEngine
 		public static bool multiTouchEnabled = true;
 
 		public static bool GetKeyDown(KeyCode key) { return downThisFrame.Contains(key); }
-		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetMouseButtonDown(int button) { return downThisFrame.Contains(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
 
 		/// <summary>The host presses a key or button; it counts as down in the coming frame.</summary>
 		public static void Press(KeyCode key)
@@ -210,7 +201,5 @@ namespace UnityEngine
 	{
 		public Type m_Type0, m_Type1, m_Type2;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
 	}
 }

@@ -19,7 +19,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 size { get { return half * 2f; } set { half = value / 2f; } }
-		public Vector3 extents { get { return half; } set { half = value; } }
 		public Vector3 min { get { return center - half; } }
 		public Vector3 max { get { return center + half; } }
 

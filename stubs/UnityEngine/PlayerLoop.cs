@@ -299,11 +299,6 @@ namespace UnityEngine
 			invokes.RemoveAll(e => e.owner == (object)owner && (method == null || e.method == method));
 		}
 
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return invokes.Any(e => e.owner == (object)owner && e.method == method);
-		}
-
 		static void RunInvokes()
 		{
 			foreach (var e in invokes.ToList())

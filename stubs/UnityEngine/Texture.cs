@@ -138,13 +138,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public byte[] EncodeToPNG()
-		{
-			var stream = new MemoryStream();
-			new ImageWriter().WritePng(TopDown(4), width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream);
-			return stream.ToArray();
-		}
-
 		public byte[] EncodeToJPG() { return EncodeToJPG(75); }
 		public byte[] EncodeToJPG(int quality)
 		{

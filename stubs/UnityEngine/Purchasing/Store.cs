@@ -25,7 +25,6 @@ namespace UnityEngine.Purchasing
 	public interface IStoreListener
 	{
 		void OnInitializeFailed (InitializationFailureReason error);
-		PurchaseProcessingResult ProcessPurchase (PurchaseEventArgs e);
 		void OnPurchaseFailed (Product item, PurchaseFailureReason r);
 		void OnInitialized (IStoreController controller, IExtensionProvider extensions);
 	}
@@ -43,11 +42,6 @@ namespace UnityEngine.Purchasing
 	public class PurchaseEventArgs
 	{
 		public Product purchasedProduct { get; private set; }
-
-		internal PurchaseEventArgs (Product purchasedProduct)
-		{
-			this.purchasedProduct = purchasedProduct;
-		}
 	}
 
 	// A product's price and texts come from the store; with none here they stay empty.

@@ -13,8 +13,6 @@ namespace UnityEngine.SceneManagement
 		public string name { get; internal set; }
 	}
 
-	public enum LoadSceneMode { Single = 0, Additive = 1 }
-
 	public static class SceneManager
 	{
 		/// <summary>The scene names in build order, set by the host.</summary>
