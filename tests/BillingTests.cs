@@ -27,10 +27,7 @@ public class BillingTests
 		var output = new StringWriter();
 		Console.SetOut(output);
 		Environment.SetEnvironmentVariable("PUZZLE_OFFLINE", "1");
-		SceneManager.BuildScenes = new List<string> { "loading", "start", "toGame", "toMenu" };
-		SceneManager.Builder = name => PrefabFormat.LoadScene(Path.Combine(AppContext.BaseDirectory, "Scenes", name + ".scene"));
-		SceneManager.LoadScene("loading");
-		PlayerLoop.Run(5f);
+		TestSetup.StartToTheMenu();
 		return output;
 	}
 

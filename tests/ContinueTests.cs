@@ -17,10 +17,7 @@ public class ContinueTests
 		Environment.SetEnvironmentVariable("PUZZLE_OFFLINE", "1");
 		try
 		{
-			SceneManager.BuildScenes = new List<string> { "loading", "start", "toGame", "toMenu" };
-			SceneManager.Builder = name => PrefabFormat.LoadScene(Path.Combine(AppContext.BaseDirectory, "Scenes", name + ".scene"));
-			SceneManager.LoadScene("loading");
-			PlayerLoop.Run(5f);
+			TestSetup.StartToTheMenu();
 			// Test code alone makes the subscription paid.
 			Store.subscription_month.IsPurchasedActive = true;
 
@@ -32,7 +29,7 @@ public class ContinueTests
 				Tap("TutorialView(Clone)/Overlay");
 			foreach (var piece in Pieces().Where(p => p.GetComponent<Collider>().enabled).Take(2))
 				DragToItsCell(piece);
-			Tap(Pieces().First(p => p.transform.parent.name == "ContainerField").name);
+			Tap(Pieces().First(OnTheField).name);
 			PlayerLoop.Run(3f);
 			var played = State();
 			int time = GameTimer.currentTime;
@@ -57,6 +54,14 @@ public class ContinueTests
 			foreach (var root in PlayerLoop.Roots.ToList())
 				UnityEngine.Object.DestroyImmediate(root);
 		}
+	}
+
+	static bool OnTheField(GameObject piece)
+	{
+		for (var t = piece.transform.parent; t != null; t = t.parent)
+			if (t.name == "ContainerField")
+				return true;
+		return false;
 	}
 
 	static List<GameObject> Pieces()

@@ -64,6 +64,8 @@ class GameSession : IDisposable
 		for (int i = 0; i < 6 && !Pieces(screen)[id].touchable; i++)
 		{
 			var shown = Pieces(screen).Values.Where(p => p.touchable && p.path.Contains("/Grid/")).ToList();
+			if (shown.Count == 0)
+				break;
 			bool below = Pieces(screen)[id].y < shown.Min(p => p.y);
 			var handle = below ? shown.OrderBy(p => p.y).First() : shown.OrderBy(p => p.y).Last();
 			screen = Send("drag " + handle.path + " " + (handle.x + 36) + " " + (below ? 700 : 20) + ";screen");

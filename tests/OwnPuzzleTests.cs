@@ -46,10 +46,7 @@ public class OwnPuzzleTests
 		Store.subscription_month.IsPurchasedActive = true;
 		try
 		{
-			SceneManager.BuildScenes = new List<string> { "loading", "start", "toGame", "toMenu" };
-			SceneManager.Builder = name => PrefabFormat.LoadScene(Path.Combine(AppContext.BaseDirectory, "Scenes", name + ".scene"));
-			SceneManager.LoadScene("loading");
-			PlayerLoop.Run(4f);
+			TestSetup.StartToTheMenu();
 
 			Tap("UI Root/MainMenuView(Clone)/Buttons/OwnPuzzle");
 			Tap("UI Root/OwnPuzzleView(Clone)/Buttons/Gallery");

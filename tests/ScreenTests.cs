@@ -10,15 +10,6 @@ using Xunit;
 
 public class ScreenTests
 {
-	// Runs the game's scenes in this process, as the host does, up to the main menu.
-	static void StartToTheMenu()
-	{
-		SceneManager.BuildScenes = new List<string> { "loading", "start", "toGame", "toMenu" };
-		SceneManager.Builder = name => PrefabFormat.LoadScene(Path.Combine(AppContext.BaseDirectory, "Scenes", name + ".scene"));
-		SceneManager.LoadScene("loading");
-		PlayerLoop.Run(5f);
-	}
-
 	static void Tap(GameObject go)
 	{
 		UICamera.Press(go, Vector2.zero);
@@ -39,7 +30,7 @@ public class ScreenTests
 	public void TheScreensThatNothingOpensYetOpenAndTheirButtonsAct()
 	{
 		Environment.SetEnvironmentVariable("PUZZLE_OFFLINE", "1");
-		StartToTheMenu();
+		TestSetup.StartToTheMenu();
 		try
 		{
 			var root = NGUIUIManager.GetUIRoot();

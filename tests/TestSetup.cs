@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Engine.UI;
+using PuzzleGame.Game.UI;
 using Xunit;
 using Xunit.Sdk;
 
@@ -19,6 +22,7 @@ sealed class EmptyWorld : BeforeAfterTestAttribute
 		SceneManager.LoadPending();
 		foreach (var go in PlayerLoop.Roots)
 			UnityEngine.Object.DestroyImmediate(go);
+		NavigationController.sharedInstance = null;
 		// A new process starts in the menu state, unpaid.
 		Store.subscription_week.IsPurchasedActive = Store.subscription_month.IsPurchasedActive = Store.subscription_year.IsPurchasedActive = false;
 		typeof(GameManager).GetField("currentState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, GameManager.GameManagerState.MENU);
@@ -40,5 +44,16 @@ static class TestSetup
 	internal static string Data(string name)
 	{
 		return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", name));
+	}
+
+	// Runs the game's scenes in this process, as the host does, until the main menu is up.
+	internal static void StartToTheMenu()
+	{
+		SceneManager.BuildScenes = new List<string> { "loading", "start", "toGame", "toMenu" };
+		SceneManager.Builder = name => PrefabFormat.LoadScene(Path.Combine(AppContext.BaseDirectory, "Scenes", name + ".scene"));
+		SceneManager.LoadScene("loading");
+		for (int i = 0; i < 60 && !(NavigationController.sharedInstance?.PeekViewController() is MainMenuViewController); i++)
+			PlayerLoop.Run(0.5f);
+		PlayerLoop.Run(2f);
 	}
 }
