@@ -64,11 +64,11 @@ class GameSession : IDisposable
 		for (int i = 0; i < 6 && !Pieces(screen)[id].touchable; i++)
 		{
 			var shown = Pieces(screen).Values.Where(p => p.touchable && p.path.Contains("/Grid/")).ToList();
-			if (shown.Count == 0)
-				break;
-			bool below = Pieces(screen)[id].y < shown.Min(p => p.y);
-			var handle = below ? shown.OrderBy(p => p.y).First() : shown.OrderBy(p => p.y).Last();
-			screen = Send("drag " + handle.path + " " + (handle.x + 36) + " " + (below ? 700 : 20) + ";screen");
+			bool below = shown.Count == 0 ? Pieces(screen)[id].y < 264 : Pieces(screen)[id].y < shown.Min(p => p.y);
+			// A shown piece, or the scroller's empty mask, is the handle a finger scrolls with.
+			var piece = below ? shown.OrderBy(p => p.y).FirstOrDefault() : shown.OrderBy(p => p.y).LastOrDefault();
+			string handle = shown.Count == 0 ? "ScrollMask 1076" : piece.path + " " + (piece.x + 36);
+			screen = Send("drag " + handle + " " + (below ? 700 : 20) + ";screen");
 		}
 		var cell = Cell(id);
 		return Send("drag piece_" + id + " " + (cell.x + dx) + " " + (cell.y + dy) + ";screen");
