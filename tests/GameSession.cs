@@ -13,15 +13,8 @@ class GameSession : IDisposable
 
 	public GameSession(string dataDir)
 	{
-		var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Example.dll") + "\"")
-		{
-			RedirectStandardInput = true,
-			RedirectStandardOutput = true,
-			UseShellExecute = false,
-			WorkingDirectory = AppContext.BaseDirectory,
-		};
-		start.Environment["PUZZLE_DATA_DIR"] = dataDir;
-		start.Environment["PUZZLE_OFFLINE"] = "1";
+		var start = Host.StartInfo(dataDir);
+		start.RedirectStandardError = false;
 		process = Process.Start(start);
 	}
 

@@ -14,7 +14,8 @@ static class Host
 		return dir;
 	}
 
-	public static string Run(string dataDir, string commands, string scene = null, IDictionary<string, string> env = null)
+	/// <summary>How to start the host: a fresh process in the data folder given, offline unless env says otherwise.</summary>
+	public static ProcessStartInfo StartInfo(string dataDir, string scene = null, IDictionary<string, string> env = null)
 	{
 		var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Example.dll") + "\"" + (scene == null ? "" : " " + scene))
 		{
@@ -30,6 +31,12 @@ static class Host
 		if (env != null)
 			foreach (var pair in env)
 				start.Environment[pair.Key] = pair.Value;
+		return start;
+	}
+
+	public static string Run(string dataDir, string commands, string scene = null, IDictionary<string, string> env = null)
+	{
+		var start = StartInfo(dataDir, scene, env);
 		using (var process = Process.Start(start))
 		{
 			var error = process.StandardError.ReadToEndAsync();

@@ -21,6 +21,22 @@ public abstract class UIWidgetContainer : MonoBehaviour
 	}
 
 	public abstract void Reposition();
+
+	/// <summary>The children to lay out, in sibling order or sorted as asked.</summary>
+	protected List<Transform> GetChildList(bool hideInactive, UIGrid.Sorting sorting)
+	{
+		var list = new List<Transform>();
+		foreach (Transform t in transform)
+			if (!hideInactive || t.gameObject.activeSelf)
+				list.Add(t);
+		if (sorting == UIGrid.Sorting.Alphabetic)
+			list = list.OrderBy(t => t.name, System.StringComparer.Ordinal).ToList();
+		else if (sorting == UIGrid.Sorting.Horizontal)
+			list = list.OrderBy(t => t.localPosition.x).ToList();
+		else if (sorting == UIGrid.Sorting.Vertical)
+			list = list.OrderByDescending(t => t.localPosition.y).ToList();
+		return list;
+	}
 }
 
 public class UIGrid : UIWidgetContainer
@@ -38,26 +54,10 @@ public class UIGrid : UIWidgetContainer
 	public bool hideInactive = false;
 	public OnReposition onReposition;
 
-	/// <summary>The children to lay out, in sibling order or sorted as asked.</summary>
-	List<Transform> GetChildList()
-	{
-		var list = new List<Transform>();
-		foreach (Transform t in transform)
-			if (!hideInactive || t.gameObject.activeSelf)
-				list.Add(t);
-		if (sorting == Sorting.Alphabetic)
-			list = list.OrderBy(t => t.name, System.StringComparer.Ordinal).ToList();
-		else if (sorting == Sorting.Horizontal)
-			list = list.OrderBy(t => t.localPosition.x).ToList();
-		else if (sorting == Sorting.Vertical)
-			list = list.OrderByDescending(t => t.localPosition.y).ToList();
-		return list;
-	}
-
 	public override void Reposition()
 	{
 		int x = 0, y = 0;
-		foreach (var t in GetChildList())
+		foreach (var t in GetChildList(hideInactive, sorting))
 		{
 			float depth = t.localPosition.z;
 			t.localPosition = arrangement == Arrangement.Horizontal
@@ -87,20 +87,9 @@ public class UITable : UIWidgetContainer
 	public Vector2 padding = Vector2.zero;
 	public OnReposition onReposition;
 
-	List<Transform> GetChildList()
-	{
-		var list = new List<Transform>();
-		foreach (Transform t in transform)
-			if (!hideInactive || t.gameObject.activeSelf)
-				list.Add(t);
-		if (sorting == UIGrid.Sorting.Alphabetic)
-			list = list.OrderBy(t => t.name, System.StringComparer.Ordinal).ToList();
-		return list;
-	}
-
 	public override void Reposition()
 	{
-		var list = GetChildList();
+		var list = GetChildList(hideInactive, sorting);
 		int cols = columns > 0 ? columns : list.Count;
 		var bounds = list.Select(t => NGUIMath.CalculateRelativeWidgetBounds(t, t, !hideInactive)).ToList();
 		var colWidth = new float[Mathf.Max(cols, 1)];
