@@ -13,13 +13,12 @@ using UnityEngine.Purchasing;
 using UnityEngine.Purchasing.Security;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestSetup;
 
 // Purchases and subscriptions through the billing stand-in, and the ads SDK's jobs.
 public class BillingTests
 {
 	const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
-
-	static readonly TextWriter Stdout = Console.Out;
 
 	// Runs the game's scenes in this process, offline, up to the main menu; returns what is printed.
 	static StringWriter StartToTheMenu()
@@ -29,24 +28,6 @@ public class BillingTests
 		Environment.SetEnvironmentVariable("PUZZLE_OFFLINE", "1");
 		TestSetup.StartToTheMenu();
 		return output;
-	}
-
-	// Unpaid again, no objects left, printing to the console.
-	static void End()
-	{
-		foreach (var item in new[] { Store.subscription_week, Store.subscription_month, Store.subscription_year })
-			item.IsPurchasedActive = false;
-		foreach (var go in PlayerLoop.Roots)
-			UnityEngine.Object.DestroyImmediate(go);
-		Environment.SetEnvironmentVariable("PUZZLE_OFFLINE", null);
-		Console.SetOut(Stdout);
-	}
-
-	static void Tap(string path)
-	{
-		UICamera.Press(GameObject.Find(path), Vector2.zero);
-		UICamera.Release();
-		PlayerLoop.Run(0.2f);
 	}
 
 	static string[] Packs()
@@ -95,13 +76,13 @@ public class BillingTests
 	static (float, bool) PlayAndGoHome()
 	{
 		Tap("UI Root/MainMenuView(Clone)/Pages/Grid/PageItem(Clone)");
-		Tap("UI Root/StartedGameSettingsView(Clone)/Panel/Start");
-		PlayerLoop.Run(5f);
+		Tap("UI Root/StartedGameSettingsView(Clone)/Panel/Start", 5f);
+		Assert.Equal("toGame", SceneManager.GetActiveScene().name);
+		Assert.True(Puzzle.sharedInstance != null, "no game is up");
 		var field = (Puzzle.sharedInstance.FieldHolder.rightAnchor.absolute, Puzzle.sharedInstance.BannerBG.gameObject.activeSelf);
 		Tap("UI Root/TutorialView(Clone)/Overlay");
 		Tap("UI Root/GameView(Clone)/Game/ToolBarHolder/Toolbar/Home");
-		Tap("UI Root/QuitView(Clone)/Panel/Yes");
-		PlayerLoop.Run(3f);
+		Tap("UI Root/QuitView(Clone)/Panel/Yes", 3f);
 		return field;
 	}
 
@@ -109,52 +90,37 @@ public class BillingTests
 	public void UnpaidEveryPurchaseFailsAndEveryGateShowsTheUnsubscribedForm()
 	{
 		var output = StartToTheMenu();
-		try
-		{
-			foreach (var button in new[] { "Shop1", "Shop2", "Shop3" })
-				Tap("UI Root/MainMenuView(Clone)/Buttons/" + button);
-			typeof(ProductMetadata).GetProperty("localizedPriceString").SetValue(Product("sub_month").metadata, "2,99 €");
-			NavigationController.pushView(new SubscribeViewController(NGUIUIManager.GetUIRoot()));
-			PlayerLoop.Run(0.2f);
-			Assert.Equal("2,99 €", GameObject.FindObjectOfType<SubscribeView>().lableCostMouth.text);
-			foreach (var button in new[] { "Week", "Month", "Year", "Close" })
-				Tap("UI Root/SubscribeView(Clone)/" + button);
+		foreach (var button in new[] { "Shop1", "Shop2", "Shop3" })
+			Tap("UI Root/MainMenuView(Clone)/Buttons/" + button);
+		typeof(ProductMetadata).GetProperty("localizedPriceString").SetValue(Product("sub_month").metadata, "2,99 €");
+		NavigationController.pushView(new SubscribeViewController(NGUIUIManager.GetUIRoot()));
+		PlayerLoop.Run(0.2f);
+		Assert.Equal("2,99 €", GameObject.FindObjectOfType<SubscribeView>().lableCostMouth.text);
+		foreach (var button in new[] { "Week", "Month", "Year", "Close" })
+			Tap("UI Root/SubscribeView(Clone)/" + button);
 
-			Assert.Equal(2, output.ToString().Split('\n').Count(l => l.StartsWith("Purchasing: no store to buy sub_month")));
-			Assert.Equal(6, output.ToString().Split('\n').Count(l => l == "PurchasingUnavailable"));
-			Assert.False(OpenIABStore.Instance.IsSubscribeEnable());
-			Assert.False(PreviewOffersDownload());
-			Assert.Equal((-260f, true), PlayAndGoHome());
-			Assert.Equal(new[] { "Package Butterflies", "Package Castles", "Package Nature", "Package RetroCars" }, Packs());
-		}
-		finally
-		{
-			End();
-		}
+		Assert.Equal(2, output.ToString().Split('\n').Count(l => l.StartsWith("Purchasing: no store to buy sub_month")));
+		Assert.Equal(6, output.ToString().Split('\n').Count(l => l == "PurchasingUnavailable"));
+		Assert.False(OpenIABStore.Instance.IsSubscribeEnable());
+		Assert.False(PreviewOffersDownload());
+		Assert.Equal((-260f, true), PlayAndGoHome());
+		Assert.Equal(new[] { "Package Butterflies", "Package Castles", "Package Nature", "Package RetroCars" }, Packs());
 	}
 
 	[Fact]
 	public void APaidSubscriptionListsTheStartedPacksAndLeavesOutTheBannerAndOffersDownload()
 	{
 		var output = StartToTheMenu();
-		try
+		using (var key = RSA.Create())
 		{
-			using (var key = RSA.Create())
-			{
-				TrustKey(key);
-				SetReceipt("sub_year", Receipt(key, "sub_year"));
-			}
-			Assert.True(OpenIABStore.Instance.IsSubscribeEnable());
-			Assert.True(PreviewOffersDownload());
-			Assert.Equal((-170f, false), PlayAndGoHome());
-			Assert.DoesNotContain("side banner shown", output.ToString());
-			// Every available pack: packs that other tests of this process downloaded are listed too.
-			Assert.Subset(new HashSet<string>(Packs()), new HashSet<string> { "Package Butterflies", "Package Castles", "Package Nature", "Package RetroCars", "Package Started" });
+			TrustKey(key);
+			SetReceipt("sub_year", Receipt(key, "sub_year"));
 		}
-		finally
-		{
-			End();
-		}
+		Assert.True(OpenIABStore.Instance.IsSubscribeEnable());
+		Assert.True(PreviewOffersDownload());
+		Assert.Equal((-170f, false), PlayAndGoHome());
+		Assert.DoesNotContain("side banner shown", output.ToString());
+		Assert.Equal(new[] { "Package Butterflies", "Package Castles", "Package Nature", "Package RetroCars", "Package Started" }, Packs());
 	}
 
 	// A script whose Update throws, as a fault in the game's own would.
@@ -170,18 +136,11 @@ public class BillingTests
 		Console.SetOut(output);
 		new GameObject("CrashReporter").AddComponent<CrashReporter>();
 		var faulty = new GameObject("Faulty").AddComponent<Faulty>();
-		try
-		{
-			PlayerLoop.Frame();
-			UnityEngine.Object.DestroyImmediate(faulty.gameObject);
-			Assert.DoesNotContain("AdSDK: crash", output.ToString());
-			PlayerLoop.Run(0.6f);
-			Assert.Contains("AdSDK: crash Exception:InvalidOperationException: boom\n   at BillingTests.Faulty.Update()", output.ToString());
-		}
-		finally
-		{
-			End();
-		}
+		PlayerLoop.Frame();
+		UnityEngine.Object.DestroyImmediate(faulty.gameObject);
+		Assert.DoesNotContain("AdSDK: crash", output.ToString());
+		PlayerLoop.Run(0.6f);
+		Assert.Contains("AdSDK: crash Exception:InvalidOperationException: boom\n   at BillingTests.Faulty.Update()", output.ToString());
 	}
 
 	[Fact]
@@ -189,25 +148,18 @@ public class BillingTests
 	{
 		new GameObject("OpenIABStore").AddComponent<OpenIABStore>();
 		PlayerLoop.Frame();
-		try
+		using (RSA key = RSA.Create(), other = RSA.Create())
 		{
-			using (RSA key = RSA.Create(), other = RSA.Create())
+			SetReceipt("sub_7days", Receipt(key, "sub_7days"));
+			Assert.False(OpenIABStore.Instance.IsSubscribeEnable());
+			TrustKey(key);
+			foreach (var receipt in new[] { Receipt(other, "sub_7days"), Receipt(key, "sub_month"), Receipt(key, "sub_7days", 1) })
 			{
-				SetReceipt("sub_7days", Receipt(key, "sub_7days"));
+				SetReceipt("sub_7days", receipt);
 				Assert.False(OpenIABStore.Instance.IsSubscribeEnable());
-				TrustKey(key);
-				foreach (var receipt in new[] { Receipt(other, "sub_7days"), Receipt(key, "sub_month"), Receipt(key, "sub_7days", 1) })
-				{
-					SetReceipt("sub_7days", receipt);
-					Assert.False(OpenIABStore.Instance.IsSubscribeEnable());
-				}
-				SetReceipt("sub_7days", Receipt(key, "sub_7days"));
-				Assert.True(OpenIABStore.Instance.IsSubscribeEnable());
 			}
-		}
-		finally
-		{
-			End();
+			SetReceipt("sub_7days", Receipt(key, "sub_7days"));
+			Assert.True(OpenIABStore.Instance.IsSubscribeEnable());
 		}
 	}
 
@@ -218,26 +170,18 @@ public class BillingTests
 		Console.SetOut(output);
 		int launches = AdSDK.instance.conversions;
 		var shown = new List<int>();
-		try
+		foreach (int launch in new[] { 2, 3, 4, 5, 6 })
 		{
-			foreach (int launch in new[] { 2, 3, 4, 5, 6 })
-			{
-				AdSDK.instance.conversions = launch;
-				var menu = new GameObject("MainMenuView").AddComponent<MainMenuView>();
-				PlayerLoop.Run(4.9f);
-				Assert.DoesNotContain("interstitial ad to show", output.ToString());
-				PlayerLoop.Run(0.2f);
-				if (output.ToString().Contains("interstitial ad to show"))
-					shown.Add(launch);
-				output.GetStringBuilder().Clear();
-				UnityEngine.Object.DestroyImmediate(menu.gameObject);
-			}
-			Assert.Equal(new[] { 4, 6 }, shown);
+			AdSDK.instance.conversions = launch;
+			var menu = new GameObject("MainMenuView").AddComponent<MainMenuView>();
+			PlayerLoop.Run(4.9f);
+			Assert.DoesNotContain("interstitial ad to show", output.ToString());
+			PlayerLoop.Run(0.2f);
+			if (output.ToString().Contains("interstitial ad to show"))
+				shown.Add(launch);
+			output.GetStringBuilder().Clear();
+			UnityEngine.Object.DestroyImmediate(menu.gameObject);
 		}
-		finally
-		{
-			AdSDK.instance.conversions = launches;
-			End();
-		}
+		Assert.Equal(new[] { 4, 6 }, shown);
 	}
 }

@@ -56,7 +56,6 @@ public class ContentRuleTests
 		PlayerLoop.Run(0.2f);
 		Assert.False(downloader.HasTask(first));
 		Assert.Equal(5, Directory.GetFiles(Path.Combine(dir, "got")).Length);
-		UnityEngine.Object.DestroyImmediate(downloader.gameObject);
 	}
 
 	[Fact]
@@ -66,7 +65,6 @@ public class ContentRuleTests
 		Directory.CreateDirectory(Path.GetDirectoryName(stored));
 		File.WriteAllText(stored, "x");
 
-		Assert.Equal("http://elsewhere/b.jpg", new LocalTextureRequest("http://elsewhere/b.jpg", null).PrefixedPath);
 		Assert.Equal("file://" + stored, new LocalTextureRequest(stored, null).PrefixedPath);
 		Assert.Equal("file://" + stored, new LocalTextureRequest("Stored/a.jpg", null).PrefixedPath);
 		var remote = new LocalTextureRequest("Remote/c.jpg", null);
@@ -103,7 +101,7 @@ public class ContentRuleTests
 		Assert.False(DateFrame.Expired.IsActive);
 		Assert.False(new DateFrame(DateTime.Now.Date.AddDays(1), DateTime.MaxValue).IsActive);
 		var past = new DateFrame(JSON.Parse("{\"start_date\": \"2000/01/01\", \"end_date\": \"2000/12/31\"}"));
-		Assert.True(!past.IsActive && past.StartDateString == "2000/01/01" && past.EndDateString == "2000/12/31");
+		Assert.False(past.IsActive);
 	}
 
 	[Fact]

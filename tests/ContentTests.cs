@@ -12,6 +12,7 @@ using Ionic.Zip;
 using PuzzleGame.Game.UI;
 using UnityEngine;
 using Xunit;
+using static TestSetup;
 
 // The jobs of content from the server: fetch, store, preview, download, backgrounds, music.
 public class ContentTests
@@ -57,18 +58,6 @@ public class ContentTests
 			PlayerLoop.Frame();
 			System.Threading.Thread.Sleep(5);
 		}
-	}
-
-	static void Tap(string path)
-	{
-		GameObject.Find(path).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		Wait(0.1f);
-	}
-
-	static void Clear()
-	{
-		foreach (var go in PlayerLoop.Roots)
-			UnityEngine.Object.DestroyImmediate(go);
 	}
 
 	[Fact]
@@ -143,8 +132,6 @@ public class ContentTests
 		finally
 		{
 			silent.Stop();
-			Store.subscription_month.IsPurchasedActive = false;
-			Clear();
 		}
 	}
 
@@ -155,32 +142,25 @@ public class ContentTests
 		var field = new GameObject("Background");
 		field.AddComponent<UITexture>();
 		field.AddComponent<BackgroundGameObject>();
-		try
+		using (new ContentServer())
 		{
-			using (new ContentServer())
-			{
-				BackgroundManager.DownloadBackgroundsPack();
-				Wait(2f);
-			}
-			Assert.True(Content.Backgrounds["Stone"].isBackgroundAvailable && Content.Backgrounds["Stone"].isCoverAvailable);
-			var chooser = (Resources.Load("Prefabs/UI/GameView") as GameObject).transform.Find("Backgrounds").gameObject;
-			var view = NGUITools.AddChild(NGUIUIManager.GetUIRoot().gameObject, chooser);
-			view.SetActive(true);
-			Wait(1f);
-			var stone = view.GetComponentsInChildren<BackgroundElement>().Single(e => e.Name == "Stone");
-			Assert.NotNull(stone.GetComponent<UITexture>().mainTexture);
-			stone.SendMessage("OnClick");
-			Wait(1f);
+			BackgroundManager.DownloadBackgroundsPack();
+			Wait(2f);
+		}
+		Assert.True(Content.Backgrounds["Stone"].isBackgroundAvailable && Content.Backgrounds["Stone"].isCoverAvailable);
+		var chooser = (Resources.Load("Prefabs/UI/GameView") as GameObject).transform.Find("Backgrounds").gameObject;
+		var view = NGUITools.AddChild(NGUIUIManager.GetUIRoot().gameObject, chooser);
+		view.SetActive(true);
+		Wait(1f);
+		var stone = view.GetComponentsInChildren<BackgroundElement>().Single(e => e.Name == "Stone");
+		Assert.NotNull(stone.GetComponent<UITexture>().mainTexture);
+		stone.SendMessage("OnClick");
+		Wait(1f);
 
-			Assert.Equal("Stone", BackgroundManager.CurrentBackground.Name);
-			Assert.NotNull(field.GetComponent<UITexture>().mainTexture);
-			ContentLoader.Load();
-			Assert.True(Content.Backgrounds["Stone"].IsActive && !Content.Backgrounds["Default"].IsActive);
-		}
-		finally
-		{
-			Clear();
-		}
+		Assert.Equal("Stone", BackgroundManager.CurrentBackground.Name);
+		Assert.NotNull(field.GetComponent<UITexture>().mainTexture);
+		ContentLoader.Load();
+		Assert.True(Content.Backgrounds["Stone"].IsActive && !Content.Backgrounds["Default"].IsActive);
 	}
 
 	[Fact]
@@ -190,25 +170,15 @@ public class ContentTests
 		Content.Instance = ContentStoreParser.Parse(File.ReadAllText(Server("content.json")), new Content());
 		string scene = Path.Combine(Host.NewDataDir(), "music.scene");
 		File.WriteAllText(scene, "{ \"name\": \"MusicPlayer\", \"components\": { \"AudioSource\": {}, \"MusicPlayer\": { \"pieceMergeSounds\": [\"@Sounds/piece_merge\"] } } }");
-		try
+		using (new ContentServer())
 		{
-			using (new ContentServer())
-			{
-				PrefabFormat.LoadScene(scene);
-				Wait(1f);
-				Assert.Equal("3-compressed", MusicPlayer.Source.clip.name);
-				for (int i = 0; i < 60 && MusicPlayer.Source.clip.name == "3-compressed"; i++)
-					Wait(0.1f);
-			}
-			Assert.Equal("Track_2", MusicPlayer.Source.clip.name);
-			Assert.True(MusicPlayer.Source.isPlaying);
-			MusicPlayer.PlayPiecePutToFieldSound();
+			PrefabFormat.LoadScene(scene);
+			Wait(1f);
+			Assert.Equal("3-compressed", MusicPlayer.Source.clip.name);
+			for (int i = 0; i < 60 && MusicPlayer.Source.clip.name == "3-compressed"; i++)
+				Wait(0.1f);
 		}
-		finally
-		{
-			Clear();
-			MusicPlayer.Instance = null;
-			MusicPlayer.Source = null;
-		}
+		Assert.Equal("Track_2", MusicPlayer.Source.clip.name);
+		Assert.True(MusicPlayer.Source.isPlaying);
 	}
 }

@@ -6,54 +6,45 @@ using PuzzleGame.Game.Timer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestSetup;
 
-// Continue is offered to subscribers only: here, in this process, the test gives the store's monthly
-// subscription a receipt signed with a key of its own, and the store's validator that key.
+// Continue is offered to subscribers only: here, in this process, the test sets the store's monthly
+// subscription paid.
 public class ContinueTests
 {
 	[Fact]
 	public void ContinuingPutsBackEachPiecesPlaceAndRotationAndTheTime()
 	{
 		Environment.SetEnvironmentVariable("PUZZLE_OFFLINE", "1");
-		try
-		{
-			TestSetup.StartToTheMenu();
-			// Test code alone makes the subscription paid.
-			Store.subscription_month.IsPurchasedActive = true;
+		TestSetup.StartToTheMenu();
+		// Test code alone makes the subscription paid.
+		Store.subscription_month.IsPurchasedActive = true;
 
-			Tap("PageItem(Clone)");
-			GameObject.Find("UI Root/StartedGameSettingsView(Clone)").GetComponentInChildren<UISlider>().value = 1f;
-			Tap("StartedGameSettingsView(Clone)/Panel/Start");
-			PlayerLoop.Run(5f);
-			if (GameObject.Find("UI Root/TutorialView(Clone)") != null)
-				Tap("TutorialView(Clone)/Overlay");
-			foreach (var piece in Pieces().Where(p => p.GetComponent<Collider>().enabled).Take(2))
-				DragToItsCell(piece);
-			Tap(Pieces().First(OnTheField).name);
-			PlayerLoop.Run(3f);
-			var played = State();
-			int time = GameTimer.currentTime;
+		Tap("PageItem(Clone)");
+		GameObject.Find("UI Root/StartedGameSettingsView(Clone)").GetComponentInChildren<UISlider>().value = 1f;
+		Tap("StartedGameSettingsView(Clone)/Panel/Start");
+		PlayerLoop.Run(5f);
+		if (GameObject.Find("UI Root/TutorialView(Clone)") != null)
+			Tap("TutorialView(Clone)/Overlay");
+		foreach (var piece in Pieces().Where(p => p.GetComponent<Collider>().enabled).Take(2))
+			DragToItsCell(piece);
+		Tap(Pieces().First(OnTheField).name);
+		PlayerLoop.Run(3f);
+		var played = State();
+		int time = GameTimer.currentTime;
 
-			Tap("GameView(Clone)/Game/ToolBarHolder/Toolbar/Home");
-			Tap("QuitView(Clone)/Panel/Yes");
-			PlayerLoop.Run(3f);
-			Tap("Package Started");
-			Tap("PageItem(Clone)");
-			Assert.Equal("Continue", GameObject.Find("UI Root/StartedGameSettingsView(Clone)/Panel/Start").GetComponentInChildren<UILabel>().text);
-			Tap("StartedGameSettingsView(Clone)/Panel/Start");
-			PlayerLoop.Run(5f);
+		Tap("GameView(Clone)/Game/ToolBarHolder/Toolbar/Home");
+		Tap("QuitView(Clone)/Panel/Yes");
+		PlayerLoop.Run(3f);
+		Tap("Package Started");
+		Tap("PageItem(Clone)");
+		Assert.Equal("Continue", GameObject.Find("UI Root/StartedGameSettingsView(Clone)/Panel/Start").GetComponentInChildren<UILabel>().text);
+		Tap("StartedGameSettingsView(Clone)/Panel/Start");
+		PlayerLoop.Run(5f);
 
-			Assert.Equal(played.Where(p => p.Value.Item1 != "Grid"), State().Where(p => p.Value.Item1 != "Grid"));
-			Assert.Equal(played.Select(p => p.Value.Item3), State().Select(p => p.Value.Item3));
-			Assert.InRange(GameTimer.currentTime, time, time + 6);
-		}
-		finally
-		{
-			Store.subscription_month.IsPurchasedActive = false;
-			Environment.SetEnvironmentVariable("PUZZLE_OFFLINE", null);
-			foreach (var root in PlayerLoop.Roots.ToList())
-				UnityEngine.Object.DestroyImmediate(root);
-		}
+		Assert.Equal(played.Where(p => p.Value.Item1 != "Grid"), State().Where(p => p.Value.Item1 != "Grid"));
+		Assert.Equal(played.Select(p => p.Value.Item3), State().Select(p => p.Value.Item3));
+		Assert.InRange(GameTimer.currentTime, time, time + 6);
 	}
 
 	static bool OnTheField(GameObject piece)
@@ -76,12 +67,6 @@ public class ContinueTests
 			p => (p.transform.parent.name, p.transform.position, p.GetComponent<PuzzleGame.Game.Piece.PieceRotation>().CurrentRotationInDegrees)));
 	}
 
-	static Vector2 ScreenPoint(Vector3 world)
-	{
-		var p = UnityEngine.Object.FindObjectOfType<UICamera>().GetComponent<Camera>().WorldToScreenPoint(world);
-		return new Vector2(p.x, p.y);
-	}
-
 	static void DragToItsCell(GameObject piece)
 	{
 		Vector2 from = ScreenPoint(piece.GetComponent<Collider>().bounds.center);
@@ -94,19 +79,5 @@ public class ContinueTests
 		}
 		UICamera.Release();
 		PlayerLoop.Run(1f);
-	}
-
-	static void Tap(string path)
-	{
-		var go = PlayerLoop.AllGameObjects().First(o => o.activeInHierarchy && (o.name == path || PathOf(o).EndsWith("/" + path)));
-		UICamera.Press(go, ScreenPoint(go.GetComponent<Collider>().bounds.center));
-		PlayerLoop.Frame();
-		UICamera.Release();
-		PlayerLoop.Run(1f);
-	}
-
-	static string PathOf(GameObject go)
-	{
-		return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
 	}
 }

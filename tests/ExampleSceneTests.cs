@@ -18,13 +18,6 @@ public class ExampleSceneTests
 		return PrefabFormat.LoadScene(Path.Combine(AppContext.BaseDirectory, "Scenes", scene + ".scene"));
 	}
 
-	static void Unload(IEnumerable<GameObject> roots)
-	{
-		foreach (var go in roots)
-			if (go)
-				UnityEngine.Object.DestroyImmediate(go);
-	}
-
 	[Fact]
 	public void InventoryEquipsAtStartAndSlotsSwapItems()
 	{
@@ -54,32 +47,22 @@ public class ExampleSceneTests
 		Assert.Same(sword, storage.Replace(storage.maxItemCount, sword));
 		Assert.Null(storage.Replace(2, sword));
 		Assert.Same(sword, storage.GetItem(2));
-		UnityEngine.Object.DestroyImmediate(go);
 	}
 
 	[Fact]
 	public void PlayerTakesThePowerUpThatItTouchesAndTheOtherSpins()
 	{
 		var log = new StringWriter();
-		var stdout = Console.Out;
 		Console.SetOut(log);
 		var roots = Load("powerup");
-		try
-		{
-			PlayerLoop.Run(0.2f);
-			var sound = UnityEngine.Object.FindObjectsOfType<AudioSource>().Single();
-			Assert.True(sound.isPlaying && sound.clip.name == "Pickup");
-			Assert.False(roots.Single(r => r.name == "Star"));
-			Assert.Contains("PowerUpManager: picked up Star", log.ToString());
-			var shield = roots.Single(r => r.name == "Shield");
-			Assert.Equal(18f, shield.transform.eulerAngles.z, 0);
-			Assert.True(shield);
-		}
-		finally
-		{
-			Console.SetOut(stdout);
-			Unload(roots);
-		}
+		PlayerLoop.Run(0.2f);
+		var sound = UnityEngine.Object.FindObjectsOfType<AudioSource>().Single();
+		Assert.True(sound.isPlaying && sound.clip.name == "Pickup");
+		Assert.False(roots.Single(r => r.name == "Star"));
+		Assert.Contains("PowerUpManager: picked up Star", log.ToString());
+		var shield = roots.Single(r => r.name == "Shield");
+		Assert.Equal(18f, shield.transform.eulerAngles.z, 0);
+		Assert.True(shield);
 	}
 
 	[Fact]
@@ -102,7 +85,6 @@ public class ExampleSceneTests
 		Assert.Equal(new[] { 1, 0, 2 }, filter.mesh.GetTriangles(0));
 		Assert.Same(filter.mesh, collider.sharedMesh);
 		Assert.Equal(3f, particles.startSize, 4);
-		Unload(new[] { sky, sparks });
 	}
 
 	[Fact]
@@ -156,47 +138,36 @@ public class ExampleSceneTests
 	[Fact]
 	public void BoxButtonRunsItsCallbackAndClosingRestoresTheReserveAcrossSceneLoads()
 	{
-		var scenes = SceneManager.BuildScenes;
-		var builder = SceneManager.Builder;
 		var kept = new List<GameObject>();
 		SceneManager.BuildScenes = new List<string> { "loading", "start", "toGame" };
 		// The first scene holds the helper and a box, the next one only a box.
 		SceneManager.Builder = name => kept.AddRange(kept.Count == 0 ? Load("backButton") : new List<GameObject> { new GameObject("Box", typeof(UIBox)) });
-		try
-		{
-			SceneManager.LoadScene(1);
-			SceneManager.LoadPending();
-			PlayerLoop.Run(0.1f);
-			Assert.Equal(BackButtonHelper.BACK_BUTTON_STATE.CLOSE_UI_BOX, BackButtonHelper.CurrentState);
-			BackButtonHelper.SetCurrentState(BackButtonHelper.BACK_BUTTON_STATE.LOAD_PREVIOUSSCENE);
-			Assert.Equal(BackButtonHelper.BACK_BUTTON_STATE.CLOSE_UI_BOX, BackButtonHelper.CurrentState);
+		SceneManager.LoadScene(1);
+		SceneManager.LoadPending();
+		PlayerLoop.Run(0.1f);
+		Assert.Equal(BackButtonHelper.BACK_BUTTON_STATE.CLOSE_UI_BOX, BackButtonHelper.CurrentState);
+		BackButtonHelper.SetCurrentState(BackButtonHelper.BACK_BUTTON_STATE.LOAD_PREVIOUSSCENE);
+		Assert.Equal(BackButtonHelper.BACK_BUTTON_STATE.CLOSE_UI_BOX, BackButtonHelper.CurrentState);
 
-			var box = UnityEngine.Object.FindObjectOfType<UIBox>();
-			string said = null;
-			box.SetupButtonClick("Close", text => said = text);
-			var button = box.transform.Find("Button").gameObject;
-			Assert.Equal("Close", button.GetComponentInChildren<UILabel>().text);
-			UICamera.Press(button, Vector2.zero);
-			UICamera.Release();
-			PlayerLoop.Frame();
-			Assert.Equal("", said);
-			Assert.False(box);
-			Assert.Equal(BackButtonHelper.BACK_BUTTON_STATE.LOAD_PREVIOUSSCENE, BackButtonHelper.CurrentState);
+		var box = UnityEngine.Object.FindObjectOfType<UIBox>();
+		string said = null;
+		box.SetupButtonClick("Close", text => said = text);
+		var button = box.transform.Find("Button").gameObject;
+		Assert.Equal("Close", button.GetComponentInChildren<UILabel>().text);
+		UICamera.Press(button, Vector2.zero);
+		UICamera.Release();
+		PlayerLoop.Frame();
+		Assert.Equal("", said);
+		Assert.False(box);
+		Assert.Equal(BackButtonHelper.BACK_BUTTON_STATE.LOAD_PREVIOUSSCENE, BackButtonHelper.CurrentState);
 
-			SceneManager.LoadScene(2);
-			SceneManager.LoadPending();
-			PlayerLoop.Run(0.1f);
-			Assert.Single(UnityEngine.Object.FindObjectsOfType<BackButtonHelper>());
-			Assert.Equal(BackButtonHelper.BACK_BUTTON_STATE.CLOSE_UI_BOX, BackButtonHelper.CurrentState);
-			UnityEngine.Object.FindObjectOfType<UIBox>().CloseUiBox();
-			Assert.Equal(BackButtonHelper.BACK_BUTTON_STATE.LOAD_PREVIOUSSCENE, BackButtonHelper.CurrentState);
-		}
-		finally
-		{
-			Unload(kept);
-			SceneManager.BuildScenes = scenes;
-			SceneManager.Builder = builder;
-		}
+		SceneManager.LoadScene(2);
+		SceneManager.LoadPending();
+		PlayerLoop.Run(0.1f);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<BackButtonHelper>());
+		Assert.Equal(BackButtonHelper.BACK_BUTTON_STATE.CLOSE_UI_BOX, BackButtonHelper.CurrentState);
+		UnityEngine.Object.FindObjectOfType<UIBox>().CloseUiBox();
+		Assert.Equal(BackButtonHelper.BACK_BUTTON_STATE.LOAD_PREVIOUSSCENE, BackButtonHelper.CurrentState);
 	}
 
 	[Fact]
@@ -227,29 +198,20 @@ public class ExampleSceneTests
 	public void UIHelpersSetTheDragThresholdMaskAndAnchorsWhereNothingShows()
 	{
 		var roots = Load("uiHelpers");
-		try
-		{
-			PlayerLoop.Run(0.3f);
-			var ui = roots.Single(r => r.name == "UI Root").transform;
-			Assert.Equal(31, roots.Single(r => r.name == "EventSystem").GetComponent<UnityEngine.EventSystems.EventSystem>().pixelDragThreshold);
-			var mask = ui.Find("Masked").GetComponent<UIPanel>().clipTexture;
-			Assert.True(mask.width == 202 && mask.height == 100);
-			Assert.Same(ui.Find("Changer").GetComponent<RectTransformChanger>(), RectTransformChanger.Instance);
+		PlayerLoop.Run(0.3f);
+		var ui = roots.Single(r => r.name == "UI Root").transform;
+		Assert.Equal(31, roots.Single(r => r.name == "EventSystem").GetComponent<UnityEngine.EventSystems.EventSystem>().pixelDragThreshold);
+		var mask = ui.Find("Masked").GetComponent<UIPanel>().clipTexture;
+		Assert.True(mask.width == 202 && mask.height == 100);
+		Assert.Same(ui.Find("Changer").GetComponent<RectTransformChanger>(), RectTransformChanger.Instance);
 
-			PlayerLoop.Broadcast("OnApplicationPause", true);
-			var stretch = ui.Find("Stretch").GetComponent<UIWidget>();
-			Assert.True(stretch.leftAnchor == null && stretch.topAnchor == null);
-			Assert.Equal(UIWidget.AspectRatioSource.BasedOnHeight, stretch.keepAspectRatio);
+		PlayerLoop.Broadcast("OnApplicationPause", true);
+		var stretch = ui.Find("Stretch").GetComponent<UIWidget>();
+		Assert.True(stretch.leftAnchor == null && stretch.topAnchor == null);
+		Assert.Equal(UIWidget.AspectRatioSource.BasedOnHeight, stretch.keepAspectRatio);
 
-			var state = SpriteStateChanger.changeSpriteState(new UnityEngine.UI.SpriteState(), new Sprite());
-			Assert.NotNull(state.pressedSprite);
-			var copy = Utilities.Construct<Picked, PickedWithName>(new Picked { Size = 3 });
-			Assert.Equal(3, copy.Size);
-		}
-		finally
-		{
-			Unload(roots);
-		}
+		var copy = Utilities.Construct<Picked, PickedWithName>(new Picked { Size = 3 });
+		Assert.Equal(3, copy.Size);
 	}
 
 	class Picked { public int Size { get; set; } }

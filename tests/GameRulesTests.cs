@@ -21,7 +21,6 @@ public class GameRulesTests
 		Assert.Equal(new[] { -1, 1, -4, 4 }, PuzzleGrid.getNeighborsMap(5));
 		Assert.Equal(new[] { 1, 4 }, PuzzleGrid.getNeighborsMap(0));
 		Assert.Equal(new[] { -1, -4 }, PuzzleGrid.getNeighborsMap(11));
-		UnityEngine.Object.DestroyImmediate(camera);
 	}
 
 	[Fact]

@@ -6,6 +6,7 @@ using PuzzleGame.Game.UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestSetup;
 
 public class OwnPuzzleTests
 {
@@ -44,37 +45,16 @@ public class OwnPuzzleTests
 		Environment.SetEnvironmentVariable("PUZZLE_OFFLINE", "1");
 		Environment.SetEnvironmentVariable("PUZZLE_PICKED_IMAGE", Picked);
 		Store.subscription_month.IsPurchasedActive = true;
-		try
-		{
-			TestSetup.StartToTheMenu();
+		TestSetup.StartToTheMenu();
 
-			Tap("UI Root/MainMenuView(Clone)/Buttons/OwnPuzzle");
-			Tap("UI Root/OwnPuzzleView(Clone)/Buttons/Gallery");
-			Tap("UI Root/OwnPuzzleView(Clone)/Pages/Grid/PageItem(Clone)");
-			Tap("UI Root/StartedGameSettingsView(Clone)/Panel/Start");
-			PlayerLoop.Run(3f);
+		Tap("UI Root/MainMenuView(Clone)/Buttons/OwnPuzzle");
+		Tap("UI Root/OwnPuzzleView(Clone)/Buttons/Gallery");
+		Tap("UI Root/OwnPuzzleView(Clone)/Pages/Grid/PageItem(Clone)");
+		Tap("UI Root/StartedGameSettingsView(Clone)/Panel/Start");
+		PlayerLoop.Run(3f);
 
-			Assert.Equal("toGame", SceneManager.GetActiveScene().name);
-			Assert.Equal(MyImagesGallery.MyImagesAlias, GameState.PictureSetAlias);
-			Assert.Contains(PlayerLoop.AllGameObjects(), go => go.name.StartsWith("piece_"));
-		}
-		finally
-		{
-			Store.subscription_month.IsPurchasedActive = false;
-			Environment.SetEnvironmentVariable("PUZZLE_PICKED_IMAGE", null);
-			Environment.SetEnvironmentVariable("PUZZLE_OFFLINE", null);
-			foreach (var root in PlayerLoop.Roots)
-				UnityEngine.Object.DestroyImmediate(root);
-		}
-	}
-
-	static void Tap(string path)
-	{
-		var go = GameObject.Find(path);
-		Assert.NotNull(go);
-		UICamera.Press(go, Vector2.zero);
-		PlayerLoop.Frame();
-		UICamera.Release();
-		PlayerLoop.Run(1f);
+		Assert.Equal("toGame", SceneManager.GetActiveScene().name);
+		Assert.Equal(MyImagesGallery.MyImagesAlias, GameState.PictureSetAlias);
+		Assert.Contains(PlayerLoop.AllGameObjects(), go => go.name.StartsWith("piece_"));
 	}
 }

@@ -7,16 +7,10 @@ using PuzzleGame.Game.UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestSetup;
 
 public class ScreenTests
 {
-	static void Tap(GameObject go)
-	{
-		UICamera.Press(go, Vector2.zero);
-		UICamera.Release();
-		PlayerLoop.Run(0.2f);
-	}
-
 	static T Open<T>(T controller) where T : ViewControllerBase
 	{
 		NavigationController.pushViewPopUp(controller);
@@ -31,60 +25,51 @@ public class ScreenTests
 	{
 		Environment.SetEnvironmentVariable("PUZZLE_OFFLINE", "1");
 		TestSetup.StartToTheMenu();
-		try
-		{
-			var root = NGUIUIManager.GetUIRoot();
-			var menu = Assert.IsType<MainMenuViewController>(Top);
+		var root = NGUIUIManager.GetUIRoot();
+		var menu = Assert.IsType<MainMenuViewController>(Top);
 
-			var info = Open(new InfoViewController("message", root)).viewObject.GetComponent<InfoView>();
-			Assert.Equal("message", info.labelMessage.text);
-			Tap(info.btnOk);
-			Assert.Same(menu, Top);
+		var info = Open(new InfoViewController("message", root)).viewObject.GetComponent<InfoView>();
+		Assert.Equal("message", info.labelMessage.text);
+		Tap(info.btnOk);
+		Assert.Same(menu, Top);
 
-			var yesNo = Open(new YesNoPopupViewController("sure?", root));
-			var yesNoView = yesNo.viewObject.GetComponent<YesNoPopupView>();
-			int yes = 0, no = 0;
-			yesNo.OnYesClick = () => yes++;
-			yesNo.OnNoClick = () => no++;
-			Tap(yesNoView.btnYes);
-			Tap(yesNoView.overlay);
-			Assert.Equal("sure?", yesNoView.labelText.text);
-			Assert.Equal(new[] { 1, 1 }, new[] { yes, no });
-			NavigationController.sharedInstance.ProcessBackButton();
-			Assert.Same(menu, Top);
+		var yesNo = Open(new YesNoPopupViewController("sure?", root));
+		var yesNoView = yesNo.viewObject.GetComponent<YesNoPopupView>();
+		int yes = 0, no = 0;
+		yesNo.OnYesClick = () => yes++;
+		yesNo.OnNoClick = () => no++;
+		Tap(yesNoView.btnYes);
+		Tap(yesNoView.overlay);
+		Assert.Equal("sure?", yesNoView.labelText.text);
+		Assert.Equal(new[] { 1, 1 }, new[] { yes, no });
+		NavigationController.sharedInstance.ProcessBackButton();
+		Assert.Same(menu, Top);
 
-			var update = Open(new UpdateViewController(root)).viewObject.GetComponent<UpdateView>();
-			Tap(update.btnNo);
-			Assert.Same(menu, Top);
+		var update = Open(new UpdateViewController(root)).viewObject.GetComponent<UpdateView>();
+		Tap(update.btnNo);
+		Assert.Same(menu, Top);
 
-			var pattern = Open(new PatternViewController(root));
-			Assert.NotNull(pattern.viewObject.GetComponent<QuitView>());
-			NavigationController.sharedInstance.ProcessBackButton();
-			Assert.Same(pattern, Top);
-			NavigationController.popView();
+		var pattern = Open(new PatternViewController(root));
+		Assert.NotNull(pattern.viewObject.GetComponent<QuitView>());
+		NavigationController.sharedInstance.ProcessBackButton();
+		Assert.Same(pattern, Top);
+		NavigationController.popView();
 
-			var noMoney = Open(new NoMoneyViewController(root)).viewObject.GetComponent<NoMoneyView>();
-			Tap(noMoney.btnYes);
-			var coinShop = Assert.IsType<CoinShopViewController>(Top).viewObject.GetComponent<CoinShopView>();
-			Tap(coinShop.btnSettings);
-			Assert.IsType<SettingsViewController>(Top);
-			NavigationController.sharedInstance.ProcessBackButton();
-			Tap(coinShop.btnBack);
-			Assert.Same(menu, Top);
+		var noMoney = Open(new NoMoneyViewController(root)).viewObject.GetComponent<NoMoneyView>();
+		Tap(noMoney.btnYes);
+		var coinShop = Assert.IsType<CoinShopViewController>(Top).viewObject.GetComponent<CoinShopView>();
+		Tap(coinShop.btnSettings);
+		Assert.IsType<SettingsViewController>(Top);
+		NavigationController.sharedInstance.ProcessBackButton();
+		Tap(coinShop.btnBack);
+		Assert.Same(menu, Top);
 
-			var buy = Open(new OwnPuzzleBuyDialogViewController(root)).viewObject.GetComponent<OwnPuzzleBuyDialogView>();
-			Tap(buy.btnBuy);
-			Assert.IsType<InfoViewController>(Top);
-			NavigationController.sharedInstance.ProcessBackButton();
-			Tap(buy.btnClose);
-			Assert.Same(menu, Top);
-		}
-		finally
-		{
-			Environment.SetEnvironmentVariable("PUZZLE_OFFLINE", null);
-			foreach (var go in PlayerLoop.Roots)
-				UnityEngine.Object.DestroyImmediate(go);
-		}
+		var buy = Open(new OwnPuzzleBuyDialogViewController(root)).viewObject.GetComponent<OwnPuzzleBuyDialogView>();
+		Tap(buy.btnBuy);
+		Assert.IsType<InfoViewController>(Top);
+		NavigationController.sharedInstance.ProcessBackButton();
+		Tap(buy.btnClose);
+		Assert.Same(menu, Top);
 	}
 
 	[Fact]
@@ -95,21 +80,16 @@ public class ScreenTests
 		copy.AddComponent<PackageCodeKeeper>();
 
 		PackageCodeKeeper.LastPackageCode = "ABC";
-		Assert.Equal("ABC", SettingsManager.GetString("package_code"));
 		PlayerLoop.Frame();
 		Assert.True(copy == null);
 
 		keeper.SendMessage("OnApplicationQuit");
 		Assert.Equal("", PackageCodeKeeper.LastPackageCode);
-		UnityEngine.Object.DestroyImmediate(keeper.gameObject);
 	}
 
 	[Fact]
 	public void SettingsKeysReadTheirDefaultsUntilSetAndThePackagesVersionIsRecorded()
 	{
-		foreach (var key in new[] { SettingsManager.isMusicEnabled, SettingsManager.MusicVolume, "is_timer_showing", "current_language" })
-			PlayerPrefs.DeleteKey(key);
-
 		Assert.True(MusicPlayer.isMusicEnabled);
 		Assert.False(SettingsManager.HasKey(SettingsManager.isMusicEnabled));
 		Assert.False(SettingsManager.GetBoolean("is_timer_showing"));

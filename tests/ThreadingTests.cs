@@ -47,7 +47,13 @@ public class ThreadingTests
 
 		Func<int> answer = () => 6 * 7;
 		Assert.Equal(42, answer.RunAsync().Result);
-		((Action)(() => throw new InvalidOperationException("task failed"))).RunAsync().Wait();
+		var log = new System.IO.StringWriter();
+		Console.SetOut(log);
+		var failed = ((Action)(() => throw new InvalidOperationException("task failed"))).RunAsync();
+		var waiter = new Thread(failed.Wait);
+		waiter.Start();
+		Assert.True(waiter.Join(5000));
+		Assert.Contains("task failed", log.ToString());
 
 		var signal = new ManualResetEvent(false);
 		Assert.False(signal.InterWaitOne(10));
