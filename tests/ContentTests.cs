@@ -154,7 +154,7 @@ public class ContentTests
 		Wait(1f);
 		var stone = view.GetComponentsInChildren<BackgroundElement>().Single(e => e.Name == "Stone");
 		Assert.NotNull(stone.GetComponent<UITexture>().mainTexture);
-		stone.SendMessage("OnClick");
+		Tap(stone.gameObject);
 		Wait(1f);
 
 		Assert.Equal("Stone", BackgroundManager.CurrentBackground.Name);

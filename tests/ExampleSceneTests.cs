@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestSetup;
 
 // The example's scenes for the components that no game scene holds: each run in the host as a
 // person runs it, or built here when what it does does not show on the screen print.
@@ -154,9 +155,7 @@ public class ExampleSceneTests
 		box.SetupButtonClick("Close", text => said = text);
 		var button = box.transform.Find("Button").gameObject;
 		Assert.Equal("Close", button.GetComponentInChildren<UILabel>().text);
-		UICamera.Press(button, Vector2.zero);
-		UICamera.Release();
-		PlayerLoop.Frame();
+		Tap(button, 0f);
 		Assert.Equal("", said);
 		Assert.False(box);
 		Assert.Equal(BackButtonHelper.BACK_BUTTON_STATE.LOAD_PREVIOUSSCENE, BackButtonHelper.CurrentState);
