@@ -99,7 +99,8 @@ public class ScreenTests
 		Assert.Equal(1, SettingsManager.GetInt("is_timer_showing"));
 		CultureInfo.CurrentUICulture = new CultureInfo("pt-BR");
 		Assert.Equal("pt", NGUIUIManager.CurrentLanguage);
-		PlayerPrefs.DeleteKey("current_language");
+		// A new start on a device whose language the game lacks.
+		new EmptyWorld().Before(null);
 		CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
 		Assert.Equal("en", NGUIUIManager.CurrentLanguage);
 

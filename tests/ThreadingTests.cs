@@ -1,12 +1,13 @@
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Threading;
 using UnityThreading;
 using Xunit;
 
 public class ThreadingTests
 {
-	static IEnumerator Steps(Channel steps)
+	static IEnumerator Steps(BlockingCollection<int> steps)
 	{
 		steps.Add(1);
 		yield return ((Action)(() => { Thread.Sleep(50); steps.Add(2); })).RunAsync();
@@ -14,27 +15,19 @@ public class ThreadingTests
 	}
 
 	[Fact]
-	public void ThreadsRunTheirWorkElsewhereAndPassValuesThroughAChannel()
+	public void ThreadsRunTheirWorkElsewhereAndWaitForTheTasksTheyYield()
 	{
 		if (Dispatcher.CurrentNoThrow == null)
 			new Dispatcher();
-		var channel = new Channel();
-		new ActionThread(t => { channel.Add(Environment.CurrentManagedThreadId); channel.Add("done"); });
-		Assert.NotEqual(Environment.CurrentManagedThreadId, channel.Get());
-		Assert.Equal("done", channel.Get());
+		var worker = new BlockingCollection<int>();
+		new ActionThread(t => worker.Add(Environment.CurrentManagedThreadId));
+		Assert.True(worker.TryTake(out int thread, 5000));
+		Assert.NotEqual(Environment.CurrentManagedThreadId, thread);
 
-		var steps = new Channel();
+		var steps = new BlockingCollection<int>();
 		new EnumeratableActionThread(t => Steps(steps));
-		Assert.Equal(new object[] { 1, 2, 3 }, new[] { steps.Get(), steps.Get(), steps.Get() });
-
-		int ticks = 0;
-		var tick = new TickThread(() => Interlocked.Increment(ref ticks), 1);
-		Assert.True(SpinWait.SpinUntil(() => Volatile.Read(ref ticks) >= 3, 5000));
-		tick.Exit();
-		Thread.Sleep(100);
-		int stopped = Volatile.Read(ref ticks);
-		Thread.Sleep(100);
-		Assert.Equal(stopped, Volatile.Read(ref ticks));
+		for (int step = 1; step <= 3; step++)
+			Assert.True(steps.TryTake(out int taken, 5000) && taken == step);
 	}
 
 	[Fact]
@@ -43,10 +36,7 @@ public class ThreadingTests
 		int ran = 0;
 		NullDispatcher.Null.Dispatch(() => ran++);
 		Assert.Equal(1, ran);
-		Assert.Equal(7, NullDispatcher.Null.Dispatch(() => 7).Result);
 
-		Func<int> answer = () => 6 * 7;
-		Assert.Equal(42, answer.RunAsync().Result);
 		var log = new System.IO.StringWriter();
 		Console.SetOut(log);
 		var failed = ((Action)(() => throw new InvalidOperationException("task failed"))).RunAsync();

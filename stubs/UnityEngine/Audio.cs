@@ -1,6 +1,6 @@
 // Stand-in for Unity's audio: AudioClip, AudioSource and AudioListener. Nothing sounds; a source
 // keeps its state and a clip "plays" for its length in game time, on a clock that stops while
-// AudioListener.pause is set. A clip's length comes from its file's header (WAV, Ogg Vorbis, MP3).
+// AudioListener.pause is set. A clip's length comes from its file's header (WAV, MP3).
 using System;
 using System.IO;
 using System.Text;
@@ -19,8 +19,6 @@ namespace UnityEngine
 			{
 				if (Tag(data, 0) == "RIFF" && Tag(data, 8) == "WAVE")
 					length = WavLength(data);
-				else if (Tag(data, 0) == "OggS")
-					length = OggLength(data);
 				else
 					length = Mp3Length(data);
 			}
@@ -47,34 +45,6 @@ namespace UnityEngine
 				at += 8 + size + (size & 1);
 			}
 			return 0f;
-		}
-
-		// The last page's granule position (samples) over the identification header's sample rate.
-		static float OggLength(byte[] data)
-		{
-			int id = IndexOf(data, "\u0001vorbis", 0);
-			if (id < 0)
-				return 0f;
-			int rate = BitConverter.ToInt32(data, id + 12);
-			long samples = 0;
-			for (int at = 0; (at = IndexOf(data, "OggS", at)) >= 0; at += 4)
-				if (at + 14 <= data.Length)
-					samples = Math.Max(samples, BitConverter.ToInt64(data, at + 6));
-			return rate > 0 ? samples / (float)rate : 0f;
-		}
-
-		static int IndexOf(byte[] data, string tag, int from)
-		{
-			var bytes = Encoding.ASCII.GetBytes(tag);
-			for (int i = from; i + bytes.Length <= data.Length; i++)
-			{
-				int k = 0;
-				while (k < bytes.Length && data[i + k] == bytes[k])
-					k++;
-				if (k == bytes.Length)
-					return i;
-			}
-			return -1;
 		}
 
 		static readonly int[] Mpeg1Rates = { 0, 32, 40, 48, 56, 64, 80, 96, 112, 128, 160, 192, 224, 256, 320 };

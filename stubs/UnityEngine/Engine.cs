@@ -32,17 +32,14 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float time { get; private set; }
-		public static float deltaTime { get { return PlayerLoop.FrameTime * timeScale; } }
+		public static float deltaTime { get { return PlayerLoop.FrameTime; } }
 		public static float unscaledDeltaTime { get { return PlayerLoop.FrameTime; } }
 		public static float unscaledTime { get; private set; }
-		public static float timeScale = 1f;
-		public static int frameCount { get; private set; }
 
 		internal static void Advance(float dt)
 		{
-			time += dt * timeScale;
+			time += dt;
 			unscaledTime += dt;
-			frameCount++;
 		}
 	}
 

@@ -33,8 +33,6 @@ namespace UnityEngine
 		internal static void RemoveRoot(GameObject go) { roots.Remove(go); }
 		internal static int RootIndex(GameObject go) { return roots.IndexOf(go); }
 
-		public static IEnumerable<GameObject> Roots { get { return roots.ToList(); } }
-
 		public static IEnumerable<GameObject> AllGameObjects()
 		{
 			var stack = new Stack<GameObject>(roots.AsEnumerable().Reverse());

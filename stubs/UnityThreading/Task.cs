@@ -69,7 +69,6 @@ namespace UnityThreading
         #region Fields
 
         private Func<T> function;
-        private T result;
 
         #endregion
 
@@ -82,21 +81,9 @@ namespace UnityThreading
 
         #endregion
 
-        /// <summary>
-        /// Waits for the task to run and returns what its function returned.
-        /// </summary>
-        public T Result
-        {
-            get
-            {
-                this.Wait();
-                return this.result;
-            }
-        }
-
         protected override void Do()
         {
-            this.result = this.function();
+            this.function();
         }
     }
 }

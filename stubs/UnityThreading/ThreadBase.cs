@@ -40,14 +40,6 @@ namespace UnityThreading
             this.thread.Start();
         }
 
-        /// <summary>
-        /// Asks the thread to stop at its next check of exitEvent.
-        /// </summary>
-        public void Exit()
-        {
-            this.exitEvent.Set();
-        }
-
         protected abstract IEnumerator Do();
 
         private void Run()

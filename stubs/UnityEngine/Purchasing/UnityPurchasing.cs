@@ -17,8 +17,6 @@ namespace UnityEngine.Purchasing
 
 	public class StandardPurchasingModule : IGooglePlayConfiguration
 	{
-		string googlePublicKey;
-
 		StandardPurchasingModule ()
 		{
 		}
@@ -28,9 +26,9 @@ namespace UnityEngine.Purchasing
 			return new StandardPurchasingModule ();
 		}
 
+		// No store here to hand the key to.
 		public void SetPublicKey (string key)
 		{
-			googlePublicKey = key;
 		}
 	}
 
