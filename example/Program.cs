@@ -113,15 +113,26 @@ static class Device
 		return match.FirstOrDefault(go => go.activeInHierarchy) ?? match.FirstOrDefault();
 	}
 
+	// A name or path matches as the hierarchy holds it, or as the screen print shows it ("A/B#2/C").
 	static bool Matches(GameObject go, string name)
 	{
-		string path = PathOf(go);
-		return go.name == name || path == name || path.EndsWith("/" + name);
+		string path = PathOf(go, false), shown = PathOf(go);
+		return go.name == name || path == name || path.EndsWith("/" + name) || shown == name || shown.EndsWith("/" + name);
 	}
 
-	static string PathOf(GameObject go)
+	// The object's path; shown: each name that several active siblings share gets its place among them ("#2").
+	static string PathOf(GameObject go, bool shown = true)
 	{
-		return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
+		var parent = go.transform.parent;
+		var name = go.name;
+		if (shown && go.activeInHierarchy)
+		{
+			var kin = (parent == null ? PlayerLoop.Roots : parent.Cast<Transform>().Select(t => t.gameObject))
+				.Where(o => o.activeInHierarchy && o.name == go.name).ToList();
+			if (kin.Count > 1)
+				name += "#" + (kin.IndexOf(go) + 1);
+		}
+		return parent == null ? name : PathOf(parent.gameObject, shown) + "/" + name;
 	}
 
 	// The object, if a finger can touch it: active, with an enabled collider.

@@ -105,7 +105,7 @@ public class ContentTests
 
 		Assert.Contains("PreviewPackageView(Clone)/Name [340,655 600x50] \"FLOWERS\"", screen);
 		Assert.Contains("PreviewPackageView(Clone)/Count [440,610 400x40] \"Pictures: 3\"", screen);
-		Assert.Equal(3, screen.Split('\n').Count(l => l.Contains("PreviewPackageItem(Clone)/Picture") && l.EndsWith("texture=64x36")));
+		Assert.Equal(3, screen.Split('\n').Count(l => l.Contains("PreviewPackageItem(Clone)#") && l.Contains("/Picture") && l.EndsWith("texture=64x36")));
 		Assert.DoesNotContain("PreviewPackageView(Clone)/Download", screen);
 		Assert.Contains("SubscribeView(Clone)/Month", screen);
 	}

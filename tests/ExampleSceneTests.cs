@@ -28,13 +28,13 @@ public class ExampleSceneTests
 	[Fact]
 	public void InventoryEquipsAtStartAndSlotsSwapItems()
 	{
-		var s = Screens(Host.Run(Host.NewDataDir(), "screen;tap Weapon;tap StorageSlot(Clone);screen;tap Random;screen", scene: "inventory"));
+		var s = Screens(Host.Run(Host.NewDataDir(), "screen;tap Weapon;tap StorageSlot(Clone)#3;screen;tap Random;screen", scene: "inventory"));
 
 		Assert.Contains("Character/Hand/Sword(Clone)", s[1]);
 		Assert.Contains("Weapon/Icon [608,328 64x64] sprite=Sword", s[1]);
 		Assert.DoesNotContain("Hand/", s[2]);
 		Assert.DoesNotContain("Weapon/Icon", s[2]);
-		Assert.Contains("Storage/StorageSlot(Clone)/Icon [488,128 64x64] sprite=Sword", s[2]);
+		Assert.Contains("Storage/StorageSlot(Clone)#3/Icon [648,128 64x64] sprite=Sword", s[2]);
 		Assert.Matches(@"Hand/(Sword|Axe)\(Clone\)", s[3]);
 		Assert.Matches(@"Weapon/Icon \[.*\] sprite=(Sword|Axe)", s[3]);
 	}

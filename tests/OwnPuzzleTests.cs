@@ -19,7 +19,7 @@ public class OwnPuzzleTests
 		Host.Run(data, "wait 4;tap OwnPuzzle;tap Gallery", env: env);
 		string output = Host.Run(data, "wait 4;tap OwnPuzzle;tap Photo;screen", env: env);
 
-		Assert.Equal(2, output.Split('\n').Count(l => l.Contains("OwnPuzzleView(Clone)/Pages/Grid/PageItem(Clone)/Picture") && l.Contains("texture=")));
+		Assert.Equal(2, output.Split('\n').Count(l => l.Contains("OwnPuzzleView(Clone)/Pages/Grid/PageItem(Clone)#") && l.Contains("/Picture") && l.Contains("texture=")));
 		Assert.DoesNotContain("OwnPuzzleView(Clone)/Help", output);
 		foreach (string name in new[] { "MyImages_1.jpg", "MyImages_2.jpg", "Covers/MyImages_1.jpg", "Covers/MyImages_2.jpg" })
 			Assert.True(File.Exists(Path.Combine(data, "Textures", "Packages", "MyImages", name)), name);

@@ -15,7 +15,7 @@ public class StartTests
 		foreach (var pack in Packs)
 			Assert.Contains("/Package " + pack + "/Cover", screen);
 		Assert.Contains("Package Butterflies/BorderSelected", screen);
-		Assert.Equal(4, screen.Split('\n').Count(l => l.Contains("/PageItem(Clone)/Picture") && l.Contains("texture=")));
+		Assert.Equal(4, screen.Split('\n').Count(l => l.Contains("/PageItem(Clone)#") && l.Contains("/Picture") && l.Contains("texture=")));
 	}
 
 	[Fact]
@@ -26,7 +26,7 @@ public class StartTests
 		string screen = output.Substring(output.IndexOf("> screen"));
 		Assert.Contains("Package Nature/BorderSelected", screen);
 		Assert.DoesNotContain("Package Butterflies/BorderSelected", screen);
-		Assert.Equal(4, screen.Split('\n').Count(l => l.Contains("/PageItem(Clone)/Picture") && l.Contains("texture=")));
+		Assert.Equal(4, screen.Split('\n').Count(l => l.Contains("/PageItem(Clone)#") && l.Contains("/Picture") && l.Contains("texture=")));
 	}
 
 	[Fact]
