@@ -246,7 +246,9 @@ static class Device
 			if (widget != null && !widget.enabled)
 				widget = null; // a disabled widget is not drawn
 			var collider = go.GetComponent<Collider>();
-			if (widget == null && collider == null && go.GetComponent<UIEventListener>() == null)
+			var filter = go.GetComponent<MeshFilter>();
+			var particles = go.GetComponent<ParticleSystem>();
+			if (widget == null && collider == null && filter == null && particles == null && go.GetComponent<UIEventListener>() == null)
 				continue;
 			var line = PathOf(go);
 			var rect = RectOf(widget, collider);
@@ -267,12 +269,33 @@ static class Device
 			var bar = go.GetComponent<UIProgressBar>();
 			if (bar != null)
 				line += " value=" + bar.value.ToString("0.##", CultureInfo.InvariantCulture);
+			if (filter != null)
+				line += " " + MeshOf(filter.mesh);
+			var meshCollider = collider as MeshCollider;
+			if (meshCollider != null && meshCollider.sharedMesh != null)
+				line += " colliderMesh=" + meshCollider.sharedMesh.name;
+			if (particles != null)
+				line += " startSize=" + particles.startSize.ToString("0.##", CultureInfo.InvariantCulture);
 			if (collider != null && !collider.enabled)
 				line += " (collider off)";
 			Console.WriteLine(line);
 		}
 		foreach (var text in GUI.Texts)
 			Console.WriteLine("GUI \"" + text + "\"");
+	}
+
+	// A mesh: its name, vertex count (one normal a vertex), triangle count, first normal (a -0 shown as 0)
+	// and first triangle.
+	static string MeshOf(Mesh mesh)
+	{
+		var normals = mesh.normals;
+		var triangles = Enumerable.Range(0, mesh.subMeshCount).SelectMany(mesh.GetTriangles).ToArray();
+		var line = "mesh=" + mesh.name + " vertices=" + normals.Length + " triangles=" + triangles.Length / 3;
+		if (normals.Length > 0)
+			line += " normal=(" + string.Join(",", new[] { normals[0].x, normals[0].y, normals[0].z }.Select(c => (c + 0f).ToString("0.##", CultureInfo.InvariantCulture))) + ")";
+		if (triangles.Length >= 3)
+			line += " triangle=" + triangles[0] + "," + triangles[1] + "," + triangles[2];
+		return line;
 	}
 
 	static Rect? RectOf(UIWidget widget, Collider collider)

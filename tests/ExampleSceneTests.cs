@@ -85,24 +85,11 @@ public class ExampleSceneTests
 	[Fact]
 	public void ReverseNormalsTurnsTheMeshInsideOutAndScaleParticlesSizesThem()
 	{
-		var sky = new GameObject("Sky");
-		var filter = sky.AddComponent<MeshFilter>();
-		var collider = sky.AddComponent<MeshCollider>();
-		filter.mesh.normals = new[] { Vector3.up, Vector3.right, Vector3.forward };
-		filter.mesh.SetTriangles(new[] { 0, 1, 2 }, 0);
-		sky.AddComponent<ReverseNormals>();
-		var sparks = new GameObject("Sparks");
-		sparks.transform.localScale = new Vector3(1f, 2f, 2f);
-		var particles = sparks.AddComponent<ParticleSystem>();
-		sparks.AddComponent<ScaleParticles>();
+		// Sky.mesh: normal 0 is (1,0,0), the first of 8 triangles is 0,2,4; Sparks is scaled (2,2,2).
+		var output = Host.Run(Host.NewDataDir(), "screen", scene: "effects");
 
-		PlayerLoop.Frame();
-
-		Assert.True(filter.mesh.normals[0] == Vector3.down && filter.mesh.normals[2] == Vector3.back);
-		Assert.Equal(new[] { 1, 0, 2 }, filter.mesh.GetTriangles(0));
-		Assert.Same(filter.mesh, collider.sharedMesh);
-		Assert.Equal(3f, particles.startSize, 4);
-		Unload(new[] { sky, sparks });
+		Assert.Contains("Sky [0,0 0x0] mesh=Sky vertices=6 triangles=8 normal=(-1,0,0) triangle=2,0,4 colliderMesh=Sky", output);
+		Assert.Contains("Sparks startSize=3.46", output);
 	}
 
 	[Fact]

@@ -2,12 +2,14 @@
 // game's output (Resources/<path>.<ext>); a missing asset is null. Loaded assets are kept, as
 // Unity keeps them, so a second load gives the same object.
 // Images (.png, .jpg) load as Texture2D, audio files (.wav, .ogg, .mp3) as AudioClip; a material
-// (.mat) or animation clip (.anim) loads as a blank one.
+// (.mat) or animation clip (.anim) loads as a blank one; a mesh (.mesh, JSON: { "normals": one
+// [x, y, z] per vertex, "triangles": each submesh's vertex indices }) as a Mesh.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -73,6 +75,18 @@ namespace UnityEngine
 				return new Material((Shader)null);
 			if (ext == ".anim" && type.IsAssignableFrom(typeof(AnimationClip)))
 				return new AnimationClip();
+			if (ext == ".mesh" && type.IsAssignableFrom(typeof(Mesh)))
+				using (var doc = JsonDocument.Parse(File.ReadAllText(file)))
+				{
+					var mesh = new Mesh();
+					mesh.normals = doc.RootElement.GetProperty("normals").EnumerateArray()
+						.Select(n => new Vector3(n[0].GetSingle(), n[1].GetSingle(), n[2].GetSingle())).ToArray();
+					var submeshes = doc.RootElement.GetProperty("triangles").EnumerateArray().ToArray();
+					mesh.subMeshCount = submeshes.Length;
+					for (int i = 0; i < submeshes.Length; i++)
+						mesh.SetTriangles(submeshes[i].EnumerateArray().Select(e => e.GetInt32()).ToArray(), i);
+					return mesh;
+				}
 			if ((ext == ".wav" || ext == ".ogg" || ext == ".mp3") && type.IsAssignableFrom(typeof(AudioClip)))
 				return AudioClip.Read(File.ReadAllBytes(file), Path.GetFileNameWithoutExtension(file));
 			return null;
