@@ -113,15 +113,26 @@ static class Device
 		return match.FirstOrDefault(go => go.activeInHierarchy) ?? match.FirstOrDefault();
 	}
 
+	// A name or path matches as the hierarchy holds it, or as the screen print shows it ("A/B#2/C").
 	static bool Matches(GameObject go, string name)
 	{
-		string path = PathOf(go);
-		return go.name == name || path == name || path.EndsWith("/" + name);
+		string path = PathOf(go, false), shown = PathOf(go);
+		return go.name == name || path == name || path.EndsWith("/" + name) || shown == name || shown.EndsWith("/" + name);
 	}
 
-	static string PathOf(GameObject go)
+	// The object's path; shown: each name that several active siblings share gets its place among them ("#2").
+	static string PathOf(GameObject go, bool shown = true)
 	{
-		return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
+		var parent = go.transform.parent;
+		var name = go.name;
+		if (shown && go.activeInHierarchy)
+		{
+			var kin = (parent == null ? PlayerLoop.AllGameObjects().Where(o => o.transform.parent == null) : parent.Cast<Transform>().Select(t => t.gameObject))
+				.Where(o => o.activeInHierarchy && o.name == go.name).ToList();
+			if (kin.Count > 1)
+				name += "#" + (kin.IndexOf(go) + 1);
+		}
+		return parent == null ? name : PathOf(parent.gameObject, shown) + "/" + name;
 	}
 
 	// The object, if a finger can touch it: active, with an enabled collider.
@@ -235,7 +246,9 @@ static class Device
 			if (widget != null && !widget.enabled)
 				widget = null; // a disabled widget is not drawn
 			var collider = go.GetComponent<Collider>();
-			if (widget == null && collider == null && go.GetComponent<UIEventListener>() == null)
+			var filter = go.GetComponent<MeshFilter>();
+			var particles = go.GetComponent<ParticleSystem>();
+			if (widget == null && collider == null && filter == null && particles == null && go.GetComponent<UIEventListener>() == null)
 				continue;
 			var line = PathOf(go);
 			var rect = RectOf(widget, collider);
@@ -256,12 +269,33 @@ static class Device
 			var bar = go.GetComponent<UIProgressBar>();
 			if (bar != null)
 				line += " value=" + bar.value.ToString("0.##", CultureInfo.InvariantCulture);
+			if (filter != null)
+				line += " " + MeshOf(filter.mesh);
+			var meshCollider = collider as MeshCollider;
+			if (meshCollider != null && meshCollider.sharedMesh != null)
+				line += " colliderMesh=" + meshCollider.sharedMesh.name;
+			if (particles != null)
+				line += " startSize=" + particles.startSize.ToString("0.##", CultureInfo.InvariantCulture);
 			if (collider != null && !collider.enabled)
 				line += " (collider off)";
 			Console.WriteLine(line);
 		}
 		foreach (var text in GUI.Texts)
 			Console.WriteLine("GUI \"" + text + "\"");
+	}
+
+	// A mesh: its name, vertex count (one normal a vertex), triangle count, first normal (a -0 shown as 0)
+	// and first triangle.
+	static string MeshOf(Mesh mesh)
+	{
+		var normals = mesh.normals;
+		var triangles = Enumerable.Range(0, mesh.subMeshCount).SelectMany(mesh.GetTriangles).ToArray();
+		var line = "mesh=" + mesh.name + " vertices=" + normals.Length + " triangles=" + triangles.Length / 3;
+		if (normals.Length > 0)
+			line += " normal=(" + string.Join(",", new[] { normals[0].x, normals[0].y, normals[0].z }.Select(c => (c + 0f).ToString("0.##", CultureInfo.InvariantCulture))) + ")";
+		if (triangles.Length >= 3)
+			line += " triangle=" + triangles[0] + "," + triangles[1] + "," + triangles[2];
+		return line;
 	}
 
 	static Rect? RectOf(UIWidget widget, Collider collider)
