@@ -17,6 +17,7 @@ public class BackgroundView : MonoBehaviour
 
     public void Init()
     {
+        if (listBackgrounds != null) return;
         scroll = GetComponentInChildren<UIScrollView>();
         grid = GetComponentInChildren<UIGrid>();
         center = grid.transform.GetComponent<UICenterOnChild>();
