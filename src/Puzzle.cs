@@ -428,8 +428,11 @@ public class Puzzle : MonoBehaviour {
             _pieceAtlasForFlash.spriteMaterial = null;
         }
 
-        OnPuzzleLoaded = null;
-        OnTutorialClosed = null;
+        if (sharedInstance == this)
+        {
+            OnPuzzleLoaded = null;
+            OnTutorialClosed = null;
+        }
 
         UIDrawCall.ReleaseAll();
         Resources.UnloadUnusedAssets();

@@ -166,4 +166,22 @@ public class GameTests
 			Assert.Contains("BestTime [690,520 300x40] \"[b]" + time + "\"", screen);
 		}
 	}
+
+	// A game opened with Next gets the border filter that its save holds, as one opened from the popup does.
+	[Fact]
+	public void NextOpensAPictureWithTheFilterThatItsSaveHolds()
+	{
+		using (var game = new GameSession(Host.NewDataDir()))
+		{
+			string screen = game.StartFirstPicture();
+			foreach (var round in new[] { "tap Go;tap Next;wait 5;tap Filter;tap Home;tap Yes;wait 3;tap PageItem(Clone);tap Start;wait 5", "tap Go;tap Next;wait 5;screen" })
+			{
+				foreach (var id in new[] { 0, 1, 2, 3, 7, 6, 5, 4, 8, 9, 10, 11 })
+					game.Place(id);
+				screen = game.Send(round);
+			}
+			Assert.Contains("Toolbar/Filter [1050,598 53x53] toggle=on", screen);
+			Assert.Equal(new[] { 0, 1, 2, 3, 4, 7, 8, 9, 10, 11 }, GameSession.Pieces(screen).Where(p => p.Value.path.Contains("/Scroller/Grid/")).Select(p => p.Key).OrderBy(k => k));
+		}
+	}
 }
