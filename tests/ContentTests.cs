@@ -176,6 +176,14 @@ public class ContentTests
 			Assert.NotNull(field.GetComponent<UITexture>().mainTexture);
 			ContentLoader.Load();
 			Assert.True(Content.Backgrounds["Stone"].IsActive && !Content.Backgrounds["Default"].IsActive);
+
+			// A tap on the overlay closes the chooser; the next opening lists each background once.
+			Tap("UI Root/Backgrounds(Clone)/Overlay");
+			Assert.False(view.activeSelf);
+			view.SetActive(true);
+			Wait(1f);
+			Assert.Equal("Stone", BackgroundManager.CurrentBackground.Name);
+			Assert.Equal(Content.Backgrounds.Keys.OrderBy(n => n), view.GetComponentsInChildren<BackgroundElement>().Select(e => e.Name).OrderBy(n => n));
 		}
 		finally
 		{

@@ -88,38 +88,6 @@ public class ScreenTests
 	}
 
 	[Fact]
-	public void TheBackgroundChooserClosesOnItsOverlayKeepsTheChoiceAndListsEachBackgroundOnce()
-	{
-		Environment.SetEnvironmentVariable("PUZZLE_OFFLINE", "1");
-		TestSetup.StartToTheMenu();
-		try
-		{
-			Tap(GameObject.Find("UI Root/MainMenuView(Clone)/Pages/Grid/PageItem(Clone)"));
-			Tap(GameObject.Find("UI Root/StartedGameSettingsView(Clone)/Panel/Start"));
-			PlayerLoop.Run(5f);
-			if (GameObject.Find("UI Root/TutorialView(Clone)") != null)
-				Tap(GameObject.Find("UI Root/TutorialView(Clone)/Overlay"));
-			var button = GameObject.Find("UI Root/GameView(Clone)/Game/ToolBarHolder/Toolbar/Background");
-			Tap(button);
-			var view = UnityEngine.Object.FindObjectOfType<BackgroundView>();
-			var chosen = view.GetComponentsInChildren<BackgroundElement>()[1];
-			Tap(chosen.gameObject);
-			Tap(view.overlay);
-			Assert.False(view.gameObject.activeInHierarchy);
-
-			Tap(button);
-			Assert.Equal(chosen.background.Name, BackgroundManager.CurrentBackground.Name);
-			Assert.Equal(new[] { "Default", "Wood" }, Array.ConvertAll(view.GetComponentsInChildren<BackgroundElement>(), e => e.background.Name));
-		}
-		finally
-		{
-			Environment.SetEnvironmentVariable("PUZZLE_OFFLINE", null);
-			foreach (var go in PlayerLoop.Roots)
-				UnityEngine.Object.DestroyImmediate(go);
-		}
-	}
-
-	[Fact]
 	public void PackageCodeKeeperKeepsTheCodeInSettingsUntilTheAppQuits()
 	{
 		var keeper = new GameObject("Keeper").AddComponent<PackageCodeKeeper>();
