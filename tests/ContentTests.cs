@@ -99,6 +99,14 @@ public class ContentTests
 	}
 
 	[Fact]
+	public void TheMenuKeepsOneStoreTileAfterEachReturnFromTheStore()
+	{
+		string screen = InStore("tap Back;tap Buttons/Shop;wait 5;tap Back;screen");
+
+		Assert.Single(screen.Split('\n'), l => l.StartsWith("UI Root/MainMenuView(Clone)/Packages/Grid/ToStorePackage(Clone) ["));
+	}
+
+	[Fact]
 	public void PreviewShowsThePackAndAsksForASubscription()
 	{
 		string screen = InStore("tap Package Flowers;wait 20;screen;tap Subscribe;wait 1;screen");

@@ -73,7 +73,7 @@ namespace PuzzleGame.Game.UI
             if (isInit) {
                 
                 try {
-                    StorePackageItem pkg = packagesHolder.transform.GetComponentInChildren<StorePackageItem>();
+                    StorePackageItem pkg = packagesHolder.transform.GetComponentInChildren<StorePackageItem>(true);
                     pkg.Dispose();
                     NGUITools.Destroy(pkg.gameObject);
                 } catch {
