@@ -19,6 +19,7 @@ public class SettingsTests
 		string screen = After(Host.Run(data, "wait 4;tap Buttons/Settings;screen"), "screen");
 
 		Assert.Contains("Panel/Music [480,530 400x40] value=0\n", screen);
+		Assert.Contains("Panel/Music/Icon [395,525 50x50] toggle=off", screen);
 		Assert.Contains("Panel/Sound [480,450 400x40] value=0.33", screen);
 		Assert.Contains("Panel/Timer [490,365 300x50] \"Off\"", screen);
 		Assert.Contains("Panel/Sticking [490,285 300x50] \"Off\"", screen);

@@ -51,10 +51,14 @@ public class UIProgressBar : MonoBehaviour
 		ForceUpdate();
 	}
 
+	/// <summary>Starts the bar and runs onChange once, so that its listeners show the start value.</summary>
 	protected void Start()
 	{
 		mStarted = true;
 		OnStart();
+		current = this;
+		EventDelegate.Execute(onChange);
+		current = null;
 		ForceUpdate();
 	}
 
