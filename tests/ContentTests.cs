@@ -88,6 +88,14 @@ public class ContentTests
 	}
 
 	[Fact]
+	public void TheMenuKeepsOneStoreTileAfterEachReturnFromTheStore()
+	{
+		string screen = InStore("tap Back;tap Buttons/Shop;wait 5;tap Back;screen");
+
+		Assert.Single(screen.Split('\n'), l => l.StartsWith("UI Root/MainMenuView(Clone)/Packages/Grid/ToStorePackage(Clone) ["));
+	}
+
+	[Fact]
 	public void PreviewShowsThePackAndAsksForASubscription()
 	{
 		string screen = InStore("tap Package Flowers;wait 20;screen;tap Subscribe;wait 1;screen");
@@ -161,6 +169,14 @@ public class ContentTests
 		Assert.NotNull(field.GetComponent<UITexture>().mainTexture);
 		ContentLoader.Load();
 		Assert.True(Content.Backgrounds["Stone"].IsActive && !Content.Backgrounds["Default"].IsActive);
+
+		// A tap on the overlay closes the chooser; the next opening lists each background once.
+		Tap("UI Root/Backgrounds(Clone)/Overlay");
+		Assert.False(view.activeSelf);
+		view.SetActive(true);
+		Wait(1f);
+		Assert.Equal("Stone", BackgroundManager.CurrentBackground.Name);
+		Assert.Equal(Content.Backgrounds.Keys.OrderBy(n => n), view.GetComponentsInChildren<BackgroundElement>().Select(e => e.Name).OrderBy(n => n));
 	}
 
 	[Fact]
