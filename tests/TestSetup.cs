@@ -60,10 +60,9 @@ static class NewProcess
 
 	internal static void Take()
 	{
-		var types = new[] { typeof(Puzzle).Assembly, typeof(GameObject).Assembly }.SelectMany(a => a.GetTypes()).ToList();
-		// Closed generic singletons: those the game's classes derive from, and the power-up kit's.
-		types.AddRange(types.Select(t => t.BaseType).Where(b => b != null && b.IsGenericType && !b.ContainsGenericParameters).Distinct().ToList());
-		types.Add(typeof(Singleton<PowerUpManager>));
+		// The generic singletons' instances need nothing: a destroyed component compares null, and
+		// the power-up manager keeps no state.
+		var types = new[] { typeof(Puzzle).Assembly, typeof(GameObject).Assembly }.SelectMany(a => a.GetTypes());
 		foreach (var type in types.Where(t => !t.ContainsGenericParameters))
 		{
 			RuntimeHelpers.RunClassConstructor(type.TypeHandle);

@@ -43,12 +43,15 @@ public class UIProgressBar : MonoBehaviour
 		float before = value;
 		mValue = val;
 		if (mStarted && before != value && notify)
-		{
-			current = this;
-			EventDelegate.Execute(onChange);
-			current = null;
-		}
+			Notify();
 		ForceUpdate();
+	}
+
+	void Notify()
+	{
+		current = this;
+		EventDelegate.Execute(onChange);
+		current = null;
 	}
 
 	/// <summary>Starts the bar and runs onChange once, so that its listeners show the start value.</summary>
@@ -56,9 +59,7 @@ public class UIProgressBar : MonoBehaviour
 	{
 		mStarted = true;
 		OnStart();
-		current = this;
-		EventDelegate.Execute(onChange);
-		current = null;
+		Notify();
 		ForceUpdate();
 	}
 

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Resources and TextAsset: assets read from the Resources folder beside the
 // game's output (Resources/<path>.<ext>); a missing asset is null. Loaded assets are kept, as
 // Unity keeps them, so a second load gives the same object.
-// Images (.png, .jpg) load as Texture2D, audio files (.wav, .ogg, .mp3) as AudioClip; a material
+// Images (.png, .jpg) load as Texture2D, audio files (.wav, .mp3) as AudioClip; a material
 // (.mat) or animation clip (.anim) loads as a blank one; a mesh (.mesh, JSON: { "normals": one
 // [x, y, z] per vertex, "triangles": each submesh's vertex indices }) as a Mesh.
 using System;
@@ -87,7 +87,7 @@ namespace UnityEngine
 						mesh.SetTriangles(submeshes[i].EnumerateArray().Select(e => e.GetInt32()).ToArray(), i);
 					return mesh;
 				}
-			if ((ext == ".wav" || ext == ".ogg" || ext == ".mp3") && type.IsAssignableFrom(typeof(AudioClip)))
+			if ((ext == ".wav" || ext == ".mp3") && type.IsAssignableFrom(typeof(AudioClip)))
 				return AudioClip.Read(File.ReadAllBytes(file), Path.GetFileNameWithoutExtension(file));
 			return null;
 		}
