@@ -54,6 +54,7 @@ public class BackgroundElement : MonoBehaviour, IHaveTexture
 
     public void SetBorderActiveState(bool isEnabled)
     {
+        this.border.SetActive(isEnabled);
     }
 
     private void RequestTexture(string path, UITexture texture)

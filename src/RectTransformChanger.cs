@@ -51,6 +51,8 @@ public class RectTransformChanger : MonoBehaviour {
 
 	public 	void changePosition()
 	{
+		ChangeBottomPositionWithADS();
+		changeOffsetMin(IsAds ? bottomPositionWithAds : 0f);
 	}
 
 	private void ChangeBottomPositionWithADS()

@@ -166,6 +166,7 @@ public class ContentTests
 		Wait(1f);
 
 		Assert.Equal("Stone", BackgroundManager.CurrentBackground.Name);
+		Assert.Equal(new[] { "Stone" }, view.GetComponentsInChildren<BackgroundElement>().Where(e => e.transform.Find("Border").gameObject.activeSelf).Select(e => e.Name));
 		Assert.NotNull(field.GetComponent<UITexture>().mainTexture);
 		ContentLoader.Load();
 		Assert.True(Content.Backgrounds["Stone"].IsActive && !Content.Backgrounds["Default"].IsActive);

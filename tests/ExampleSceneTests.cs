@@ -201,6 +201,21 @@ public class ExampleSceneTests
 		Assert.Equal(3, copy.Size);
 	}
 
+	[Fact]
+	public void AChangerWithAdsTakesTheBottomOffsetOfEachLevel()
+	{
+		string scene = Path.Combine(Host.NewDataDir(), "ads.scene");
+		File.WriteAllText(scene, "{ \"name\": \"Changer\", \"components\": { \"UIWidget\": {}, \"RectTransformChanger\": { \"IsAds\": true } } }");
+		SceneManager.BuildScenes = new List<string> { "loading", "start", "toGame" };
+		SceneManager.Builder = name => PrefabFormat.LoadScene(scene);
+		foreach (var (level, offset) in new[] { (1, 0.1432292f), (2, 0.2734375f) })
+		{
+			SceneManager.LoadScene(level);
+			SceneManager.LoadPending();
+			Assert.Equal(offset, RectTransformChanger.Instance.GetComponent<UIWidget>().bottomAnchor.relative);
+		}
+	}
+
 	class Picked { public int Size { get; set; } }
 	class PickedWithName : Picked { public string Name { get; set; } }
 }
