@@ -48,6 +48,7 @@ public class MusicPlayer : MonoBehaviour
 	/// The playlist is ordered by id, and each Filename appears in it at most once.
 	/// </summary>
 	private List<SoundTrackInfo> _adultPlayer;
+	[SerializeField]
 	private AudioClip[] puzzleCollision;
 	[SerializeField]
 	private AudioClip[] pieceMergeSounds;

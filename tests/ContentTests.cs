@@ -186,12 +186,14 @@ public class ContentTests
 		ContentLoader.Init();
 		Content.Instance = ContentStoreParser.Parse(File.ReadAllText(Server("content.json")), new Content());
 		string scene = Path.Combine(Host.NewDataDir(), "music.scene");
-		File.WriteAllText(scene, "{ \"name\": \"MusicPlayer\", \"components\": { \"AudioSource\": {}, \"MusicPlayer\": { \"pieceMergeSounds\": [\"@Sounds/piece_merge\"] } } }");
+		File.WriteAllText(scene, "{ \"name\": \"MusicPlayer\", \"components\": { \"AudioSource\": {}, \"MusicPlayer\": { \"pieceMergeSounds\": [\"@Sounds/piece_merge\"], \"puzzleCollision\": [\"@Sounds/piece_merge\"] } } }");
 		using (new ContentServer())
 		{
 			PrefabFormat.LoadScene(scene);
 			Wait(1f);
 			Assert.Equal("3-compressed", MusicPlayer.Source.clip.name);
+			MusicPlayer.Instance.PlaySound();
+			Assert.True(MusicPlayer.Instance.GetComponentsInChildren<AudioSource>()[1].isPlaying);
 			for (int i = 0; i < 60 && MusicPlayer.Source.clip.name == "3-compressed"; i++)
 				Wait(0.1f);
 		}
