@@ -363,7 +363,11 @@ public class MusicPlayer : MonoBehaviour
 
 	private void SortPlayerList()
 	{
+		// CurrentSong follows its track when others are sorted in before it.
+		SoundTrackInfo currentTrack = CurrentSong < _adultPlayer.Count ? _adultPlayer[CurrentSong] : null;
 		_adultPlayer.Sort((x,y) => { return x.id.CompareTo(y.id); });
+		if (currentTrack != null)
+			CurrentSong = _adultPlayer.IndexOf(currentTrack);
 	}
 
 	public void InitialiZeSource()

@@ -197,7 +197,8 @@ public class ContentTests
 			for (int i = 0; i < 60 && MusicPlayer.Source.clip.name == "3-compressed"; i++)
 				Wait(0.1f);
 		}
-		Assert.Equal("Track_2", MusicPlayer.Source.clip.name);
+		// The built-in track (id 3) is sorted after the downloads, so the next one wraps to track 1.
+		Assert.Equal("Track_1", MusicPlayer.Source.clip.name);
 		Assert.True(MusicPlayer.Source.isPlaying);
 	}
 }
