@@ -25,7 +25,7 @@ public class Utilities
             {
                 // Reference-type values are assigned as they are, so the new object shares them
                 // with Base.
-                p.SetValue(instance, p.GetValue(Base, null), null);
+                p.SetValue(instance, property.GetValue(Base, null), null);
             }
         }
         return instance;

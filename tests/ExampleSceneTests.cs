@@ -199,6 +199,7 @@ public class ExampleSceneTests
 
 		var copy = Utilities.Construct<Picked, PickedWithName>(new Picked { Size = 3 });
 		Assert.Equal(3, copy.Size);
+		Assert.Equal(3, Utilities.Construct<Picked, Resized>(new Picked { Size = 3 }).Size);
 	}
 
 	[Fact]
@@ -216,6 +217,7 @@ public class ExampleSceneTests
 		}
 	}
 
-	class Picked { public int Size { get; set; } }
+	class Picked { public virtual int Size { get; set; } }
+	class Resized : Picked { public override int Size { get; set; } }
 	class PickedWithName : Picked { public string Name { get; set; } }
 }
