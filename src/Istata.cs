@@ -21,7 +21,7 @@ public class Istata : MonoBehaviour {
 
 	void Start () {
 		AndroidJavaClass cls_UnityPlayer  = new AndroidJavaClass ("com.elrenor.istata.StataSender");  
-		cls_UnityPlayer.Call("SendStataAsync", getCurrentActivity(), url);
+		cls_UnityPlayer.CallStatic("SendStataAsync", getCurrentActivity(), url);
 	} // Start
 	
 	static AndroidJavaObject getCurrentActivity() {

@@ -1,6 +1,8 @@
 // Stand-in for Unity's Android bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaRunnable):
 // there is no Java VM, so each call prints what it was asked and gives back a default value; a
-// Java object that is asked for is a new AndroidJavaObject that prints in its turn.
+// Java object that is asked for is a new AndroidJavaObject that prints in its turn. A class wrapper
+// holds no Java object, so an instance call on it fails, as in Unity; its static methods take
+// CallStatic.
 using System;
 using System.Linq;
 
@@ -14,7 +16,14 @@ namespace UnityEngine
 
 		internal AndroidJavaObject(string javaName) { this.javaName = javaName; }
 
-		public void Call(string methodName, params object[] args) { Print(methodName, args); }
+		public void Call(string methodName, params object[] args)
+		{
+			if (this is AndroidJavaClass)
+				throw new InvalidOperationException("no non-static method " + javaName + "." + methodName + ": a class wrapper holds no object");
+			Print(methodName, args);
+		}
+
+		public void CallStatic(string methodName, params object[] args) { Print(methodName, args); }
 
 		public ReturnType Call<ReturnType>(string methodName, params object[] args)
 		{
