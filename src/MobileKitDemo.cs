@@ -73,9 +73,16 @@ public class MobileKitDemo : MonoBehaviour
         // wait until the download is done
         yield return imgreq;
 
+        // A failed download or data that is no image keeps the old texture; a new one replaces it.
         Texture2D tex = new Texture2D(200, 200);
-        imgreq.LoadImageIntoTexture (tex);
-        cubeMaterial.mainTexture = tex;
+        if (string.IsNullOrEmpty(imgreq.error) && tex.LoadImage(imgreq.bytes))
+        {
+            Destroy(cubeMaterial.mainTexture);
+            cubeMaterial.mainTexture = tex;
+        }
+        else
+            Destroy(tex);
+        imgreq.Dispose();
     }
 
     private void OnShareButton()
@@ -93,6 +100,7 @@ public class MobileKitDemo : MonoBehaviour
         shot.Apply ();
 
         byte[] bytes = shot.EncodeToJPG ();
+        Destroy(shot);
         // Every share writes over the same file.
         string path = Application.persistentDataPath + "/Screenshot.jpg";
         File.WriteAllBytes(path, bytes);

@@ -138,8 +138,6 @@ namespace UnityEngine
 		}
 		public Texture2D textureNonReadable { get { return texture; } }
 
-		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
-
 		public AudioClip GetAudioClip(bool threeD, bool stream) { return AudioClip.Read(bytes, Path.GetFileNameWithoutExtension(url)); }
 
 		public void Dispose() { cancel.Cancel(); }
