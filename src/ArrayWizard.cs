@@ -126,7 +126,7 @@ public static class ArrayWizard {
 		// When every element of arr2 is already in arr1, arr1 itself is returned.
 		int[] output = arr1;
 		foreach(int element in arr2) {
-			if (!Contains(arr1, element)) {
+			if (!Contains(output, element)) {
 				output = Add(output, element);
 			}
 		}

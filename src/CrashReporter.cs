@@ -40,16 +40,20 @@ public class CrashReporter : MonoBehaviour {
 
     private static void HandleLog(string message, string stackTraceString, LogType type) {
         if (type == LogType.Exception) {
-            messageQueue.Enqueue(type.ToString() + ":" + message);
-            stackTraceQueue.Enqueue(stackTraceString);
+            lock (messageQueue) {
+                messageQueue.Enqueue(type.ToString() + ":" + message);
+                stackTraceQueue.Enqueue(stackTraceString);
+            }
         }
     }
 
     private IEnumerator Executer() {
         while (true) {
             yield return new WaitForSeconds(0.5f);
-            while (messageQueue.Count > 0 && stackTraceQueue.Count > 0) {
-                AdSDK.SendCrash(messageQueue.Dequeue(), stackTraceQueue.Dequeue());
+            lock (messageQueue) {
+                while (messageQueue.Count > 0 && stackTraceQueue.Count > 0) {
+                    AdSDK.SendCrash(messageQueue.Dequeue(), stackTraceQueue.Dequeue());
+                }
             }
         }
     }
