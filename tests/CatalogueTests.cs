@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using DLC;
 using DLC.Marshalling;
@@ -58,11 +59,15 @@ public class CatalogueTests
 		Content.Instance = ContentStoreParser.Parse(TestSetup.Data("catalogue.json"), new Content());
 		ContentLoader.Save();
 		Content.Instance = null;
+		// A save whose pictures hold no status entries.
+		string saved = FileUtils.CombinePath(Location.Local, "Content_v2.xml");
+		File.WriteAllText(saved, File.ReadAllText(saved).Replace("<Status />", ""));
 
 		ContentLoader.Load();
 
 		var sets = Content.Instance.PictureSets;
 		Assert.Equal(new[] { "Nature", "Castles" }, sets.Keys);
+		Assert.Equal(PictureStatusState.UNDEFINED, sets["Nature"].Pictures[0].GetStatus(0));
 		Assert.Equal("Forests and lakes", sets["Nature"].Description);
 		Assert.Equal(2, sets["Nature"].Version);
 		Assert.Equal(new[] { 0, 1, 2 }, sets["Nature"].Pictures.Select(p => p.IndexInPictureSet));

@@ -35,11 +35,13 @@ namespace DLC
         [XmlAttribute ("free")]public bool IsStrictlyFree;
 
         /// <summary>
-        /// Parameterless for the XML serializer. It leaves the three dictionaries null until they
-        /// are filled from XML or created by GetRotationState or GetBestTime.
+        /// Parameterless for the XML serializer. It creates Status, so a picture whose XML holds
+        /// none reads as UNDEFINED; the other two stay null until they are filled from XML or
+        /// created by GetRotationState or GetBestTime.
         /// </summary>
         public Picture()
         {
+            Status = new SerializableDictionary <int, PictureStatusState>();
         }
 
         public Picture(string alias, int index)
