@@ -42,6 +42,19 @@ public class CatalogueTests
 	}
 
 	[Fact]
+	public void ANewerVersionOfASetIsCountedAnewFromItsPictures()
+	{
+		Content.Instance = ContentStoreParser.Parse(TestSetup.Data("catalogue.json"), new Content());
+		var nature = Content.Instance.PictureSets["Nature"];
+		Assert.True(nature.AvailableSize == 3 && nature.CoverPath == nature.Pictures[0].CoverPath);
+
+		ContentStoreParser.Parse(TestSetup.Data("catalogue.json").Replace("\"size\": 3, \"version\": 2", "\"size\": 4, \"version\": 3, \"cover_index\": 3"), Content.Instance);
+
+		Assert.True(nature.AvailableSize == 4 && nature.GetAvailablePicture(3) == nature.Pictures[3]);
+		Assert.Equal(nature.Pictures[3].CoverPath, nature.CoverPath);
+	}
+
+	[Fact]
 	public void TextWithoutTheCompletionMarkerLeavesTheContentAsItWas()
 	{
 		var content = ContentStoreParser.Parse(TestSetup.Data("catalogue.json"), new Content());

@@ -130,4 +130,16 @@ public class ContentRuleTests
 		set.UpdateStatus();
 		Assert.True(set.Status == PictureSetStatus.OBSOLETE && !set.isAvailable && !set.ShouldBeDisplayed);
 	}
+
+	[Fact]
+	public void OfflineARandomCoverIsOneThatIsStored()
+	{
+		Environment.SetEnvironmentVariable("PUZZLE_OFFLINE", "1");
+		var set = new PictureSet(JSON.Parse("{\"package_id\": \"Old_Cars\", \"size\": 3, \"cover_index_is_randomized\": true}"));
+		string stored = set.Pictures[1].CoverPath;
+		Directory.CreateDirectory(Path.GetDirectoryName(stored));
+		File.WriteAllText(stored, "jpg");
+
+		Assert.Equal(stored, set.CoverPath);
+	}
 }

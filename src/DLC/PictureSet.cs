@@ -306,7 +306,7 @@ namespace DLC
                 if (Directory.Exists(folder)) {
                     var Files = Directory.GetFiles(folder);
                     foreach (var file in Files) {
-                        q = int.Parse(file.Split('_')[1].Split(new string[] { ".jpg" }, StringSplitOptions.None)[0]) - 1;
+                        q = int.Parse(file.Substring(file.LastIndexOf('_') + 1).Split(new string[] { ".jpg" }, StringSplitOptions.None)[0]) - 1;
                         if (q == currentCoverIndex) {
                             return currentCoverIndex;
                         }
@@ -380,6 +380,10 @@ namespace DLC
 
                 CoverIndex = pictureSet.CoverIndex;
                 CoverIndexIsRandomized = pictureSet.CoverIndexIsRandomized;
+
+                _freePictures = pictureSet._freePictures;
+                _presetCoverIndex = -1;
+                UpdatePicturesAvailability();
 
                 UpdatePurchaseStatus();
             }
@@ -479,6 +483,7 @@ namespace DLC
 
             Pictures = pictures;
             Size = Size + 1;
+            _availableSize = -1;
 
             return picture;
         }
