@@ -113,7 +113,10 @@ public class ImagesSaver : MonoBehaviour
         WWW www = new WWW(from);
         yield return www;
 
-        File.WriteAllBytes(to, www.bytes);
+        // A source that fails to load writes nothing, so a later verifyContent copies it again.
+        if (string.IsNullOrEmpty(www.error))
+            File.WriteAllBytes(to, www.bytes);
+        www.Dispose();
 
 		FileUtils.SetNoBackupFlag(to);
     }

@@ -26,6 +26,25 @@ public class StartDataTests
 	}
 
 	[Fact]
+	public void APictureThatTheBundleLacksIsNotWrittenEmpty()
+	{
+		ContentLoader.Init();
+		Content.Instance = new Content();
+		Content.AddPictureSet(new PictureSet(SimpleJSON.JSON.Parse("{\"package_id\": \"Nature\", \"availability\": true, \"size\": 5, \"version\": 9}")));
+		SettingsManager.isPackagesInActualState(0);
+		var loading = new GameObject("ImagesSaver");
+		loading.AddComponent<ImagesSaver>();
+
+		PlayerLoop.Run(5f);
+		Object.DestroyImmediate(loading);
+
+		var nature = Content.GetPictureSet("Nature");
+		Assert.True(System.IO.File.Exists(nature.Pictures[3].TexturePath) && !System.IO.File.Exists(nature.Pictures[4].TexturePath));
+		nature.UpdateStatus();
+		Assert.NotEqual(PictureSetStatus.AVAILABLE, nature.Status);
+	}
+
+	[Fact]
 	public void DefaultMusicPlaysForItsLength()
 	{
 		ContentLoader.Init();
