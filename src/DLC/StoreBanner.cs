@@ -94,7 +94,7 @@ namespace DLC
 		{ 
 			get 
 			{ 
-				return File.Exists (ImageURL);
+				return File.Exists (CoverPath);
 			} 
 		}
 
