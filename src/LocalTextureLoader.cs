@@ -122,14 +122,16 @@ public class LocalTextureLoader: MonoBehaviour
 
 		if (www.isDone && string.IsNullOrEmpty(www.error))
 		{
+			// The slot is freed first, so a target or a save that throws leaves no path active.
+			_active.Remove(request.Path);
 			request.OnCompleted(www);
 			request.saveImageToLocal(www.bytes);
-			_active.Remove(request.Path);
 			www.Dispose();
 		}
 		else
 		{
 			_active.Remove(request.Path);
+			www.Dispose();
 			// Retries starts at 0 and the limit is 1000, so a path is tried at most 1001 times
 			// before the request is dropped without notice.
 			request.Retries++;

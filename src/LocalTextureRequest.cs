@@ -43,6 +43,7 @@ public class LocalTextureRequest
 	public LocalTextureRequest(IHaveTexture author, string path, UITexture victim, bool hidden, Color32 color)
 		: this(author, path, victim)
 	{
+		this._color = color;
 		// Hidden targets stay fully transparent until OnCompleted applies _color.
 		if (hidden)
 		{
@@ -108,11 +109,11 @@ public class LocalTextureRequest
 	}
 	public void saveImageToLocal(byte[] bytes)
 	{
-		// Saves only requests that were resolved to a download. Only the first path segment is
-		// created as a folder, so a path like a/b.png is saved as a/b.png under the local folder.
+		// Saves only requests that were resolved to a download. The file's own folder is created
+		// first, so a path like a/b.png is saved as a/b.png under the local folder.
 		if (FileUtils.IsURL(PrefixedPath) && this.needSaveTexture)
 		{
-			string filename = FileUtils.CombinePath(Location.Local, _path.Split('/')[0]);
+			string filename = System.IO.Path.GetDirectoryName(LocalPath);
 			if (!Directory.Exists(filename))
 			{
 				Directory.CreateDirectory(filename);

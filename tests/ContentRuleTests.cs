@@ -71,6 +71,21 @@ public class ContentRuleTests
 		Assert.Equal(URLManager.AddPrefix("Remote/c.jpg"), remote.PrefixedPath);
 		remote.saveImageToLocal(new byte[] { 1 });
 		Assert.Equal("file://" + FileUtils.CombinePath(Location.Local, "Remote/c.jpg"), new LocalTextureRequest("Remote/c.jpg", null).PrefixedPath);
+		new LocalTextureRequest("d.jpg", null).saveImageToLocal(new byte[] { 1 });
+		Assert.True(File.Exists(FileUtils.CombinePath(Location.Local, "d.jpg")));
+	}
+
+	[Fact]
+	public void LocalTextureLoaderFreesTheSlotOfATextureThatCannotBeSaved()
+	{
+		Directory.CreateDirectory(FileUtils.CombinePath(Location.Local, "Banners", "premium.jpg"));
+		using (new ContentServer())
+		{
+			LocalTextureLoader.RequestTexture(null, "Banners/premium.jpg", null);
+			PlayerLoop.Run(1f);
+		}
+
+		Assert.True(LocalTextureLoader.isLoaded);
 	}
 
 	[Fact]
