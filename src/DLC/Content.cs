@@ -517,7 +517,7 @@ namespace DLC
 
 		public static bool HasSetStatus(string key, PictureSetStatus status)
 		{
-			return Instance == null ? false : GetPictureSet(key).Status == status;
+			return Instance == null ? false : GetPictureSet(key) != null && GetPictureSet(key).Status == status;
 		}
 	}
 }

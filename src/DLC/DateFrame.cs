@@ -100,8 +100,8 @@ namespace DLC {
 		/// </summary>
 		/// <param name="dateFrame">Date frame.</param>
 		public void Update(DateFrame dateFrame) {
-			StartDateString 	= dateFrame.StartDateString;
-			EndDateString 		= dateFrame.EndDateString;
+			StartDate 	= dateFrame.StartDate;
+			EndDate 		= dateFrame.EndDate;
 		}//Update
 	}//DateFrame
 }//ns
