@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using DLC;
 using DLC.Marshalling;
@@ -41,6 +42,19 @@ public class CatalogueTests
 	}
 
 	[Fact]
+	public void ANewerVersionOfASetIsCountedAnewFromItsPictures()
+	{
+		Content.Instance = ContentStoreParser.Parse(TestSetup.Data("catalogue.json"), new Content());
+		var nature = Content.Instance.PictureSets["Nature"];
+		Assert.True(nature.AvailableSize == 3 && nature.CoverPath == nature.Pictures[0].CoverPath);
+
+		ContentStoreParser.Parse(TestSetup.Data("catalogue.json").Replace("\"size\": 3, \"version\": 2", "\"size\": 4, \"version\": 3, \"cover_index\": 3"), Content.Instance);
+
+		Assert.True(nature.AvailableSize == 4 && nature.GetAvailablePicture(3) == nature.Pictures[3]);
+		Assert.Equal(nature.Pictures[3].CoverPath, nature.CoverPath);
+	}
+
+	[Fact]
 	public void TextWithoutTheCompletionMarkerLeavesTheContentAsItWas()
 	{
 		var content = ContentStoreParser.Parse(TestSetup.Data("catalogue.json"), new Content());
@@ -58,11 +72,15 @@ public class CatalogueTests
 		Content.Instance = ContentStoreParser.Parse(TestSetup.Data("catalogue.json"), new Content());
 		ContentLoader.Save();
 		Content.Instance = null;
+		// A save whose pictures hold no status entries.
+		string saved = FileUtils.CombinePath(Location.Local, "Content_v2.xml");
+		File.WriteAllText(saved, File.ReadAllText(saved).Replace("<Status />", ""));
 
 		ContentLoader.Load();
 
 		var sets = Content.Instance.PictureSets;
 		Assert.Equal(new[] { "Nature", "Castles" }, sets.Keys);
+		Assert.Equal(PictureStatusState.UNDEFINED, sets["Nature"].Pictures[0].GetStatus(0));
 		Assert.Equal("Forests and lakes", sets["Nature"].Description);
 		Assert.Equal(2, sets["Nature"].Version);
 		Assert.Equal(new[] { 0, 1, 2 }, sets["Nature"].Pictures.Select(p => p.IndexInPictureSet));
