@@ -95,6 +95,25 @@ public class ContentTests
 		Assert.Single(screen.Split('\n'), l => l.StartsWith("UI Root/MainMenuView(Clone)/Packages/Grid/ToStorePackage(Clone) ["));
 	}
 
+	// A store closed while the fetch waits for the server leaves it: the fetch's end builds no section.
+	[Fact]
+	public void AStoreClosedBeforeTheFetchEndsBuildsNothingWhenItEnds()
+	{
+		Ui();
+		ContentLoader.Fetch();
+		Tap("UI Root/MainMenuView(Clone)/Buttons/Shop");
+		Tap("UI Root/StoreView(Clone)/Back");
+		Wait(1f);
+		using (new ContentServer())
+		{
+			PlayerLoop.Run(60f);
+			Wait(2f);
+		}
+
+		Assert.False(ContentLoader.IsFetching);
+		Assert.DoesNotContain(PlayerLoop.AllGameObjects(), go => go.GetComponent<SectionBehaviour>() != null);
+	}
+
 	[Fact]
 	public void PreviewShowsThePackAndAsksForASubscription()
 	{

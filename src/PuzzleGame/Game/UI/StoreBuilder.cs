@@ -200,6 +200,12 @@ namespace PuzzleGame.Game.UI
             }
         }
 
+        private void OnDestroy()
+        {
+            DLC.ContentLoader.OnCoverReady -= updatePackageCover;
+            DLC.ContentLoader.OnFetchCompleated -= onFetchCompleated;
+        }
+
 
 
 
