@@ -115,14 +115,14 @@ namespace PuzzleGame.Game.UI
 
             while (previewPagesHolder.transform.childCount > 0)
             {
-                PreviewPackageItem pageItem = previewPagesHolder.transform.GetChild(0).GetComponent<PreviewPackageItem>();
+                Transform child = previewPagesHolder.transform.GetChild(0);
+                PreviewPackageItem pageItem = child.GetComponent<PreviewPackageItem>();
                 pageItem.Dispose();
-                NGUITools.Destroy(previewPagesHolder.transform.GetChild(0));
+                NGUITools.Destroy(child);
                 pageItem = null;
             }
 
             buildedPages.Clear();
-            OnDestroy();
         }
 
         void OnDestroy()
