@@ -72,7 +72,7 @@ namespace PuzzleGame.Game.UI
         void OnTweenFinished()
         {
             packagesCount--;
-            if (packagesCount <= 1)
+            if (packagesCount == 0)
             {
                 ShowProgressBar();
             }
@@ -108,6 +108,8 @@ namespace PuzzleGame.Game.UI
 
         void OnDestroy()
         {
+            if (currentTask != null)
+                Analytics.MonoSingleton<MonoDownloader>.Instance.StopDownload(currentTask);
             currentTask = null;
             StopAllCoroutines();
         }
