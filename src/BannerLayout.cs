@@ -36,6 +36,7 @@ public class BannerLayout {
 
     private void CreateBannerHorizontalLayout(SectionBehaviour uiSection, StoreSection section) {
         List<StoreBanner> sectionBanners = section.Banners;
+        bannersList.Clear();
 
         bannersLength = GetMaxBannersLength(sectionBanners);
         GameObject bannerContainer = AddBannerContainer(uiSection.gameObject, bannersLength, sectionBanners.Count);
@@ -105,7 +106,7 @@ public class BannerLayout {
     }
 
     private GameObject AddBannerContainer(GameObject parent, int containerWidth, int bannersLentgh) {
-        GameObject rowGameObject = NGUITools.AddChild(parent, new GameObject());
+        GameObject rowGameObject = NGUITools.AddChild(parent);
         rowGameObject.name = "bannerLayout";
 
         UIWidget widget = rowGameObject.AddComponent<UIWidget>();

@@ -21,6 +21,22 @@ public static class NGUITools
 		return go;
 	}
 
+	/// <summary>A new empty object under the parent, placed as a copy is.</summary>
+	public static GameObject AddChild(GameObject parent)
+	{
+		var go = new GameObject();
+		if (parent != null)
+		{
+			var t = go.transform;
+			t.parent = parent.transform;
+			t.localPosition = Vector3.zero;
+			t.localRotation = Quaternion.identity;
+			t.localScale = Vector3.one;
+			go.layer = parent.layer;
+		}
+		return go;
+	}
+
 	/// <summary>Destroys the object at the end of the frame; a GameObject or Transform leaves its
 	/// parent at once.</summary>
 	public static void Destroy(Object obj)
