@@ -51,7 +51,7 @@ namespace PuzzleGame.Game.UI
 
             foreach (Transform s in sectionsHolder.transform)
             {
-                if (s.gameObject.GetComponent<SectionBehaviour>() != null)
+                if (s.gameObject.GetComponent<SectionBehaviour>() != null || s.gameObject.GetComponent<BannerBehaviour>() != null)
                 {
                     Destroy(s.gameObject);
                 }
@@ -122,6 +122,11 @@ namespace PuzzleGame.Game.UI
                 if (package.CoverPath == CoverPath)
                     package.UpdateCover();
             }
+        }
+
+        private void OnDestroy()
+        {
+            DLC.ContentLoader.OnFetchCompleated -= onFetchCompleated;
         }
 
 
