@@ -118,6 +118,7 @@ namespace PuzzleGame.Game.UI
                 else
                 {
                     PlayerPrefs.SetInt("rateUsGame", 0);
+                    return;
                 }
             }
             PlayerPrefs.SetInt("rateUsGame", index + 1);

@@ -35,6 +35,7 @@ namespace PuzzleGame.Game.UI {
 			shot.ReadPixels(new Rect(0f, 0f, Screen.width, Screen.height), 0, 0);
 			shot.Apply();
 			byte[] bytes = shot.EncodeToJPG();
+			Destroy(shot);
 			var filePath = Application.persistentDataPath + "/Screenshot.jpg";
 			File.WriteAllBytes(filePath, bytes);
             MobileKit.Share ("Jigsaw Puzzles Bliss", msg, filePath);
