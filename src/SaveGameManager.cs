@@ -25,7 +25,7 @@ public static class SaveGameManager
 		return Path.Combine(Application.persistentDataPath, "Saves");
 	}
 
-	private static string GetFullPath(string filename)
+	public static string GetFullPath(string filename)
 	{
 		return Path.Combine(SaveGameManager.GetStoragePath(), filename) + "." + SaveGameManager.extension;
 	}
@@ -184,7 +184,7 @@ public class SavedGameFile
 
     private void setGameStateAsNew()
     {
-        if (!File.Exists(this.GetFilename()))
+        if (!File.Exists(SaveGameManager.GetFullPath(this.GetFilename())))
         {
             this.completed = false;
         }
