@@ -44,7 +44,7 @@ public class SlicedMask : MonoBehaviour {
             _width = (int)(panel.width) + border;
             _height = (int)(panel.height);
 
-            Texture2D mask = Slicer.Slice(maskTexture, left, right, bottom, top, (int)(_width * pixelSize), (int)(_height * pixelSize));
+            Texture2D mask = Slicer.Slice(maskTexture, left, right, top, bottom, (int)(_width * pixelSize), (int)(_height * pixelSize));
 
             panel.clipTexture = mask;
 

@@ -190,6 +190,18 @@ public class ExampleSceneTests
 		Assert.Equal(31, roots.Single(r => r.name == "EventSystem").GetComponent<UnityEngine.EventSystems.EventSystem>().pixelDragThreshold);
 		var mask = ui.Find("Masked").GetComponent<UIPanel>().clipTexture;
 		Assert.True(mask.width == 202 && mask.height == 100);
+		// A mask with a deeper top than bottom: each row of the texture shades its own red.
+		var sliced = ui.Find("Masked").GetComponent<SlicedMask>();
+		sliced.maskTexture = new Texture2D(8, 8, TextureFormat.RGBA32, false);
+		for (int y = 0; y < 8; y++)
+			for (int x = 0; x < 8; x++)
+				sliced.maskTexture.SetPixel(x, y, new Color(y / 7f, 0, 0, 1));
+		sliced.top = 3;
+		sliced.PrepareMask(true);
+		mask = ui.Find("Masked").GetComponent<UIPanel>().clipTexture;
+		// The middle takes the row above the bottom inset, the top inset its top three rows.
+		Assert.Equal(3 / 7f, mask.GetPixel(100, 50).r, 2);
+		Assert.Equal(5 / 7f, mask.GetPixel(100, 97).r, 2);
 		Assert.Same(ui.Find("Changer").GetComponent<RectTransformChanger>(), RectTransformChanger.Instance);
 
 		PlayerLoop.Broadcast("OnApplicationPause", true);
