@@ -159,6 +159,7 @@ public class Draggable : UIDragDropItem
 		base.OnDragDropStart ();
 		puzzlePiece.pickUpAt (getPointerPosition ());
         puzzlePiece.moved = false;
+        originalPosition = mTrans.position;
 		_picked = true;
 	}
 
