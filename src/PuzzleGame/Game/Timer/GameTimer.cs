@@ -107,10 +107,11 @@ namespace PuzzleGame.Game.Timer
         	    if	(timerState == TIMER_STATE.STARTED)
                 {
                     // The state is checked before the wait, so a second that is already underway
-                    // still counts. Example: pausing at 0.5 s still raises currentTime to 1 at 1.0
-                    // s.
+                    // still counts unless a reset came meanwhile. Example: pausing at 0.5 s still
+                    // raises currentTime to 1 at 1.0 s.
                     yield return new UnityEngine.WaitForSeconds(1.0f);
-                    currentTime++;
+                    if (timerState != TIMER_STATE.IDLE)
+                        currentTime++;
                 }
                 else
                 {
