@@ -376,7 +376,7 @@ public class Puzzle : MonoBehaviour {
             GameTimer.PauseTimer();
             foreach (PuzzlePiece piece in puzzlePieces)
             {
-                if (piece.isContainerOverlay())
+                if (piece != null && piece.isContainerOverlay())
                 {
                     piece.putToScroller(true);
                     Vector3 toPosition = new Vector3(piece.getTransform().localPosition.x, containerScroller.cellHeight, piece.getTransform().localPosition.z);
