@@ -10,11 +10,11 @@ public static class Slicer
         TextureExtension.FloodFillArea(texture2D, width/2, height/2, victim.GetPixel(left + 1, bottom + 1));
         Color[] pixels = victim.GetPixels(0, 0, left, bottom);
         texture2D.SetPixels(0, 0, left, bottom, pixels);
-        pixels = victim.GetPixels(victim.width - right - 1, 0, right, bottom);
+        pixels = victim.GetPixels(victim.width - right, 0, right, bottom);
         texture2D.SetPixels(width - right, 0, right, bottom, pixels);
-        pixels = victim.GetPixels(0, victim.height - top - 1, left, top);
+        pixels = victim.GetPixels(0, victim.height - top, left, top);
         texture2D.SetPixels(0, height - top, left, top, pixels);
-        pixels = victim.GetPixels(victim.width - right - 1, victim.height - top - 1, right, top);
+        pixels = victim.GetPixels(victim.width - right, victim.height - top, right, top);
         texture2D.SetPixels(width - right, height - top, right, top, pixels);
         pixels = victim.GetPixels(left, 0, 1, bottom);
         for (int i = left; i < width - right; i++)
