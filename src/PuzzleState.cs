@@ -92,8 +92,8 @@ public class PuzzleState
         {
             var serializer = new XmlSerializer(typeof(PuzzleState));
             var stream = new FileStream(path, FileMode.Open);
-            state = serializer.Deserialize(stream) as PuzzleState;
-            stream.Close();
+            try { state = serializer.Deserialize(stream) as PuzzleState; }
+            finally { stream.Close(); }
         }
         else
         {
