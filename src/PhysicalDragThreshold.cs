@@ -23,7 +23,7 @@ public class PhysicalDragThreshold : MonoBehaviour
 
     void SetDragThreshold()
     {
-        if (eventSystem != null)
+        if (eventSystem != null && Screen.dpi > 0)
         {
             eventSystem.pixelDragThreshold = (int) (dragThresholdCM * Screen.dpi / inchToCm);
         }
