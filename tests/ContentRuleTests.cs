@@ -56,6 +56,14 @@ public class ContentRuleTests
 		PlayerLoop.Run(0.2f);
 		Assert.False(downloader.HasTask(first));
 		Assert.Equal(5, Directory.GetFiles(Path.Combine(dir, "got")).Length);
+		// A failed task waiting for its retry is the one a new request gets, and a stop keeps it from running again.
+		string missing = "file://" + Path.Combine(dir, "none.txt");
+		var failed = downloader.StartDownload(missing, Path.Combine(dir, "got", "none.txt"), null);
+		PlayerLoop.Run(0.2f);
+		Assert.Same(failed, downloader.StartDownload(missing, Path.Combine(dir, "got", "none.txt"), null));
+		downloader.StopDownload(failed);
+		PlayerLoop.Run(61);
+		Assert.Equal(1, failed.CurrentAttempt);
 	}
 
 	[Fact]

@@ -209,8 +209,8 @@ namespace DLC.Downloader
 
 		private DownloaderTask getTask(string key)
 		{
-			// Looks only in _scheduled and _active.
-			return _scheduled.ContainsKey(key) ? _scheduled[key] : (_active.ContainsKey(key) ? _active[key] : null);
+			// Looks in _scheduled, _active and _failed.
+			return _scheduled.ContainsKey(key) ? _scheduled[key] : (_active.ContainsKey(key) ? _active[key] : (_failed.ContainsKey(key) ? _failed[key] : null));
 		}
 
 		private void Update()
@@ -297,8 +297,9 @@ namespace DLC.Downloader
 		public bool HasTask(string key)
 		{
 			// Includes _completed, so a URL that finished in this frame is not queued again in the
-			// same frame.
-			return _active.ContainsKey(key) || _scheduled.ContainsKey(key) || _completed.Contains(key);
+			// same frame, and _failed, so a task waiting for its retry is neither queued twice nor
+			// missed by StopDownload.
+			return _active.ContainsKey(key) || _scheduled.ContainsKey(key) || _completed.Contains(key) || _failed.ContainsKey(key);
 		}
 	}
 }
