@@ -4,6 +4,7 @@ using System.IO.Compression;
 using System.Linq;
 using DLC;
 using DLC.Downloader;
+using DLC.Marshalling;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
@@ -36,6 +37,15 @@ public class ContentRuleTests
 		bad.Start();
 		bad.Update();
 		Assert.True(calls == 2 && bad.CurrentAttempt == 6 && !bad.IsSuccesfull && !File.Exists(bad.To));
+
+		// A pack whose download fails for good (no server) is not unpacked from a partial archive on disk.
+		Content.Instance = ContentStoreParser.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "server", "content.json")), new Content());
+		PictureSet flowers = Content.GetPictureSet("Flowers");
+		Directory.CreateDirectory(Path.GetDirectoryName(flowers.ArchivePath));
+		File.WriteAllBytes(flowers.ArchivePath, File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "server", "Flowers.zip")).Take(1500).ToArray());
+		ContentLoader.RequestArchive("Flowers");
+		PlayerLoop.Run(310);
+		Assert.True(flowers.Status == PictureSetStatus.DOWNLOADING && !File.Exists(flowers.Pictures[0].TexturePath));
 	}
 
 	[Fact]
@@ -56,6 +66,7 @@ public class ContentRuleTests
 		PlayerLoop.Run(0.2f);
 		Assert.False(downloader.HasTask(first));
 		Assert.Equal(5, Directory.GetFiles(Path.Combine(dir, "got")).Length);
+
 		// A failed task waiting for its retry is the one a new request gets, and a stop keeps it from running again.
 		string missing = "file://" + Path.Combine(dir, "none.txt");
 		var failed = downloader.StartDownload(missing, Path.Combine(dir, "got", "none.txt"), null);
@@ -98,6 +109,22 @@ public class ContentRuleTests
 		Assert.Equal("True pack", reported);
 		Assert.Equal(Environment.CurrentManagedThreadId, thread);
 		Assert.True(File.Exists(Path.Combine(dir, "out", "pack", "a.txt")) && !File.Exists(outside));
+
+		// A pack whose corrupt archive fails to unpack at a fetch is downloaded again by the next fetch.
+		_ = ContentLoader.Instance;
+		Content.Instance = ContentStoreParser.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "server", "content.json")), new Content());
+		PictureSet mountains = Content.GetPictureSet("Mountains");
+		Directory.CreateDirectory(Path.GetDirectoryName(mountains.ArchivePath));
+		File.WriteAllText(mountains.ArchivePath, "zip");
+		mountains.Status = PictureSetStatus.NOT_UNPACKED;
+		using (new ContentServer())
+			for (int fetch = 0; fetch < 2; fetch++)
+			{
+				ContentLoader.Fetch();
+				for (int i = 0; i < 200; i++, System.Threading.Thread.Sleep(10))
+					PlayerLoop.Frame();
+			}
+		Assert.True(Content.GetPictureSet("Mountains").isAvailable);
 	}
 
 	[Fact]

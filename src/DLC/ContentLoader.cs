@@ -397,9 +397,9 @@ namespace DLC {
             string alias = task.Parameters["alias"].ToString();
             PictureSet pictureSet = Content.GetPictureSet(alias);
 
-            if (pictureSet != null) {
+            if (pictureSet != null && task.IsSuccesfull) {
                 // Saved before unpacking, so an interrupted unpack is resumed by the next
-                // catalogue fetch.
+                // catalogue fetch. A download that failed for good leaves the set DOWNLOADING.
                 pictureSet.Status = PictureSetStatus.NOT_UNPACKED;
                 Save();
                 unpackArchive(pictureSet);
@@ -423,8 +423,8 @@ namespace DLC {
             PictureSet set = Content.GetPictureSet(alias);
 
             if (set != null) {
-                // Marks the set available and saves, whatever isCompleted reports.
-                set.Status = PictureSetStatus.AVAILABLE;
+                // A failed unpack leaves the set DOWNLOADING, so a later fetch downloads it again.
+                set.Status = isCompleted ? PictureSetStatus.AVAILABLE : PictureSetStatus.DOWNLOADING;
                 Save();
             }
         }
