@@ -136,6 +136,16 @@ public class ContentTests
 			Assert.True(flowers.isAvailable);
 			var selected = GameObject.Find("UI Root/MainMenuView(Clone)/Packages/Grid/Package Flowers/BorderSelected");
 			Assert.True(selected != null && selected.activeInHierarchy);
+
+			// Two packs asked for at once are each unpacked, and only the latest caller hears it once.
+			int ready = 0;
+			using (new ContentServer())
+			{
+				ContentLoader.RequestArchive("Cats", null, () => ready += 10);
+				ContentLoader.RequestArchive("Ships", null, () => ready++);
+				Wait(4f);
+			}
+			Assert.True(Content.GetPictureSet("Cats").isAvailable && Content.GetPictureSet("Ships").isAvailable && ready == 1);
 		}
 		finally
 		{

@@ -57,8 +57,8 @@ namespace DLC {
 
         /// <summary>
         /// This field and the next hold the single package started through the progress-reporting
-        /// RequestArchive; a second call replaces both, and the finish handlers act only on the
-        /// latest.
+        /// RequestArchive; a second call replaces both. The finish handlers act on the set of the
+        /// finished task, and call onPackageReady only for the latest.
         /// </summary>
         private static Action onPackageReady = null;
         private static PictureSet downloadingPackage = null;
@@ -366,27 +366,35 @@ namespace DLC {
         }
 
         private static void OnPackageDownloaded(DownloaderTask downloadedTask) {
+            // A failed attempt is left to the downloader, which runs this task again; a set that is
+            // no longer in the catalogue is ignored.
+            PictureSet downloadedPackage = Content.GetPictureSet(downloadedTask.Parameters["alias"].ToString());
+            if (!downloadedTask.IsSuccesfull || downloadedPackage == null) {
+                return;
+            }
             // Saving NOT_UNPACKED before unzipping lets a later fetch restart the unpack if it is
             // cut off.
-            downloadingPackage.Status = PictureSetStatus.NOT_UNPACKED;
+            downloadedPackage.Status = PictureSetStatus.NOT_UNPACKED;
             Save();
-            if (System.IO.File.Exists(downloadingPackage.ArchivePath)) {
-                UnZip.unZipFile(downloadingPackage.ArchivePath, URLManager.ArchivesRoot, downloadingPackage.Alias, OnPackageUnpacked);
+            if (System.IO.File.Exists(downloadedPackage.ArchivePath)) {
+                UnZip.unZipFile(downloadedPackage.ArchivePath, URLManager.ArchivesRoot, downloadedPackage.Alias, OnPackageUnpacked);
             }
             else {
-                downloadingPackage.Status = PictureSetStatus.DOWNLOADING;
+                downloadedPackage.Status = PictureSetStatus.DOWNLOADING;
                 // This retry goes through the alias overload, whose handler is
                 // OnArchiveDownloaded, so onPackageReady is not called for the retried download.
-                RequestArchive(downloadingPackage.Alias);
+                RequestArchive(downloadedPackage.Alias);
             }
         }
 
         private static void OnPackageUnpacked(bool isCompleted, string unpackedAlias) {
-            // Sets AVAILABLE whatever isCompleted reports and does not save, so the saved file
-            // keeps NOT_UNPACKED until the next Save, and a fetch before then unpacks the set
-            // again.
-            downloadingPackage.Status = PictureSetStatus.AVAILABLE;
-            if (onPackageReady != null) {
+            // A failed unpack leaves the set DOWNLOADING, so a later fetch downloads it again.
+            PictureSet set = Content.GetPictureSet(unpackedAlias);
+            if (set != null) {
+                set.Status = isCompleted ? PictureSetStatus.AVAILABLE : PictureSetStatus.DOWNLOADING;
+                Save();
+            }
+            if (isCompleted && onPackageReady != null && downloadingPackage != null && unpackedAlias == downloadingPackage.Alias) {
                 onPackageReady();
             }
         }
