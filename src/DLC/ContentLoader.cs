@@ -122,9 +122,9 @@ namespace DLC {
         public static void Save() {
             string path = GetStoragePath();
             XmlSerializer reader = new XmlSerializer(typeof(Content));
-            Stream file = new FileStream(path, FileMode.Create);
-            reader.Serialize(new XmlTextWriter(file, System.Text.Encoding.UTF8) { Formatting = Formatting.Indented }, Content.Instance);
-            file.Close();
+            using (Stream file = new FileStream(path, FileMode.Create)) {
+                reader.Serialize(new XmlTextWriter(file, System.Text.Encoding.UTF8) { Formatting = Formatting.Indented }, Content.Instance);
+            }
         }
 
         /// <summary>
@@ -303,8 +303,10 @@ namespace DLC {
         }
 
         private static void OnCoverDownloaded(DownloaderTask task) {
-            // Reports the destination path that was given to the download.
-            onCoverReady(task.To);
+            // Reports the destination path that was given to the download, once the file is there.
+            if (System.IO.File.Exists(task.To)) {
+                onCoverReady(task.To);
+            }
         }
 
         private static void onCoverReady(string coverPath) {

@@ -51,7 +51,7 @@ namespace DLC
         public Dictionary<string, object> Parameters { get { return _parameters; } }
 
         /// <summary>
-        /// Null until the first Start; each Start replaces it with a new request.
+        /// Null until the first Start; each Start disposes it and replaces it with a new request.
         /// </summary>
         public WWW Thread { get { return _www; } }
 
@@ -171,6 +171,12 @@ namespace DLC
         {
             // Counted before the request exists, so a task that fails on its first try reports 1.
             _currentAttempt++;
+
+            // The previous attempt's request is released before it is replaced.
+            if (Started)
+            {
+                _www.Dispose();
+            }
 
             _www = new WWW(_from);
         }
