@@ -9,16 +9,7 @@ public static class NGUITools
 	/// parent's layer.</summary>
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
-		var go = parent != null ? Object.Instantiate(prefab, parent.transform, false) : Object.Instantiate(prefab);
-		if (go != null && parent != null)
-		{
-			var t = go.transform;
-			t.localPosition = Vector3.zero;
-			t.localRotation = Quaternion.identity;
-			t.localScale = Vector3.one;
-			go.layer = parent.layer;
-		}
-		return go;
+		return Place(parent != null ? Object.Instantiate(prefab, parent.transform, false) : Object.Instantiate(prefab), parent);
 	}
 
 	/// <summary>A new empty object under the parent, placed as a copy is.</summary>
@@ -26,9 +17,15 @@ public static class NGUITools
 	{
 		var go = new GameObject();
 		if (parent != null)
+			go.transform.parent = parent.transform;
+		return Place(go, parent);
+	}
+
+	static GameObject Place(GameObject go, GameObject parent)
+	{
+		if (go != null && parent != null)
 		{
 			var t = go.transform;
-			t.parent = parent.transform;
 			t.localPosition = Vector3.zero;
 			t.localRotation = Quaternion.identity;
 			t.localScale = Vector3.one;
