@@ -33,8 +33,8 @@ namespace PuzzleGame.Game.UI {
 
         public override void viewWillAppear() {
             base.viewWillAppear();
-            UIEventListener.Get(this.goNextView.btnGo).onClick = onBtnYesClick;
-            UIEventListener.Get(this.goNextView.btnShare).onClick = onBtnNoClick;
+            UIEventListener.Get(this.goNextView.btnGo).onClick = onBtnGoClick;
+            UIEventListener.Get(this.goNextView.btnShare).onClick = onBtnShareClick;
             UIEventListener.Get(this.goNextView.Overlay).onClick = null;
         }
 
@@ -44,11 +44,11 @@ namespace PuzzleGame.Game.UI {
             UIEventListener.Get(this.goNextView.btnShare).onClick = null;
         }
 
-		private void onBtnYesClick(GameObject sender) {
+		private void onBtnGoClick(GameObject sender) {
             navigationController.pushViewControllerPopup(new CongratulationViewController(NGUIUIManager.GetUIRoot()));
         }
 
-		private void onBtnNoClick(GameObject sender) {
+		private void onBtnShareClick(GameObject sender) {
 			AdSDK.SendEvent ("Win_share");
 			goNextView.StartShare ();
 		}
