@@ -8,7 +8,7 @@ namespace PuzzleGame.Game.UI
     {
         private string GALLERY_FOLDER;
         private string COVERS_FOLDER;
-        CoinShopView mainMenuView;
+        CoinShopView coinShopView;
         private int imageIndex;
 
         public CoinShopViewController(UIRoot uiRoot)
@@ -19,7 +19,7 @@ namespace PuzzleGame.Game.UI
                                  m_uiRoot.gameObject,
                                  PrefabsManager.LoadPrefab(PrefabsManager.PREFABS_FEATURES.COIN_SHOP_VIEW));
 
-            mainMenuView = viewObject.GetComponent<CoinShopView>();
+            coinShopView = viewObject.GetComponent<CoinShopView>();
         }
 
         public override void viewWillBackAction()
@@ -30,8 +30,8 @@ namespace PuzzleGame.Game.UI
         public override void viewWillAppear()
         {
             base.viewWillAppear();
-            UIEventListener.Get(mainMenuView.btnSettings).onClick = OnSetingsClick;
-            UIEventListener.Get(mainMenuView.btnBack).onClick = OnOverlayClick;
+            UIEventListener.Get(coinShopView.btnSettings).onClick = OnSetingsClick;
+            UIEventListener.Get(coinShopView.btnBack).onClick = OnOverlayClick;
         }
 
         public override void viewDidDisAppear()
@@ -56,8 +56,8 @@ namespace PuzzleGame.Game.UI
         public override void viewWillDisAppear()
         {
             base.viewWillDisAppear();
-            UIEventListener.Get(mainMenuView.btnSettings).onClick = null;
-            UIEventListener.Get(mainMenuView.btnBack).onClick = null;
+            UIEventListener.Get(coinShopView.btnSettings).onClick = null;
+            UIEventListener.Get(coinShopView.btnBack).onClick = null;
         }
 
         private void OnOverlayClick(GameObject sender)
