@@ -8,14 +8,14 @@ namespace PuzzleGame.Game.UI
 {
     public class NoMoneyViewController : ViewControllerBase
     {
-        NoMoneyView yesNoView;
+        NoMoneyView noMoneyView;
         public NoMoneyViewController(UIRoot uiRoot)
         {
             m_uiRoot = uiRoot;
             viewObject = NGUITools.AddChild(m_uiRoot.gameObject, PrefabsManager.LoadPrefab(PrefabsManager.PREFABS_FEATURES.NO_MONEY_VIEW));
 
 
-            yesNoView = viewObject.GetComponent<NoMoneyView>();
+            noMoneyView = viewObject.GetComponent<NoMoneyView>();
         }
 
         public void LocalTextureLoaded(List<UITexture> victims)
@@ -35,18 +35,18 @@ namespace PuzzleGame.Game.UI
         {
             base.viewWillAppear();
 
-            UIEventListener.Get(yesNoView.btnYes).onClick = onBtnYesClick;
-            UIEventListener.Get(yesNoView.btnNo).onClick = onBtnNoClick;
-            UIEventListener.Get(yesNoView.overlay).onClick = onBtnNoClick;
+            UIEventListener.Get(noMoneyView.btnYes).onClick = onBtnYesClick;
+            UIEventListener.Get(noMoneyView.btnNo).onClick = onBtnNoClick;
+            UIEventListener.Get(noMoneyView.overlay).onClick = onBtnNoClick;
         }
 
         public override void viewWillDisAppear()
         {
             base.viewWillDisAppear();
 
-            UIEventListener.Get(yesNoView.btnYes).onClick = null;
-            UIEventListener.Get(yesNoView.btnNo).onClick = null;
-            UIEventListener.Get(yesNoView.overlay).onClick = null;
+            UIEventListener.Get(noMoneyView.btnYes).onClick = null;
+            UIEventListener.Get(noMoneyView.btnNo).onClick = null;
+            UIEventListener.Get(noMoneyView.overlay).onClick = null;
         }
 
         #endregion
