@@ -16,24 +16,24 @@ namespace PuzzleGame.Game.UI
             viewObject = NGUITools.AddChild(m_uiRoot.gameObject, PrefabsManager.LoadPrefab(PrefabsManager.PREFABS_FEATURES.BNDLE_BUY_POPUP_VIEW));
             string msgBuyBundle = SmartLocalization.LanguageManager.Instance.GetTextValue("msgBuyBundle");
 
-            foreach (var item1 in item.TradingItems)
+            foreach (var tradingItem in item.TradingItems)
             {
-                msgBuyBundle += item1.SinglePictureSet.Name + ", ";
+                msgBuyBundle += tradingItem.SinglePictureSet.Name + ", ";
             }
             msgBuyBundle = msgBuyBundle.Remove(msgBuyBundle.Length - 2);
             msgBuyBundle += ".";
-            yesNoView = viewObject.GetComponent<BundleBuyView>();
-            yesNoView.labelText.text = msgBuyBundle;
-            yesNoView.labelTitle.text = item.TradingItem.Name;
-            yesNoView.labelCostCoins.text = item.TradingItem.Cost.ToString();
-            LocalTextureLoader.RequestTexture(this, coverpath, yesNoView.cover);
+            bundleBuyView = viewObject.GetComponent<BundleBuyView>();
+            bundleBuyView.labelText.text = msgBuyBundle;
+            bundleBuyView.labelTitle.text = item.TradingItem.Name;
+            bundleBuyView.labelCostCoins.text = item.TradingItem.Cost.ToString();
+            LocalTextureLoader.RequestTexture(this, coverpath, bundleBuyView.cover);
         }
 
         public void LocalTextureLoaded(System.Collections.Generic.List<UITexture> victims)
         {
         }
 
-        BundleBuyView yesNoView;
+        BundleBuyView bundleBuyView;
 
         public override void viewWillBackAction()
         {
@@ -43,19 +43,19 @@ namespace PuzzleGame.Game.UI
         public override void viewWillAppear()
         {
             base.viewWillAppear();
-            UIEventListener.Get(yesNoView.btnBuyReal).onClick = onBtnRealClick;
-            UIEventListener.Get(yesNoView.btnBuyCoins).onClick = onBtnCoinClick;
-            UIEventListener.Get(yesNoView.btnNo).onClick = onBtnCloseClick;
-            UIEventListener.Get(yesNoView.overlay).onClick = onBtnCloseClick;
+            UIEventListener.Get(bundleBuyView.btnBuyReal).onClick = onBtnRealClick;
+            UIEventListener.Get(bundleBuyView.btnBuyCoins).onClick = onBtnCoinClick;
+            UIEventListener.Get(bundleBuyView.btnNo).onClick = onBtnCloseClick;
+            UIEventListener.Get(bundleBuyView.overlay).onClick = onBtnCloseClick;
         }
 
         public override void viewWillDisAppear()
         {
             base.viewWillDisAppear();
-            UIEventListener.Get(yesNoView.btnBuyReal).onClick = null;
-            UIEventListener.Get(yesNoView.btnBuyCoins).onClick = null;
-            UIEventListener.Get(yesNoView.btnNo).onClick = null;
-            UIEventListener.Get(yesNoView.overlay).onClick = null;
+            UIEventListener.Get(bundleBuyView.btnBuyReal).onClick = null;
+            UIEventListener.Get(bundleBuyView.btnBuyCoins).onClick = null;
+            UIEventListener.Get(bundleBuyView.btnNo).onClick = null;
+            UIEventListener.Get(bundleBuyView.overlay).onClick = null;
         }
 
         private void onBtnRealClick(GameObject sender)
