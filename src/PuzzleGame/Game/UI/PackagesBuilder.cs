@@ -124,20 +124,20 @@ namespace PuzzleGame.Game.UI
 
                 List<PackageItem> redundantPackages = new List<PackageItem>();
 
-                foreach (PackageItem pigItem in buildedPackages.Values)
+                foreach (PackageItem package in buildedPackages.Values)
                 {
-                    if (pigItem.IsPromoted)
+                    if (package.IsPromoted)
                     {
-                        bool isContent = Content.Regular.ContainsKey(pigItem.Alias);
-                        bool isContentPromoted = isContent && Content.Regular[pigItem.Alias].IsPromoted;
+                        bool isContent = Content.Regular.ContainsKey(package.Alias);
+                        bool isContentPromoted = isContent && Content.Regular[package.Alias].IsPromoted;
                         if (!isContent || isContent && !isContentPromoted)
                         {
-                            if (pigItem.Alias == pagesBuilder.CurrentBuildedSet) 
+                            if (package.Alias == pagesBuilder.CurrentBuildedSet) 
                             {
                                 pagesBuilder.BuildPictureSet(Content.DefaultOpenedPackage);
                             }
 
-                            redundantPackages.Add(pigItem);
+                            redundantPackages.Add(package);
                         }
                     }
                 }
