@@ -76,11 +76,11 @@ namespace PuzzleGame.Game.UI
                     GameObject uiSection = NGUITools.AddChild(packageSectionsHolder.gameObject, getSectionPrefabBySectionType(section.ContentType));
                     uiSection.name = section.SectionUIObjectName;
 
-                    SectionBehaviour uiS = uiSection.GetComponent<SectionBehaviour>();
-                    uiS.SetSectionProperties(section.Name, section.AlwaysShowInFilter, section.ContentType);
-                    CreatePackages(uiS, section);
+                    SectionBehaviour sectionBehaviour = uiSection.GetComponent<SectionBehaviour>();
+                    sectionBehaviour.SetSectionProperties(section.Name, section.AlwaysShowInFilter, section.ContentType);
+                    CreatePackages(sectionBehaviour, section);
 
-                    CheckEmptySections(uiS);
+                    CheckEmptySections(sectionBehaviour);
                 }
             }
 
