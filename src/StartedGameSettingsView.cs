@@ -13,13 +13,13 @@ public class StartedGameSettingsView : MonoBehaviour
 
     private void Start()
     {
-        PuzzleGame.Game.UI.StartedGameSettingsViewController.Instance = true;
+        PuzzleGame.Game.UI.StartedGameSettingsViewController.IsOpen = true;
     }
 
 
     private void OnDestroy()
     {
-        PuzzleGame.Game.UI.StartedGameSettingsViewController.Instance = false;
+        PuzzleGame.Game.UI.StartedGameSettingsViewController.IsOpen = false;
         pictureTexture.mainTexture = null;
         pictureTexture.material = null;
         Destroy(pictureTexture);

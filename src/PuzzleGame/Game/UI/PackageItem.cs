@@ -151,7 +151,7 @@ namespace PuzzleGame.Game.UI
 
 		private void onPackageClick(GameObject sender)
 		{
-			if(StartedGameSettingsViewController.Instance)
+			if(StartedGameSettingsViewController.IsOpen)
 			{
 				NavigationController.sharedInstance.popViewController();
 			}

@@ -24,7 +24,7 @@ namespace PuzzleGame.Game.UI
         {
             indexInCompleatedOrStarted = index;
         }
-        public static bool Instance = false;
+        public static bool IsOpen = false;
         private int indexInCompleatedOrStarted = -1;
 
         #endregion
