@@ -91,9 +91,7 @@ namespace PuzzleGame.Game.UI
 
         public void CreatePackages()
         {
-            var _bundles = bundles.Values;
-
-            foreach (var set in _bundles)
+            foreach (var set in bundles.Values)
             {
                 if (set != null)
                 {
