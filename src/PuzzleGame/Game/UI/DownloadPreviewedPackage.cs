@@ -49,8 +49,7 @@ namespace PuzzleGame.Game.UI
                     TweenColor.Begin(_package.transform.FindChild("SpriteBorder").gameObject, _weight, Color.clear);
                 }
 
-                TweenPosition _tween = TweenPosition.Begin(_package, _weight, Vector3.zero, true);
-                _tween.SetOnFinished(new EventDelegate.Callback(OnTweenFinished));
+                TweenPosition.Begin(_package, _weight, Vector3.zero, true).SetOnFinished(new EventDelegate.Callback(OnTweenFinished));
 
             }
             isDownloading = true;
@@ -80,8 +79,7 @@ namespace PuzzleGame.Game.UI
 
         void ShowProgressBar()
         {
-            var _fadeIn = TweenAnimatedAlpha.Begin(progresBar.gameObject, 0.5f, 1);
-            _fadeIn.SetOnFinished(new EventDelegate.Callback(StartDownloading));
+            TweenAnimatedAlpha.Begin(progresBar.gameObject, 0.5f, 1).SetOnFinished(new EventDelegate.Callback(StartDownloading));
         }
 
         void StartDownloading()
