@@ -43,7 +43,7 @@ public class RectTransformChanger : MonoBehaviour {
 	/// <summary>
 	/// Does nothing if no instance has woken yet.
 	/// </summary>
-	public static void СhangePosition()
+	public static void ChangePosition()
 	{
 		if (_instance != null)
 			_instance.changePosition();
