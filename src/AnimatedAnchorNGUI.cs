@@ -7,24 +7,24 @@ public class AnimatedAnchorNGUI : MonoBehaviour
 	public float AnchorRight = 0.0f;
 	public float AnchorTop = 0.0f;
 	public float AnchorBottom = 0.0f;
-	UI2DSprite _object = null;
+	UI2DSprite _sprite = null;
 	// Use this for initialization
 	void Awake ()
 	{
-		_object = gameObject.GetComponent<UI2DSprite>();
+		_sprite = gameObject.GetComponent<UI2DSprite>();
 		LateUpdate();
     }
 	
 	// This function will mimic Anchor StartUp function to ensure that UI follows the target at every frame.
 	void LateUpdate()
 	{
-		if (_object != null)
+		if (_sprite != null)
         {
-			_object.leftAnchor.Set(AnchorLeft,0.0f);
-			_object.rightAnchor.Set(AnchorRight,0.0f);
-			_object.topAnchor.Set(AnchorTop,0.0f);
-			_object.bottomAnchor.Set(AnchorBottom,0.0f);
-			_object.Update();
+			_sprite.leftAnchor.Set(AnchorLeft,0.0f);
+			_sprite.rightAnchor.Set(AnchorRight,0.0f);
+			_sprite.topAnchor.Set(AnchorTop,0.0f);
+			_sprite.bottomAnchor.Set(AnchorBottom,0.0f);
+			_sprite.Update();
         }
 	}
 }

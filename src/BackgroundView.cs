@@ -13,7 +13,7 @@ public class BackgroundView : MonoBehaviour
     List<BackgroundElement> listBackgrounds;
     public GameObject overlay;
 
-    private BackgroundViewController bg;
+    private BackgroundViewController controller;
 
     public void Init()
     {
@@ -51,7 +51,7 @@ public class BackgroundView : MonoBehaviour
 
     void OnEnable()
     {
-        bg = new BackgroundViewController(NGUIUIManager.GetUIRoot(), this);
+        controller = new BackgroundViewController(NGUIUIManager.GetUIRoot(), this);
     }
 
     public void Close()
@@ -61,6 +61,6 @@ public class BackgroundView : MonoBehaviour
 
     void OnDisable()
     {
-        bg = null;
+        controller = null;
     }
 }

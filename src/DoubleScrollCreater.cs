@@ -5,17 +5,17 @@ public class DoubleScrollCreater : MonoBehaviour
 	public UIScrollView horizontalScrollView;
 	void Start ()
 	{
-		var doubleScroll = gameObject.AddComponent<UIDragScrollViewHorizontal> (); 
+		var horizontalDrag = gameObject.AddComponent<UIDragScrollViewHorizontal> (); 
 		if (horizontalScrollView != null) {
-			doubleScroll.scrollView = horizontalScrollView;
+			horizontalDrag.scrollView = horizontalScrollView;
 		}
 
-		var doubleScroll2 = gameObject.AddComponent<UIDragScrollViewVertical> ();
+		var verticalDrag = gameObject.AddComponent<UIDragScrollViewVertical> ();
 		Transform tr = transform;
 		while (tr != null) {
 			UIScrollView sc = tr.GetComponentInParent<UIScrollView> ();
 			if (sc != null && !sc.canMoveHorizontally) {
-				doubleScroll2.scrollView = sc;
+				verticalDrag.scrollView = sc;
 				break;
 			}
 			tr = sc != null ? sc.transform.parent : null;
