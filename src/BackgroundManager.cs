@@ -32,9 +32,7 @@ public class BackgroundManager : MonoBehaviour, IHaveTexture
 
     private static Background GetDefaultBackground()
     {
-        Background bg = Content.Backgrounds[DEFAULT_BACKGROUND_NAME];
-
-        return bg;
+        return Content.Backgrounds[DEFAULT_BACKGROUND_NAME];
     }
 
     private void Awake()

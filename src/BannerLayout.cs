@@ -29,9 +29,7 @@ public class BannerLayout {
     }
 
     private GameObject AddBannerToRow(StoreBanner banner, Transform row) {
-        GameObject go = null;
-        go = NGUITools.AddChild(row.gameObject, bannerPrefab);
-        return go;
+        return NGUITools.AddChild(row.gameObject, bannerPrefab);
     }
 
     private void CreateBannerHorizontalLayout(SectionBehaviour uiSection, StoreSection section) {

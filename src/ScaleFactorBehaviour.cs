@@ -1,5 +1,4 @@
 using UnityEngine;
-using PuzzleGame.Game.UI;
 
 public class ScaleFactorBehaviour : MonoBehaviour {
     public static ScaleFactorBehaviour instance;
@@ -12,9 +11,6 @@ public class ScaleFactorBehaviour : MonoBehaviour {
     private float scaleFactor = -1f;
 
     private float SetScaleFactor() {
-        float f1 = (float)Screen.width / (float)Screen.height;
-        float f2 = (float)NGUIUIManager.GetUIRoot().manualWidth / (float)NGUIUIManager.GetUIRoot().manualHeight;
-
         scaleFactor = (float)Screen.width / (float)widjet.width;
         return scaleFactor;
     }
