@@ -88,16 +88,16 @@ namespace DLC.Marshalling
 		/// </summary>
 		private static void parseStringSets(JSONNode contentStoreModel, Content newContentModel)
 		{
-			JSONArray startSetsList = contentStoreModel[KEY_STRING_SETS].AsArray;
+			JSONArray stringSetsList = contentStoreModel[KEY_STRING_SETS].AsArray;
 			Dictionary <string, StringSets> parsedStringSets = new Dictionary<string, StringSets>();
 			
-			foreach (JSONNode stringSetsNode in startSetsList) 
+			foreach (JSONNode stringSetsNode in stringSetsList) 
 			{
-				StringSets newStartSet = new StringSets(stringSetsNode);
+				StringSets newStringSet = new StringSets(stringSetsNode);
 				// A duplicate SetId throws here, before that set is handed to the model.
-				parsedStringSets.Add(newStartSet.SetId,newStartSet);
+				parsedStringSets.Add(newStringSet.SetId,newStringSet);
 
-				newContentModel.AddStringSetToInstance(newStartSet);
+				newContentModel.AddStringSetToInstance(newStringSet);
 			}
 			
 			// ToList takes a snapshot, because removing entries from StringSetsStorage while
@@ -252,18 +252,17 @@ namespace DLC.Marshalling
 		}
 
 		/// <summary>
-		/// Keyed by Alias and reconciled against StoreOffers; the local dictionary has the same
-		/// name as the method.
+		/// Keyed by Alias and reconciled against StoreOffers.
 		/// </summary>
 		private static void parseOffers (JSONNode contentStoreModel, Content newContentModel)
 		{
 			JSONArray offerList = contentStoreModel[KEY_OFFERS].AsArray;
-			Dictionary <string, StoreOffer> parseOffers = new Dictionary<string, StoreOffer>();
+			Dictionary <string, StoreOffer> parsedOffers = new Dictionary<string, StoreOffer>();
 
 			foreach (JSONNode offerNode in offerList) 
 			{
 				StoreOffer newOffer = new StoreOffer(offerNode);
-				parseOffers.Add(newOffer.Alias,newOffer);
+				parsedOffers.Add(newOffer.Alias,newOffer);
 
 				newContentModel.AddStoreOfferToInstance(newOffer);
 			}
@@ -272,7 +271,7 @@ namespace DLC.Marshalling
 
 			foreach (var offerAlias in storageKeys)
 			{
-				if(!parseOffers.ContainsKey(offerAlias.Key))
+				if(!parsedOffers.ContainsKey(offerAlias.Key))
 				{
 					newContentModel.StoreOffers.Remove(offerAlias.Key);
 				}
@@ -280,18 +279,17 @@ namespace DLC.Marshalling
 		}
 
 		/// <summary>
-		/// Reads the bundles array through a variable named sectionList; keyed by BundleID against
-		/// StoreBundles.
+		/// Keyed by BundleID and reconciled against StoreBundles.
 		/// </summary>
 		private static void parseBundles (JSONNode contentStoreModel, Content newContentModel)
 		{
-			JSONArray sectionList = contentStoreModel[KEY_BUNDLES].AsArray;
-			Dictionary <string, StoreBundle> parseBundles = new Dictionary<string, StoreBundle>();
+			JSONArray bundlesList = contentStoreModel[KEY_BUNDLES].AsArray;
+			Dictionary <string, StoreBundle> parsedBundles = new Dictionary<string, StoreBundle>();
 
-			foreach (JSONNode bundleNode in sectionList) 
+			foreach (JSONNode bundleNode in bundlesList) 
 			{
 				StoreBundle newBundle = new StoreBundle(bundleNode);
-				parseBundles.Add(newBundle.BundleID,newBundle);
+				parsedBundles.Add(newBundle.BundleID,newBundle);
 
 				newContentModel.AddBundleToInstance(newBundle);
 			}
@@ -300,7 +298,7 @@ namespace DLC.Marshalling
 
 			foreach (var bundleId in storageKeys)
 			{
-				if(!parseBundles.ContainsKey(bundleId.Key))
+				if(!parsedBundles.ContainsKey(bundleId.Key))
 				{
 					newContentModel.StoreBundles.Remove(bundleId.Key);
 				}
