@@ -179,7 +179,7 @@ namespace DLC {
             _fetchRequested = false;
 
             if (task.IsSuccesfull) {
-                string respons = task.Thread.text;
+                string respons = task.Request.text;
                 if (Content.Instance == null) {
                     Content.Instance = new Content();
                 }

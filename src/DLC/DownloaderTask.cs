@@ -53,7 +53,7 @@ namespace DLC
         /// <summary>
         /// Null until the first Start; each Start disposes it and replaces it with a new request.
         /// </summary>
-        public WWW Thread { get { return _www; } }
+        public WWW Request { get { return _www; } }
 
         /// <summary>
         ///     Был ли запущен таск

@@ -112,7 +112,7 @@ namespace DLC.Downloader
 				{
 				    if (!task.Stopped)
 				    {
-                        progress += task.Thread.progress;
+                        progress += task.Request.progress;
 				    }
 				}
 
