@@ -120,7 +120,7 @@ namespace DLC
                 // Example: a sixth failed Start leaves _currentAttempt at 6, which passes the > 5
                 // test, so the callback fires with IsSuccesfull false and the caller has to check
                 // it.
-                if (IsSuccesfull || _currentAttempt > 5)
+                if (IsSuccesfull || _currentAttempt > Downloader.MonoDownloader.MAX_ATTEMPTS_TO_LOAD)
                 {
                     taskFinishedSucsess(this);
                 }

@@ -141,8 +141,8 @@ namespace DLC.Downloader
                 // later.
                 Directory.CreateDirectory(Path.GetDirectoryName(to));
 
-                DownloaderTask task = new DownloaderTask(@from, to);
-                _scheduled.Add(@from, task);
+                DownloaderTask task = new DownloaderTask(from, to);
+                _scheduled.Add(from, task);
 
                 // Complete decides whether the task is finished for good or goes to _failed for a
                 // retry.
@@ -153,7 +153,7 @@ namespace DLC.Downloader
 			}
             else
             {
-                return getTask(@from);
+                return getTask(from);
             }
         }
 
