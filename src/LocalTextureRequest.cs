@@ -113,10 +113,10 @@ public class LocalTextureRequest
 		// first, so a path like a/b.png is saved as a/b.png under the local folder.
 		if (FileUtils.IsURL(PrefixedPath) && this.needSaveTexture)
 		{
-			string filename = System.IO.Path.GetDirectoryName(LocalPath);
-			if (!Directory.Exists(filename))
+			string directory = System.IO.Path.GetDirectoryName(LocalPath);
+			if (!Directory.Exists(directory))
 			{
-				Directory.CreateDirectory(filename);
+				Directory.CreateDirectory(directory);
 			}
 			File.WriteAllBytes(LocalPath, bytes);
 		}

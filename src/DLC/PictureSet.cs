@@ -300,20 +300,20 @@ namespace DLC
         }
 
         private int UpdateCoverIndex(int currentCoverIndex) {
-            int q = currentCoverIndex;
+            int coverIndex = currentCoverIndex;
             if (!InternetStatus.isInternetConnectionPossibleExists()) {
                 var folder = FileUtils.CombinePath(Location.Local, "Textures", "Packages",Alias, "Covers");
                 if (Directory.Exists(folder)) {
                     var Files = Directory.GetFiles(folder);
                     foreach (var file in Files) {
-                        q = int.Parse(file.Substring(file.LastIndexOf('_') + 1).Split(new string[] { ".jpg" }, StringSplitOptions.None)[0]) - 1;
-                        if (q == currentCoverIndex) {
+                        coverIndex = int.Parse(file.Substring(file.LastIndexOf('_') + 1).Split(new string[] { ".jpg" }, StringSplitOptions.None)[0]) - 1;
+                        if (coverIndex == currentCoverIndex) {
                             return currentCoverIndex;
                         }
                     }
                 }
             }
-            return q;
+            return coverIndex;
         }
 
         [XmlIgnore]
@@ -546,8 +546,7 @@ namespace DLC
         {
             if (_availablePictures.ContainsValue(index))
             {
-                int key = _availablePictures.FirstOrDefault(x => x.Value == index).Key;
-                return key;
+                return _availablePictures.FirstOrDefault(x => x.Value == index).Key;
             }
 
             return 0;
