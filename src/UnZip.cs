@@ -83,7 +83,7 @@ public class UnZip
         {
             // The callback is queued on the dispatcher, not called on the worker thread, and
             // receives the result and the alias given at construction.
-            UnityThreadHelper.Dispatcher.Dispatch((Action)(() => { callbackUnpackCompleted(this.isCompleted,this.alias); }));
+            UnityThreadHelper.Dispatcher.Dispatch(() => { callbackUnpackCompleted(this.isCompleted,this.alias); });
         }
     }
 

@@ -15,10 +15,10 @@ namespace DLC {
         public Background() {}
 
         public Background(JSONNode node) {
-            Name = (string)node["name"];
-            FileName = (string)node["filename"];
-            Url = (string)node["url_location"];
-            CoverUrl = (string)node["cover_url_location"];
+            Name = node["name"];
+            FileName = node["filename"];
+            Url = node["url_location"];
+            CoverUrl = node["cover_url_location"];
             Version = node["version"].AsInt;
         }
 

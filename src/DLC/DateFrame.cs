@@ -37,7 +37,7 @@ namespace DLC {
 		/// </summary>
 		/// <param name="node">Node.</param>
 		/// Loads from a JSON object
-		public DateFrame(SimpleJSON.JSONNode node) { 	StartDateString = (string) node["start_date"]; 	EndDateString = (string) node["end_date"]; }//ctor
+		public DateFrame(SimpleJSON.JSONNode node) { 	StartDateString = node["start_date"]; 	EndDateString = node["end_date"]; }//ctor
 
 		/// <summary>
 		/// Gets the expired.
@@ -66,7 +66,7 @@ namespace DLC {
 		public string StartDateString {
 			get {
 				if (StartDate.Equals(DateTime.MinValue)) return string.Empty;
-				return StartDate.ToString("yyyy/MM/dd");
+				return StartDate.ToString(DateHelper.format);
 			}//get
 			
 			set {
@@ -83,7 +83,7 @@ namespace DLC {
 		public string EndDateString {
 			get {
 				if (EndDate.Equals(DateTime.MaxValue)) return string.Empty;
-				return EndDate.ToString("yyyy/MM/dd");
+				return EndDate.ToString(DateHelper.format);
 			}//get
 			
 			set {

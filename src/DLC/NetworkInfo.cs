@@ -30,10 +30,10 @@ namespace DLC {
 		/// <param name="node">Node.</param>
 		/// Loads from a JSON object
 		public NetworkInfo(SimpleJSON.JSONNode node) {
-			NetworkName = (string)node["network_name"];
+			NetworkName = node["network_name"];
 			Version 	= node["version"].AsInt;
 			weight 		= node["weight"].AsInt;
-			PlacementId = (string)node["placement_id"];
+			PlacementId = node["placement_id"];
 			needDisplay = node["display"].AsBool;
 		}//ctor
 		
