@@ -121,9 +121,9 @@ namespace DLC {
         /// </summary>
         public static void Save() {
             string path = GetStoragePath();
-            XmlSerializer reader = new XmlSerializer(typeof(Content));
+            XmlSerializer serializer = new XmlSerializer(typeof(Content));
             using (Stream file = new FileStream(path, FileMode.Create)) {
-                reader.Serialize(new XmlTextWriter(file, System.Text.Encoding.UTF8) { Formatting = Formatting.Indented }, Content.Instance);
+                serializer.Serialize(new XmlTextWriter(file, System.Text.Encoding.UTF8) { Formatting = Formatting.Indented }, Content.Instance);
             }
         }
 
