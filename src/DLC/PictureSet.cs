@@ -304,8 +304,7 @@ namespace DLC
             if (!InternetStatus.isInternetConnectionPossibleExists()) {
                 var folder = FileUtils.CombinePath(Location.Local, "Textures", "Packages",Alias, "Covers");
                 if (Directory.Exists(folder)) {
-                    var Files = Directory.GetFiles(folder);
-                    foreach (var file in Files) {
+                    foreach (var file in Directory.GetFiles(folder)) {
                         coverIndex = int.Parse(file.Substring(file.LastIndexOf('_') + 1).Split(new string[] { ".jpg" }, StringSplitOptions.None)[0]) - 1;
                         if (coverIndex == currentCoverIndex) {
                             return currentCoverIndex;
@@ -490,9 +489,7 @@ namespace DLC
 
         public Picture AddPicture(Picture picture)
         {
-            Picture _pic = GetPictureByAliasAndIndex(picture.PictureSetAlias, picture.IndexInPictureSet);
-
-            if (_pic == null)
+            if (GetPictureByAliasAndIndex(picture.PictureSetAlias, picture.IndexInPictureSet) == null)
                 return AppendPicture(picture);
 
             return picture;
