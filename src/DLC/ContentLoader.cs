@@ -272,9 +272,9 @@ namespace DLC {
         /// <summary>
         /// Request Main cover of the picture banner. It is smaller.
         /// </summary>
-        /// <param name="set"></param>
-        public static void RequestMainCover(StoreBanner set) {
-            loadCover(set.FullImageURL, set.CoverPath);
+        /// <param name="banner"></param>
+        public static void RequestMainCover(StoreBanner banner) {
+            loadCover(banner.FullImageURL, banner.CoverPath);
         }
 
         /// <summary>
