@@ -72,7 +72,7 @@ public class LocalTextureLoader: MonoBehaviour
 
 	}
 
-	public static int ActiveRequests
+	public static int ScheduledRequests
 	{
 		get
 		{
