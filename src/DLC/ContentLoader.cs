@@ -121,9 +121,9 @@ namespace DLC {
         /// </summary>
         public static void Save() {
             string path = GetStoragePath();
-            XmlSerializer reader = new XmlSerializer(typeof(Content));
+            XmlSerializer serializer = new XmlSerializer(typeof(Content));
             using (Stream file = new FileStream(path, FileMode.Create)) {
-                reader.Serialize(new XmlTextWriter(file, System.Text.Encoding.UTF8) { Formatting = Formatting.Indented }, Content.Instance);
+                serializer.Serialize(new XmlTextWriter(file, System.Text.Encoding.UTF8) { Formatting = Formatting.Indented }, Content.Instance);
             }
         }
 
@@ -179,7 +179,7 @@ namespace DLC {
             _fetchRequested = false;
 
             if (task.IsSuccesfull) {
-                string respons = task.Thread.text;
+                string respons = task.Request.text;
                 if (Content.Instance == null) {
                     Content.Instance = new Content();
                 }
@@ -272,9 +272,9 @@ namespace DLC {
         /// <summary>
         /// Request Main cover of the picture banner. It is smaller.
         /// </summary>
-        /// <param name="set"></param>
-        public static void RequestMainCover(StoreBanner set) {
-            loadCover(set.FullImageURL, set.CoverPath);
+        /// <param name="banner"></param>
+        public static void RequestMainCover(StoreBanner banner) {
+            loadCover(banner.FullImageURL, banner.CoverPath);
         }
 
         /// <summary>

@@ -300,20 +300,19 @@ namespace DLC
         }
 
         private int UpdateCoverIndex(int currentCoverIndex) {
-            int q = currentCoverIndex;
+            int coverIndex = currentCoverIndex;
             if (!InternetStatus.isInternetConnectionPossibleExists()) {
                 var folder = FileUtils.CombinePath(Location.Local, "Textures", "Packages",Alias, "Covers");
                 if (Directory.Exists(folder)) {
-                    var Files = Directory.GetFiles(folder);
-                    foreach (var file in Files) {
-                        q = int.Parse(file.Substring(file.LastIndexOf('_') + 1).Split(new string[] { ".jpg" }, StringSplitOptions.None)[0]) - 1;
-                        if (q == currentCoverIndex) {
+                    foreach (var file in Directory.GetFiles(folder)) {
+                        coverIndex = int.Parse(file.Substring(file.LastIndexOf('_') + 1).Split(new string[] { ".jpg" }, StringSplitOptions.None)[0]) - 1;
+                        if (coverIndex == currentCoverIndex) {
                             return currentCoverIndex;
                         }
                     }
                 }
             }
-            return q;
+            return coverIndex;
         }
 
         [XmlIgnore]
@@ -490,9 +489,7 @@ namespace DLC
 
         public Picture AddPicture(Picture picture)
         {
-            Picture _pic = GetPictureByAliasAndIndex(picture.PictureSetAlias, picture.IndexInPictureSet);
-
-            if (_pic == null)
+            if (GetPictureByAliasAndIndex(picture.PictureSetAlias, picture.IndexInPictureSet) == null)
                 return AppendPicture(picture);
 
             return picture;
@@ -546,8 +543,7 @@ namespace DLC
         {
             if (_availablePictures.ContainsValue(index))
             {
-                int key = _availablePictures.FirstOrDefault(x => x.Value == index).Key;
-                return key;
+                return _availablePictures.FirstOrDefault(x => x.Value == index).Key;
             }
 
             return 0;
