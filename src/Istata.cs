@@ -20,16 +20,14 @@ public class Istata : MonoBehaviour {
 	}
 
 	void Start () {
-		AndroidJavaClass cls_UnityPlayer  = new AndroidJavaClass ("com.elrenor.istata.StataSender");  
-		cls_UnityPlayer.CallStatic("SendStataAsync", getCurrentActivity(), url);
+		AndroidJavaClass cls_StataSender  = new AndroidJavaClass ("com.elrenor.istata.StataSender");  
+		cls_StataSender.CallStatic("SendStataAsync", getCurrentActivity(), url);
 	} // Start
 	
 	static AndroidJavaObject getCurrentActivity() {
 		AndroidJavaClass cls_UnityPlayer  = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
 
-		AndroidJavaObject obj_Activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-
-		return obj_Activity;
+		return cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 	}
 
 
