@@ -18,14 +18,14 @@ public class Utilities
         PropertyInfo[] properties = typeof(F).GetProperties();
         foreach (PropertyInfo property in properties)
         {
-            PropertyInfo p = typeof(T).GetProperty(property.Name, property.PropertyType);
+            PropertyInfo target = typeof(T).GetProperty(property.Name, property.PropertyType);
             // A property is copied only if T has one with the same name and type that has a public
             // setter and no index parameters on either side.
-            if (p != null && p.GetSetMethod() != null && property.GetIndexParameters().Length == 0 && p.GetIndexParameters().Length == 0)
+            if (target != null && target.GetSetMethod() != null && property.GetIndexParameters().Length == 0 && target.GetIndexParameters().Length == 0)
             {
                 // Reference-type values are assigned as they are, so the new object shares them
                 // with Base.
-                p.SetValue(instance, property.GetValue(Base, null), null);
+                target.SetValue(instance, property.GetValue(Base, null), null);
             }
         }
         return instance;
