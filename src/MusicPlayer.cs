@@ -503,11 +503,11 @@ public class MusicPlayer : MonoBehaviour
 	private void _AddTrackToList (DLC.Soundtrack track, int index)
 	{
 		SoundTrackInfo soundTrackInfo = new SoundTrackInfo();
-		string fileName = FileUtils.CombinePath(Application.persistentDataPath, track.FileName);
+		string localFilePath = FileUtils.CombinePath(Application.persistentDataPath, track.FileName);
 		soundTrackInfo.id = index;
 		soundTrackInfo.TrackLength = track.TrackLength;
 		soundTrackInfo.Filename = track.FileName;
-		soundTrackInfo.LocalStoragePath = FileUtils.CombinePath(fileName);
+		soundTrackInfo.LocalStoragePath = FileUtils.CombinePath(localFilePath);
 		AddTrackToPlayer(soundTrackInfo);
 	}
 
