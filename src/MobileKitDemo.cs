@@ -22,9 +22,9 @@ public class MobileKitDemo : MonoBehaviour
 
     private void Start()
     {
-        takeButton.onClick.AddListener (new UnityAction(OnTakeButton));
-        selectButton.onClick.AddListener (new UnityAction(OnSelectButton));
-        shareButton.onClick.AddListener (new UnityAction(OnShareButton));
+        takeButton.onClick.AddListener (OnTakeButton);
+        selectButton.onClick.AddListener (OnSelectButton);
+        shareButton.onClick.AddListener (OnShareButton);
 
         MobileKit.Init ();
     }
