@@ -9,7 +9,7 @@ public class Tweener : MonoBehaviour {
 	// Use this for initialization
 	IEnumerator Start () {
 		yield return null;
-		twp.from = widget.transform.localPosition; ;
+		twp.from = widget.transform.localPosition;
 		twp.to = widget.transform.localPosition + new Vector3(pos, 0, 0);
 		yield return null;
 		twp.PlayForward ();
