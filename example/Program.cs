@@ -223,11 +223,11 @@ static class Device
 			: slider.GetComponentsInChildren<Collider>(true).Select(c => c.gameObject).FirstOrDefault();
 		if (track == null || Touchable(PathOf(track)) == null)
 			return;
-		var b = track.GetComponent<Collider>().bounds;
+		var bounds = track.GetComponent<Collider>().bounds;
 		float t = slider.isInverted ? 1f - value : value;
 		var world = slider.isHorizontal
-			? new Vector3(Mathf.Lerp(b.min.x, b.max.x, t), b.center.y, 0f)
-			: new Vector3(b.center.x, Mathf.Lerp(b.min.y, b.max.y, t), 0f);
+			? new Vector3(Mathf.Lerp(bounds.min.x, bounds.max.x, t), bounds.center.y, 0f)
+			: new Vector3(bounds.center.x, Mathf.Lerp(bounds.min.y, bounds.max.y, t), 0f);
 		Touch(track, ScreenPoint(world));
 		PlayerLoop.Frame();
 		UICamera.Release();
@@ -303,9 +303,9 @@ static class Device
 		Vector3 min, max;
 		if (widget != null)
 		{
-			var c = widget.worldCorners;
-			min = c[0];
-			max = c[2];
+			var corners = widget.worldCorners;
+			min = corners[0];
+			max = corners[2];
 		}
 		else if (collider != null)
 		{
@@ -314,7 +314,7 @@ static class Device
 		}
 		else
 			return null;
-		Vector2 a = ScreenPoint(min), b = ScreenPoint(max);
-		return new Rect(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y), Mathf.Abs(b.x - a.x), Mathf.Abs(b.y - a.y));
+		Vector2 screenMin = ScreenPoint(min), screenMax = ScreenPoint(max);
+		return new Rect(Mathf.Min(screenMin.x, screenMax.x), Mathf.Min(screenMin.y, screenMax.y), Mathf.Abs(screenMax.x - screenMin.x), Mathf.Abs(screenMax.y - screenMin.y));
 	}
 }
