@@ -50,9 +50,9 @@ namespace UnityEngine
 		{
 			if (active == value)
 				return;
-			bool was = activeInHierarchy;
+			bool wasActive = activeInHierarchy;
 			active = value;
-			PlayerLoop.HierarchyActivityChanged(this, was);
+			PlayerLoop.HierarchyActivityChanged(this, wasActive);
 		}
 
 		void AttachComponent(Component c)
@@ -165,8 +165,7 @@ namespace UnityEngine
 				if (m == null)
 					continue;
 				received = true;
-				var ps = m.GetParameters();
-				var result = m.Invoke(c, ps.Length == 0 ? null : new[] { value });
+				var result = m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { value });
 				if (result is System.Collections.IEnumerator)
 					c.StartCoroutine((System.Collections.IEnumerator)result);
 			}

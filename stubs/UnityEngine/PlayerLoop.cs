@@ -73,11 +73,11 @@ namespace UnityEngine
 				{
 					if (m.Name != name)
 						continue;
-					var ps = m.GetParameters();
-					if (ps.Length == 0 || (ps.Length == 1 && (value == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(value))))
+					var parameters = m.GetParameters();
+					if (parameters.Length == 0 || (parameters.Length == 1 && (value == null ? !parameters[0].ParameterType.IsValueType : parameters[0].ParameterType.IsInstanceOfType(value))))
 					{
 						found = m;
-						if (ps.Length == (value == null ? 0 : 1))
+						if (parameters.Length == (value == null ? 0 : 1))
 							break;
 					}
 				}
@@ -155,7 +155,7 @@ namespace UnityEngine
 			bool now = go.activeInHierarchy;
 			if (now == wasActive)
 				return;
-			foreach (var g in Subtree(go, !now))
+			foreach (var g in Subtree(go))
 			{
 				foreach (var c in g.components.ToList())
 				{
@@ -170,12 +170,12 @@ namespace UnityEngine
 		}
 
 		// The object and those below it that follow its activity (children that are active themselves).
-		static IEnumerable<GameObject> Subtree(GameObject go, bool deactivating)
+		static IEnumerable<GameObject> Subtree(GameObject go)
 		{
 			yield return go;
 			foreach (var child in go.transform.Children.ToList())
 				if (child.gameObject.activeSelf && !child.gameObject.destroyed)
-					foreach (var g in Subtree(child.gameObject, deactivating))
+					foreach (var g in Subtree(child.gameObject))
 						yield return g;
 		}
 
@@ -235,16 +235,16 @@ namespace UnityEngine
 					c.stack.Pop();
 					continue;
 				}
-				var y = top.Current;
+				var yielded = top.Current;
 				// A custom yield instruction (WWW) is asked keepWaiting in the frame's pass, as Unity does.
-				if (y is IEnumerator && !(y is CustomYieldInstruction))
+				if (yielded is IEnumerator && !(yielded is CustomYieldInstruction))
 				{
-					c.stack.Push((IEnumerator)y);
+					c.stack.Push((IEnumerator)yielded);
 					continue;
 				}
-				if (y is WaitForSeconds)
-					c.resumeAt = Time.time + ((WaitForSeconds)y).seconds;
-				c.waitingFor = y;
+				if (yielded is WaitForSeconds)
+					c.resumeAt = Time.time + ((WaitForSeconds)yielded).seconds;
+				c.waitingFor = yielded;
 				return;
 			}
 			c.finished = true;
@@ -253,19 +253,19 @@ namespace UnityEngine
 
 		static bool Ready(Coroutine c, bool endOfFrame)
 		{
-			var w = c.waitingFor;
-			if (w is WaitForEndOfFrame)
+			var awaited = c.waitingFor;
+			if (awaited is WaitForEndOfFrame)
 				return endOfFrame;
 			if (endOfFrame)
 				return false;
-			if (w is WaitForSeconds)
+			if (awaited is WaitForSeconds)
 				return Time.time >= c.resumeAt;
-			if (w is Coroutine)
-				return ((Coroutine)w).finished;
-			if (w is AsyncOperation)
-				return ((AsyncOperation)w).isDone;
-			if (w is CustomYieldInstruction)
-				return !((CustomYieldInstruction)w).keepWaiting;
+			if (awaited is Coroutine)
+				return ((Coroutine)awaited).finished;
+			if (awaited is AsyncOperation)
+				return ((AsyncOperation)awaited).isDone;
+			if (awaited is CustomYieldInstruction)
+				return !((CustomYieldInstruction)awaited).keepWaiting;
 			return true;
 		}
 
