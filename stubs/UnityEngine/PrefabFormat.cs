@@ -62,9 +62,9 @@ namespace UnityEngine
 		{
 			var pending = new List<Pending>();
 			var roots = new List<GameObject>();
-			foreach (var d in descriptions)
+			foreach (var description in descriptions)
 			{
-				var go = MakeObject(d, null, pending, asAsset);
+				var go = MakeObject(description, null, pending, asAsset);
 				roots.Add(go);
 				foreach (var p in pending.Where(p => p.root == null))
 					p.root = go;
@@ -76,19 +76,19 @@ namespace UnityEngine
 			return roots;
 		}
 
-		static GameObject MakeObject(JsonElement d, Transform parent, List<Pending> pending, bool asAsset)
+		static GameObject MakeObject(JsonElement description, Transform parent, List<Pending> pending, bool asAsset)
 		{
 			JsonElement v;
-			var go = new GameObject(d.TryGetProperty("name", out v) ? v.GetString() : "GameObject", asAsset);
+			var go = new GameObject(description.TryGetProperty("name", out v) ? v.GetString() : "GameObject", asAsset);
 			if (parent != null)
 				go.transform.SetParent(parent, false);
-			if (d.TryGetProperty("active", out v) && !v.GetBoolean())
+			if (description.TryGetProperty("active", out v) && !v.GetBoolean())
 				go.SetActive(false);
-			if (d.TryGetProperty("tag", out v))
+			if (description.TryGetProperty("tag", out v))
 				go.tag = v.GetString();
-			if (d.TryGetProperty("layer", out v))
+			if (description.TryGetProperty("layer", out v))
 				go.layer = v.GetInt32();
-			if (d.TryGetProperty("components", out v))
+			if (description.TryGetProperty("components", out v))
 			{
 				foreach (var c in v.EnumerateObject())
 				{
@@ -97,7 +97,7 @@ namespace UnityEngine
 					pending.Add(new Pending { component = component, values = c.Value });
 				}
 			}
-			if (d.TryGetProperty("children", out v))
+			if (description.TryGetProperty("children", out v))
 				foreach (var child in v.EnumerateArray())
 					MakeObject(child, go.transform, pending, asAsset);
 			return go;
@@ -161,19 +161,19 @@ namespace UnityEngine
 				return System.Convert.ChangeType(v.GetDouble(), type, CultureInfo.InvariantCulture);
 			if (typeof(Object).IsAssignableFrom(type))
 				return Reference(v.GetString(), type, root);
-			var n = v.ValueKind == JsonValueKind.Array ? v.EnumerateArray().Select(e => e.ValueKind == JsonValueKind.Number ? e.GetSingle() : 0f).ToArray() : null;
+			var numbers = v.ValueKind == JsonValueKind.Array ? v.EnumerateArray().Select(e => e.ValueKind == JsonValueKind.Number ? e.GetSingle() : 0f).ToArray() : null;
 			if (type == typeof(Vector3))
-				return new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0f);
+				return new Vector3(numbers[0], numbers[1], numbers.Length > 2 ? numbers[2] : 0f);
 			if (type == typeof(Vector2))
-				return new Vector2(n[0], n[1]);
+				return new Vector2(numbers[0], numbers[1]);
 			if (type == typeof(Vector4))
-				return new Vector4(n[0], n[1], n[2], n[3]);
+				return new Vector4(numbers[0], numbers[1], numbers[2], numbers[3]);
 			if (type == typeof(Color))
-				return new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1f);
+				return new Color(numbers[0], numbers[1], numbers[2], numbers.Length > 3 ? numbers[3] : 1f);
 			if (type == typeof(Rect))
-				return new Rect(n[0], n[1], n[2], n[3]);
+				return new Rect(numbers[0], numbers[1], numbers[2], numbers[3]);
 			if (type == typeof(Quaternion))
-				return Quaternion.Euler(n[0], n[1], n[2]);
+				return Quaternion.Euler(numbers[0], numbers[1], numbers[2]);
 			if (type.IsArray)
 			{
 				var items = v.EnumerateArray().ToArray();
