@@ -61,12 +61,12 @@ namespace UnityEngine
 			while (at + 4 <= data.Length)
 			{
 				int version = (data[at + 1] >> 3) & 3, layer = (data[at + 1] >> 1) & 3;
-				int rateIndex = data[at + 2] >> 4, srIndex = (data[at + 2] >> 2) & 3;
-				if (data[at] != 0xFF || (data[at + 1] & 0xE0) != 0xE0 || version == 1 || layer != 1 || rateIndex == 0 || rateIndex == 15 || srIndex == 3)
+				int bitRateIndex = data[at + 2] >> 4, sampleRateIndex = (data[at + 2] >> 2) & 3;
+				if (data[at] != 0xFF || (data[at + 1] & 0xE0) != 0xE0 || version == 1 || layer != 1 || bitRateIndex == 0 || bitRateIndex == 15 || sampleRateIndex == 3)
 					break;
 				bool mpeg1 = version == 3;
-				int sampleRate = SampleRates[srIndex] >> (mpeg1 ? 0 : version == 2 ? 1 : 2);
-				int bitRate = (mpeg1 ? Mpeg1Rates : Mpeg2Rates)[rateIndex] * 1000;
+				int sampleRate = SampleRates[sampleRateIndex] >> (mpeg1 ? 0 : version == 2 ? 1 : 2);
+				int bitRate = (mpeg1 ? Mpeg1Rates : Mpeg2Rates)[bitRateIndex] * 1000;
 				int samples = mpeg1 ? 1152 : 576;
 				at += samples / 8 * bitRate / sampleRate + ((data[at + 2] >> 1) & 1);
 				seconds += samples / (double)sampleRate;

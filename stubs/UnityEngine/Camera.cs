@@ -32,8 +32,8 @@ namespace UnityEngine
 		/// <summary>Screen pixels (x, y) and a distance z in front of the camera to a world point.</summary>
 		public Vector3 ScreenToWorldPoint(Vector3 position)
 		{
-			float k = UnitsPerPixel;
-			var local = new Vector3((position.x - pixelWidth / 2f) * k, (position.y - pixelHeight / 2f) * k, position.z);
+			float unitsPerPixel = UnitsPerPixel;
+			var local = new Vector3((position.x - pixelWidth / 2f) * unitsPerPixel, (position.y - pixelHeight / 2f) * unitsPerPixel, position.z);
 			return transform.position + transform.rotation * local;
 		}
 
@@ -41,8 +41,8 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
 			var local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-			float k = UnitsPerPixel;
-			return new Vector3(local.x / k + pixelWidth / 2f, local.y / k + pixelHeight / 2f, local.z);
+			float unitsPerPixel = UnitsPerPixel;
+			return new Vector3(local.x / unitsPerPixel + pixelWidth / 2f, local.y / unitsPerPixel + pixelHeight / 2f, local.z);
 		}
 	}
 }

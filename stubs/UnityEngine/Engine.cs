@@ -110,8 +110,8 @@ namespace UnityEngine
 				return;
 			w = 1280;
 			h = 720;
-			var s = Environment.GetEnvironmentVariable("PUZZLE_SCREEN");
-			var parts = string.IsNullOrEmpty(s) ? new string[0] : s.ToLowerInvariant().Split('x');
+			var size = Environment.GetEnvironmentVariable("PUZZLE_SCREEN");
+			var parts = string.IsNullOrEmpty(size) ? new string[0] : size.ToLowerInvariant().Split('x');
 			int pw, ph;
 			if (parts.Length == 2 && int.TryParse(parts[0], out pw) && int.TryParse(parts[1], out ph) && pw > 0 && ph > 0)
 			{

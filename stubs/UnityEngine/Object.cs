@@ -18,8 +18,8 @@ namespace UnityEngine
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 		public static bool operator ==(Object a, Object b)
 		{
-			bool an = IsNull(a), bn = IsNull(b);
-			return an || bn ? an && bn : ReferenceEquals(a, b);
+			bool aIsNull = IsNull(a), bIsNull = IsNull(b);
+			return aIsNull || bIsNull ? aIsNull && bIsNull : ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public static implicit operator bool(Object o) { return !IsNull(o); }

@@ -30,10 +30,10 @@ namespace UnityEngine
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
-		public void SetParent(Transform p) { SetParent(p, true); }
-		public void SetParent(Transform p, bool worldPositionStays)
+		public void SetParent(Transform newParent) { SetParent(newParent, true); }
+		public void SetParent(Transform newParent, bool worldPositionStays)
 		{
-			if (p == parentTransform)
+			if (newParent == parentTransform)
 				return;
 			Vector3 pos = position, scale = lossyScale;
 			Quaternion rot = rotation;
@@ -43,9 +43,9 @@ namespace UnityEngine
 				parentTransform.children.Remove(this);
 			else
 				PlayerLoop.RemoveRoot(gameObject);
-			parentTransform = p;
-			if (p != null)
-				p.children.Add(this);
+			parentTransform = newParent;
+			if (newParent != null)
+				newParent.children.Add(this);
 			else
 			{
 				gameObject.isAsset = !inScene;
@@ -56,8 +56,8 @@ namespace UnityEngine
 			{
 				position = pos;
 				rotation = rot;
-				Vector3 ps = p == null ? Vector3.one : p.lossyScale;
-				localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+				Vector3 parentScale = newParent == null ? Vector3.one : newParent.lossyScale;
+				localScale = new Vector3(Div(scale.x, parentScale.x), Div(scale.y, parentScale.y), Div(scale.z, parentScale.z));
 			}
 			PlayerLoop.HierarchyActivityChanged(gameObject, wasActive);
 		}

@@ -68,11 +68,11 @@ namespace UnityEngine
 					using (var stream = await response.Content.ReadAsStreamAsync(cancel.Token))
 					{
 						var chunk = new byte[81920];
-						int n;
-						while ((n = await stream.ReadAsync(chunk, 0, chunk.Length, cancel.Token)) > 0)
+						int read;
+						while ((read = await stream.ReadAsync(chunk, 0, chunk.Length, cancel.Token)) > 0)
 						{
-							buffer.Write(chunk, 0, n);
-							Interlocked.Add(ref received, n);
+							buffer.Write(chunk, 0, read);
+							Interlocked.Add(ref received, read);
 						}
 					}
 					data = buffer.ToArray();
@@ -93,16 +93,16 @@ namespace UnityEngine
 		/// <summary>Waits for each running download, up to its share of real time; the PlayerLoop calls it each frame.</summary>
 		internal static void Settle()
 		{
-			WWW[] now;
+			WWW[] downloads;
 			lock (running)
-				now = running.ToArray();
-			foreach (var w in now)
+				downloads = running.ToArray();
+			foreach (var download in downloads)
 			{
-				if (w.settled >= SettleBudget)
+				if (download.settled >= SettleBudget)
 					continue;
 				var clock = System.Diagnostics.Stopwatch.StartNew();
-				w.finished.Wait(SettleBudget - w.settled);
-				w.settled += (int)clock.ElapsedMilliseconds + 1;
+				download.finished.Wait(SettleBudget - download.settled);
+				download.settled += (int)clock.ElapsedMilliseconds + 1;
 			}
 		}
 
