@@ -25,13 +25,13 @@ public class EventDelegate
 		if (mCachedCallback == null && mTarget != null && !string.IsNullOrEmpty(mMethodName))
 		{
 			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-			var m = mTarget.GetType().GetMethod(mMethodName, flags, null, Type.EmptyTypes, null);
-			if (m == null)
+			var method = mTarget.GetType().GetMethod(mMethodName, flags, null, Type.EmptyTypes, null);
+			if (method == null)
 			{
 				Debug.LogError("Could not find method '" + mMethodName + "' on " + mTarget.GetType());
 				return false;
 			}
-			mCachedCallback = (Callback)Delegate.CreateDelegate(typeof(Callback), mTarget, m);
+			mCachedCallback = (Callback)Delegate.CreateDelegate(typeof(Callback), mTarget, method);
 		}
 		if (mCachedCallback == null)
 			return false;

@@ -57,10 +57,10 @@ public class UIDragDropItem : MonoBehaviour
 	{
 		if (!interactable || !enabled || mTouch != UICamera.currentTouch)
 			return;
-		Vector2 d = mTouch.totalDelta;
-		if (restriction == Restriction.Horizontal && Mathf.Abs(d.x) < Mathf.Abs(d.y))
+		Vector2 totalDelta = mTouch.totalDelta;
+		if (restriction == Restriction.Horizontal && Mathf.Abs(totalDelta.x) < Mathf.Abs(totalDelta.y))
 			return;
-		if (restriction == Restriction.Vertical && Mathf.Abs(d.x) > Mathf.Abs(d.y))
+		if (restriction == Restriction.Vertical && Mathf.Abs(totalDelta.x) > Mathf.Abs(totalDelta.y))
 			return;
 		if (restriction == Restriction.PressAndHold)
 			return;

@@ -61,10 +61,10 @@ public class UIScrollView : MonoBehaviour
 	public void MoveRelative(Vector3 relative)
 	{
 		transform.localPosition += relative;
-		Vector2 co = panel.clipOffset;
-		co.x -= relative.x;
-		co.y -= relative.y;
-		panel.clipOffset = co;
+		Vector2 clipOffset = panel.clipOffset;
+		clipOffset.x -= relative.x;
+		clipOffset.y -= relative.y;
+		panel.clipOffset = clipOffset;
 	}
 
 	void MoveAllowed(Vector3 relative)
@@ -213,10 +213,10 @@ public class UICenterOnChild : MonoBehaviour
 		{
 			if (!child.gameObject.activeInHierarchy)
 				continue;
-			float d = (child.position - centre).sqrMagnitude;
-			if (d < best)
+			float sqrDistance = (child.position - centre).sqrMagnitude;
+			if (sqrDistance < best)
 			{
-				best = d;
+				best = sqrDistance;
 				closest = child;
 			}
 		}

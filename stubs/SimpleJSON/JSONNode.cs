@@ -94,9 +94,9 @@ namespace SimpleJSON
 			return element.ValueKind == JsonValueKind.Undefined ? "" : element.GetRawText ();
 		}
 
-		public static implicit operator string (JSONNode d)
+		public static implicit operator string (JSONNode node)
 		{
-			return d == null ? null : d.Value;
+			return node == null ? null : node.Value;
 		}
 
 		public static bool operator == (JSONNode a, object b)
