@@ -94,15 +94,15 @@ public class PuzzlePieceSprite : RectangleObject
 
     private void textureMe(Texture2D tex, float extra)
     {
-        var pieceIdToRowIndex = PuzzleGrid.indexToX(_id);
-        var pieceIdToColumnIndex = PuzzleGrid.indexToY(_id);
+        var pieceColumnIndex = PuzzleGrid.indexToX(_id);
+        var pieceRowIndex = PuzzleGrid.indexToY(_id);
         var pieceColumnCount = PuzzleGrid.X;
         var pieceRowCount = PuzzleGrid.Y;
 
-        float leftExtraOffset = pieceIdToRowIndex == 0 ? 0 : extra;
-        float rightExtraOffset = pieceIdToRowIndex == pieceColumnCount - 1 ? 0 : extra;
-        float topExtraOffset = pieceIdToColumnIndex == 0 ? 0 : extra;
-        float bottomExtraOffset = pieceIdToColumnIndex == pieceRowCount - 1 ? 0 : extra;
+        float leftExtraOffset = pieceColumnIndex == 0 ? 0 : extra;
+        float rightExtraOffset = pieceColumnIndex == pieceColumnCount - 1 ? 0 : extra;
+        float topExtraOffset = pieceRowIndex == 0 ? 0 : extra;
+        float bottomExtraOffset = pieceRowIndex == pieceRowCount - 1 ? 0 : extra;
 
         var pieceRectWidth = 1f + leftExtraOffset + rightExtraOffset;
         var pieceRectHeight = 1f + bottomExtraOffset + topExtraOffset;
@@ -110,8 +110,8 @@ public class PuzzlePieceSprite : RectangleObject
         Vector2 anchorMax = new Vector2(1 + rightExtraOffset, 1 + bottomExtraOffset);
 
 
-        var leftStartArea = pieceIdToRowIndex == 0 ? 0 : (1 + extra * 2) * pieceIdToRowIndex - extra;
-        var topStartArea = pieceIdToColumnIndex == 0 ? 0 : (1 + extra * 2) * pieceIdToColumnIndex - extra;
+        var leftStartArea = pieceColumnIndex == 0 ? 0 : (1 + extra * 2) * pieceColumnIndex - extra;
+        var topStartArea = pieceRowIndex == 0 ? 0 : (1 + extra * 2) * pieceRowIndex - extra;
 
         float rightStopArea = leftStartArea + pieceRectWidth;
         float bottomStopArea = topStartArea + pieceRectHeight;
@@ -121,8 +121,8 @@ public class PuzzlePieceSprite : RectangleObject
 
         var correctPerspective = 1 / CameraHelper.getScaling();
 
-        var x = pieceIdToRowIndex == 0 ? 0 : extra / pieceRectWidth;
-        var y = pieceIdToColumnIndex == 0 ? 0 : extra / pieceRectHeight;
+        var x = pieceColumnIndex == 0 ? 0 : extra / pieceRectWidth;
+        var y = pieceRowIndex == 0 ? 0 : extra / pieceRectHeight;
 
         var width = (int) (tex.width * (rightStopArea - leftStartArea) / gridRectWidth);
         var height = (int) (tex.height * (bottomStopArea - topStartArea) / gridRectHeight);
