@@ -230,7 +230,7 @@ public class Puzzle : MonoBehaviour {
         yield return www;
         TextureWizard.LoadTexture(www.texture, path);
         
-        if ( TextureWizard.PreparationRequired(overlap, SaveGameManager.state.seed, path) )
+        if ( TextureWizard.IsPrepared(overlap, SaveGameManager.state.seed, path) )
         {
             progress.ReportingMode = Mode.PLACE;
             started = true;

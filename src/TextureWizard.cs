@@ -60,7 +60,7 @@ public static class TextureWizard
     /// True only when grid size, seed and path all match the values stored by the last LoadTexture
     /// and StartTexturePreparation; overlap is not compared.
     /// </summary>
-    public static bool PreparationRequired(float overlap, int seed, string victimTexturePath)
+    public static bool IsPrepared(float overlap, int seed, string victimTexturePath)
     {
         return _xPieces == PuzzleGrid.X && _yPieces == PuzzleGrid.Y && _seed == seed && _path == victimTexturePath;
     }
@@ -79,7 +79,7 @@ public static class TextureWizard
     {
 
         // Seeding makes the same seed give the same tab shapes, since GenerateBezierParams draws
-        // from Random.value; _seed is kept for PreparationRequired.
+        // from Random.value; _seed is kept for IsPrepared.
         UnityEngine.Random.seed = _seed = seed;
         helper = new TextureMappingHelper(PuzzleGrid.X, PuzzleGrid.Y, overlap);
 
