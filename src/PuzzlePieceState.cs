@@ -32,7 +32,7 @@ public class PuzzlePieceState
         _piece = piece;
     }
 
-    public void Estate()
+    public void Restore()
     {
         _piece.ChangeAplha(0);
         if (!GameState.isStartedNewGame)

@@ -60,7 +60,7 @@ public class PuzzleState
         else
         {
             pieces[id].AttachPiece(piece);
-            pieces[id].Estate();
+            pieces[id].Restore();
         }
     }
 
