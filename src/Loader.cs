@@ -11,7 +11,7 @@ using PuzzleGame.Game.UI;
 public class Loader : MonoBehaviour
 {
     public UILabel msgLable;
-    public bool flag;
+    public bool isDestroying;
 
     /// <summary>
     /// Each row is one tip: column 0 is English, column 1 is Russian.
@@ -61,16 +61,16 @@ public class Loader : MonoBehaviour
 
     void Destroyer()
     {
-        // Setting flag keeps Update from calling Destroy a second time before the object is gone.
-        flag = true;
+        // Setting isDestroying keeps Update from calling Destroy a second time before the object is gone.
+        isDestroying = true;
         Destroy(gameObject);
     }
 
     void Update ()
     {
-        if (LocalTextureLoader.isLoaded && !flag)
+        if (LocalTextureLoader.isLoaded && !isDestroying)
         {
-            flag = true;
+            isDestroying = true;
             Destroy(gameObject);
         }
     }
