@@ -5,9 +5,9 @@ namespace PuzzleGame.Game.Piece
 {
     public static class PieceRotationExtension
     {
-        public static RotationDirection Next(this RotationDirection myEnum)
+        public static RotationDirection Next(this RotationDirection direction)
         {
-            switch (myEnum)
+            switch (direction)
             {
                 case RotationDirection.NORMAL:
                     return RotationDirection.RIGHT90;
@@ -22,9 +22,9 @@ namespace PuzzleGame.Game.Piece
             return RotationDirection.NORMAL;
         }
 
-        public static Vector4 GetDirectionVector(this RotationDirection myEnum)
+        public static Vector4 GetDirectionVector(this RotationDirection direction)
         {
-            switch (myEnum)
+            switch (direction)
             {
                 case RotationDirection.NORMAL:
                     return new Vector4(1, 1, -1, -1);
@@ -39,7 +39,7 @@ namespace PuzzleGame.Game.Piece
             return new Vector4(1, 1, -1, -1);
         }
 
-        public static RotationDirection GetRandomRotationDirection(this RotationDirection myEnum)
+        public static RotationDirection GetRandomRotationDirection(this RotationDirection direction)
         {
             return (RotationDirection)(90 * UnityEngine.Random.Range(0, 4));
         }
