@@ -172,11 +172,11 @@ public class Puzzle : MonoBehaviour {
     {
         yield return new WaitForSeconds(0.2f);
 
-        GameFiledSize pCount = GameState.getFieldSize();
-        Vector3[] corn = GetCorners(fieldBorder);
+        GameFiledSize fieldSize = GameState.getFieldSize();
+        Vector3[] corners = GetCorners(fieldBorder);
         
-        PuzzleGrid.init(corn, pCount.Xcount, pCount.Ycount, true);
-        fieldBorder.GetComponent<ResizeableFieldBehaviour>().ResizeField(corn);
+        PuzzleGrid.init(corners, fieldSize.Xcount, fieldSize.Ycount, true);
+        fieldBorder.GetComponent<ResizeableFieldBehaviour>().ResizeField(corners);
         piecesCount = getSize();
         
         puzzleStack = new PuzzleStack(this, piecesCount);
