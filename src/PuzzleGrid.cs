@@ -57,19 +57,19 @@ public static class PuzzleGrid
 
     private static void calculatePieceSize()
     {
-        int presetPieceSizeWhenOnField = 0;
-        int tempPixelW = CameraHelper.unitsToPixels(_corners[2].x - _corners[0].x);
-        int tempPixelH = CameraHelper.unitsToPixels(_corners[2].y - _corners[0].y);
-        presetPieceSizeWhenOnField = Mathf.Min(tempPixelW / _xCount, tempPixelH / _yCount);
-        pieceWidth = CameraHelper.pixelsToUnits(presetPieceSizeWhenOnField);
-        pieceHeight = CameraHelper.pixelsToUnits(presetPieceSizeWhenOnField);
+        int piecePixelSize = 0;
+        int fieldPixelWidth = CameraHelper.unitsToPixels(_corners[2].x - _corners[0].x);
+        int fieldPixelHeight = CameraHelper.unitsToPixels(_corners[2].y - _corners[0].y);
+        piecePixelSize = Mathf.Min(fieldPixelWidth / _xCount, fieldPixelHeight / _yCount);
+        pieceWidth = CameraHelper.pixelsToUnits(piecePixelSize);
+        pieceHeight = CameraHelper.pixelsToUnits(piecePixelSize);
 
-        int gridWidth = _xCount * presetPieceSizeWhenOnField;
-        minPixelsX = CameraHelper.unitsToPixels(_corners[0].x) + (tempPixelW - gridWidth) / 2;
+        int gridWidth = _xCount * piecePixelSize;
+        minPixelsX = CameraHelper.unitsToPixels(_corners[0].x) + (fieldPixelWidth - gridWidth) / 2;
         maxPixelsX = minPixelsX + gridWidth;
 
-        int gridHeight = _yCount * presetPieceSizeWhenOnField;
-        maxPixelsY = CameraHelper.unitsToPixels(_corners[2].y) - (tempPixelH - gridHeight) / 2;
+        int gridHeight = _yCount * piecePixelSize;
+        maxPixelsY = CameraHelper.unitsToPixels(_corners[2].y) - (fieldPixelHeight - gridHeight) / 2;
         minPixelsY = maxPixelsY - gridHeight;
     }
 
