@@ -19,8 +19,8 @@ public class EasedSnap : MonoBehaviour
 	{
 		target = _target;
 		targetCoordinates = PuzzleGrid.coordinatesToPosition (target);
-		float kT = easingTime * (new Vector2 (transformation.position.x, transformation.position.y) - targetCoordinates).magnitude / easingLength;
-		piece.easingStart ((Vector2)transformation.position, targetCoordinates, kT, target);
+		float duration = easingTime * (new Vector2 (transformation.position.x, transformation.position.y) - targetCoordinates).magnitude / easingLength;
+		piece.easingStart ((Vector2)transformation.position, targetCoordinates, duration, target);
 	}
 
 	void Update ()
