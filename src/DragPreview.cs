@@ -39,29 +39,29 @@ public class DragPreview : MonoBehaviour
 
     public void ReturnOnScreen(){
         float x = WindowDrag.position.x, y = WindowDrag.position.y;
-        var IntectorCorners = new Vector3[4];
+        var InterectCorners = new Vector3[4];
         var ParentCorners = new Vector3[4];
 
-        Interect.GetWorldCorners(IntectorCorners);
+        Interect.GetWorldCorners(InterectCorners);
         Parent.GetWorldCorners(ParentCorners);
         // GetWorldCorners fills bottom-left, top-left, top-right, bottom-right. A side is
         // corrected only when the inner rectangle lies wholly beyond it, and only until the edges
         // meet. For example, an inner right edge at x=-2 with the parent's left edge at 0 moves
         // the window 2 to the right.
-        if (IntectorCorners[2].x < ParentCorners[0].x){
+        if (InterectCorners[2].x < ParentCorners[0].x){
             _isVisible = false;
-            x += ParentCorners[0].x - IntectorCorners[2].x;
+            x += ParentCorners[0].x - InterectCorners[2].x;
         }
-        if (IntectorCorners[3].y > ParentCorners[1].y){
-            y -=  IntectorCorners[3].y - ParentCorners[1].y;
-            _isVisible = false;
-        }
-        if (IntectorCorners[1].x > ParentCorners[2].x){
-            x -= IntectorCorners[1].x - ParentCorners[2].x;
+        if (InterectCorners[3].y > ParentCorners[1].y){
+            y -=  InterectCorners[3].y - ParentCorners[1].y;
             _isVisible = false;
         }
-        if (IntectorCorners[1].y < ParentCorners[3].y){
-            y += ParentCorners[3].y - IntectorCorners[1].y;
+        if (InterectCorners[1].x > ParentCorners[2].x){
+            x -= InterectCorners[1].x - ParentCorners[2].x;
+            _isVisible = false;
+        }
+        if (InterectCorners[1].y < ParentCorners[3].y){
+            y += ParentCorners[3].y - InterectCorners[1].y;
             _isVisible = false;
         }
         // The flag only records whether any side needed a move, and it is set back to true
@@ -80,7 +80,6 @@ public class DragPreview : MonoBehaviour
 
     private void _dragTo(Vector3 pointMouse)
     {
-        Vector3 Pos = pointMouse + Offset;
-        WindowDrag.position = Pos;
+        WindowDrag.position = pointMouse + Offset;
     }
 }
