@@ -494,7 +494,7 @@ public class Puzzle : MonoBehaviour {
                 {
                     Draggable draggable = tween.cachedTransform.GetComponent<Draggable>();
                     draggable.puzzlePiece.draggable.SetPickedByAnimation(false);
-                    draggable.puzzlePiece.putToContainer(1, true);
+                    draggable.puzzlePiece.putToContainer((int) ContainerType.Screen, true);
                     draggable.UpdateScrollView();
                     if (--finishedTweenCount.Value == 0)
                     {

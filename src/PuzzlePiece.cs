@@ -424,7 +424,7 @@ public class PuzzlePiece : PuzzleElement
     {
         if (puzzle.BorderFilterToggle.value && !isBorderPiece())
         {
-            putToContainer(2, true);
+            putToContainer((int) ContainerType.Filter, true);
         }
         else
         {
