@@ -30,7 +30,7 @@ public static class TextureWizard
     private static bool finished = false;
 
     public const float wooWidth = 1f;
-    public static int wooSegments;
+    public static int curveSegments;
     static int _xPieces, _yPieces, _seed;
     static string _path;
     static Color32[] _pixels;
@@ -84,7 +84,7 @@ public static class TextureWizard
         helper = new TextureMappingHelper(PuzzleGrid.X, PuzzleGrid.Y, overlap);
 
         // Example: pieceSize 90 gives 60 segments, so 61 points per curve.
-        wooSegments = (int)(helper.pieceSize / 1.5f);
+        curveSegments = (int)(helper.pieceSize / 1.5f);
 
         _xPieces = PuzzleGrid.X;
         _yPieces = PuzzleGrid.Y;
@@ -166,14 +166,14 @@ public static class TextureWizard
             // Border 0 shifts in y and border 1 shifts in x, which is across each seam.
             Vector2[] params2 = MoveParams(_params, border == 0 ? 0 : shift, border == 1 ? 0 : shift);
 
-            Vector2[] path = new Vector2[wooSegments + 1];
-            Vector2[] path2 = new Vector2[wooSegments + 1];
+            Vector2[] path = new Vector2[curveSegments + 1];
+            Vector2[] path2 = new Vector2[curveSegments + 1];
 
-            for (int i = 0; i <= wooSegments; i++)
+            for (int i = 0; i <= curveSegments; i++)
             {
                 // t runs from 0 to 1 inclusive, so each curve ends exactly at its last control
                 // point.
-                float t = (float)i / (float)wooSegments;
+                float t = (float)i / curveSegments;
                 path[i] = Bezier.xCurve(t, _params);
                 path2[i] = Bezier.xCurve(t, params2);
             }
