@@ -39,9 +39,9 @@ public class PiecesFilter : MonoBehaviour
     {
         var draggables = puzzle.containerFilter.GetComponentsInChildren<Draggable>();
 
-        for (var drag = 0; drag < draggables.Length; drag++)
+        for (var i = 0; i < draggables.Length; i++)
         {
-            Draggable fromFilterToScreen = draggables[drag];
+            Draggable fromFilterToScreen = draggables[i];
             fromFilterToScreen.puzzlePiece.putToContainer((int) ContainerType.Screen, true);
             fromFilterToScreen.UpdateScrollView();
         }
@@ -56,9 +56,9 @@ public class PiecesFilter : MonoBehaviour
     {
         var draggables = puzzle.containerScroller.GetComponentsInChildren<Draggable>();
 
-        for (var drag = 0; drag < draggables.Length; drag++)
+        for (var i = 0; i < draggables.Length; i++)
         {
-            Draggable fromScrollerToFilter = draggables[drag];
+            Draggable fromScrollerToFilter = draggables[i];
             if (!fromScrollerToFilter.puzzlePiece.isBorderPiece())
             {
                 fromScrollerToFilter.puzzlePiece.putToContainer((int) ContainerType.Filter, true);
