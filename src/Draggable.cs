@@ -235,10 +235,10 @@ public class Draggable : UIDragDropItem
 		_disabled = false;
 	}
 
-	public void enableDragge (bool flag)
+	public void enableDragge (bool checkLock)
 	{
 		_disabled = false;
-		if (flag) {
+		if (checkLock) {
 			puzzlePiece.tryToLock ();
 		}
 	}
