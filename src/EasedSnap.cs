@@ -20,7 +20,7 @@ public class EasedSnap : MonoBehaviour
 		target = _target;
 		targetCoordinates = PuzzleGrid.coordinatesToPosition (target);
 		float duration = easingTime * (new Vector2 (transformation.position.x, transformation.position.y) - targetCoordinates).magnitude / easingLength;
-		piece.easingStart ((Vector2)transformation.position, targetCoordinates, duration, target);
+		piece.easingStart (transformation.position, targetCoordinates, duration, target);
 	}
 
 	void Update ()
