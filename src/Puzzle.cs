@@ -172,11 +172,11 @@ public class Puzzle : MonoBehaviour {
     {
         yield return new WaitForSeconds(0.2f);
 
-        GameFiledSize pCount = GameState.getFieldSize();
-        Vector3[] corn = GetCorners(fieldBorder);
+        GameFiledSize fieldSize = GameState.getFieldSize();
+        Vector3[] corners = GetCorners(fieldBorder);
         
-        PuzzleGrid.init(corn, pCount.Xcount, pCount.Ycount, true);
-        fieldBorder.GetComponent<ResizeableFieldBehaviour>().ResizeField(corn);
+        PuzzleGrid.init(corners, fieldSize.Xcount, fieldSize.Ycount, true);
+        fieldBorder.GetComponent<ResizeableFieldBehaviour>().ResizeField(corners);
         piecesCount = getSize();
         
         puzzleStack = new PuzzleStack(this, piecesCount);
@@ -230,7 +230,7 @@ public class Puzzle : MonoBehaviour {
         yield return www;
         TextureWizard.LoadTexture(www.texture, path);
         
-        if ( TextureWizard.PreparationRequired(overlap, SaveGameManager.state.seed, path) )
+        if ( TextureWizard.IsPrepared(overlap, SaveGameManager.state.seed, path) )
         {
             progress.ReportingMode = Mode.PLACE;
             started = true;
@@ -494,7 +494,7 @@ public class Puzzle : MonoBehaviour {
                 {
                     Draggable draggable = tween.cachedTransform.GetComponent<Draggable>();
                     draggable.puzzlePiece.draggable.SetPickedByAnimation(false);
-                    draggable.puzzlePiece.putToContainer(1, true);
+                    draggable.puzzlePiece.putToContainer((int) ContainerType.Screen, true);
                     draggable.UpdateScrollView();
                     if (--finishedTweenCount.Value == 0)
                     {
